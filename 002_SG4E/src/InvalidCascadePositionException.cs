@@ -1,0 +1,16 @@
+using System;
+
+namespace SG4E
+{
+    /// <summary>
+    /// Carries no message or data, so the exception type alone signals that a cascade position was
+    /// not valid.
+    /// </summary>
+    public class InvalidCascadePositionException : Exception
+    {
+        public InvalidCascadePositionException()
+            : base()
+        {
+        }
+    }
+}

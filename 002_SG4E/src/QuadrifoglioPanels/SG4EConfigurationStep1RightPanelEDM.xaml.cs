@@ -1,0 +1,29 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+
+namespace SG4E.QuadrifoglioPanels
+{
+   /// <summary>
+   /// Logica di interazione per SG4EConfigurationStep1RightPanelEDM.xaml
+   /// </summary>
+   public partial class SG4EConfigurationStep1RightPanelEDM : UserControl
+   {
+      /// <summary>
+      /// Constructor
+      /// </summary>
+      public SG4EConfigurationStep1RightPanelEDM()
+      {
+         // Must run first: it creates the named controls that the bindings below reference.
+         InitializeComponent();
+
+         // With no Source set, paths resolve against the inherited DataContext.
+         Binding DataBindingService = new Binding("IsEDMSelectionChanged");
+         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, DataBindingService);
+
+         // SelectedIndex binds two-way by default, so the chosen index flows back to EDMSelection.
+         Binding DataBindingService2 = new Binding("EDMSelection");
+         this.selectionMenuBox.SetBinding(ComboBox.SelectedIndexProperty, DataBindingService2);
+      }
+   }
+}

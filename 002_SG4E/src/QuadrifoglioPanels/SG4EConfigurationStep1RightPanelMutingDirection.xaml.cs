@@ -1,0 +1,34 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+
+namespace SG4E.QuadrifoglioPanels
+{
+   /// <summary>
+   /// Logica di interazione per SG4EConfigurationStep1RightPanelMutingDirection.xaml
+   /// </summary>
+   public partial class SG4EConfigurationStep1RightPanelMutingDirection : UserControl
+   {
+      /// <summary>
+      /// Constructor
+      /// </summary>
+      public SG4EConfigurationStep1RightPanelMutingDirection()
+      {
+         // Must run first: it creates the named controls that the bindings below reference.
+         InitializeComponent();
+         
+         // All three bindings resolve against the inherited DataContext, since none sets a Source.
+         Binding DataBindingService = new Binding("IsMutingDirectionSelectionChanged");
+         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, DataBindingService);
+
+         // SelectedIndex binds two-way by default, so a new selection is written to
+         // MutingDirectionSelection.
+         Binding DataBindingService2 = new Binding("MutingDirectionSelection");
+         this.selectionMenuBox.SetBinding(ComboBox.SelectedIndexProperty, DataBindingService2);
+
+         // The model decides when the alert label shows.
+         Binding DataBindingService3 = new Binding("MutingDirectionAlertLabelVisibility");
+         this.labelAlert.SetBinding(UserControl.VisibilityProperty, DataBindingService3);
+      }
+   }
+}

@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+
+namespace SG4E.QuadrifoglioPanels
+{
+   /// <summary>
+   /// Logica di interazione per SG4EConfigurationStep1RightPanelMutingFilter.xaml
+   /// </summary>
+   public partial class SG4EConfigurationStep1RightPanelMutingFilter : UserControl
+   {
+      /// <summary>
+      /// Constructor
+      /// </summary>
+      public SG4EConfigurationStep1RightPanelMutingFilter()
+      {
+         // Must run first: it creates the named controls that the binding below references.
+         InitializeComponent();
+
+         // Only the change marker is bound here. The combo box gets no binding in this
+         // constructor.
+         Binding DataBindingService = new Binding("IsMutingFilterSelectionChanged");
+         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, DataBindingService);
+      }
+   }
+}

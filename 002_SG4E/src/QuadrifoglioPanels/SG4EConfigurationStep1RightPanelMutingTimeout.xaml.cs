@@ -1,0 +1,46 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+
+namespace SG4E.QuadrifoglioPanels
+{
+   /// <summary>
+   /// Logica di interazione per SG4EConfigurationStep1RightPanelMutingTimeout.xaml
+   /// </summary>
+   public partial class SG4EConfigurationStep1RightPanelMutingTimeout: UserControl
+   {
+      /// <summary>
+      /// Constructor
+      /// </summary>
+      public SG4EConfigurationStep1RightPanelMutingTimeout()
+      {
+         // Must run first: numericUpDownDLAMutingTimeout and the other named controls exist only
+         // after this call.
+         InitializeComponent();
+
+         // Value, Maximum, Minimum and Increment each come from the DataContext, so the model
+         // alone sets the timeout's range and step. None of these bindings sets a Source.
+         Binding DataBindingValue = new Binding("MutingTimeoutValueBinding");
+         Binding DataBindingMaxValue = new Binding("MutingTimeoutValueMaxBinding");
+         Binding DataBindingMinValue = new Binding("MutingTimeoutValueMinBinding");
+         Binding DataBindingIncrementValue = new Binding("MutingTimeoutValueIncrementBinding");
+         ((VelraRaLibrary.WPFControls.NumericUpDown)this.numericUpDownDLAMutingTimeout).SetBinding(VelraRaLibrary.WPFControls.NumericUpDown.ValueProperty, DataBindingValue);
+         ((VelraRaLibrary.WPFControls.NumericUpDown)this.numericUpDownDLAMutingTimeout).SetBinding(VelraRaLibrary.WPFControls.NumericUpDown.MaximumProperty, DataBindingMaxValue);
+         ((VelraRaLibrary.WPFControls.NumericUpDown)this.numericUpDownDLAMutingTimeout).SetBinding(VelraRaLibrary.WPFControls.NumericUpDown.MinimumProperty, DataBindingMinValue);
+         ((VelraRaLibrary.WPFControls.NumericUpDown)this.numericUpDownDLAMutingTimeout).SetBinding(VelraRaLibrary.WPFControls.NumericUpDown.IncrementProperty, DataBindingIncrementValue);
+
+         // The marker's visibility follows the model's change flag for the timeout.
+         Binding DataBindingService = new Binding("IsMutingTimeoutSelectionChanged");
+         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, DataBindingService);
+
+         // CheckBox.IsChecked binds two-way by default, so ticking it writes
+         // IsMutingTimeoutInfinite back to the model.
+         Binding DataBindingService2 = new Binding("IsMutingTimeoutInfinite");
+         this.checkInfiniteMutingTimeout.SetBinding(CheckBox.IsCheckedProperty, DataBindingService2);
+
+         // The model controls when the directive label is shown.
+         Binding DataBindingService3 = new Binding("MutingTimeoutDirectiveLabelVisibility");
+         this.labelDirective.SetBinding(UserControl.VisibilityProperty, DataBindingService3);
+      }
+   }
+}

@@ -1,0 +1,31 @@
+using System.Windows;
+using System.Windows.Data;
+using System.Windows.Controls;
+
+using VelraRaLibrary.WPFControls;
+using Utilities;
+using SafetyManagers;
+
+
+namespace SG4E.QuadrifoglioPanels
+{
+    /// <summary>
+    /// Interaction logic for SG4EConfigurationStep1RightPanelOverrideTimeout.xaml
+    /// </summary>
+    public partial class SG4EConfigurationStep1RightPanelOverrideTimeout : System.Windows.Controls.UserControl
+    {
+        public SG4EConfigurationStep1RightPanelOverrideTimeout()
+        {
+            // Creates the named elements used below; calling SetBinding earlier would hit null
+            // fields.
+            InitializeComponent();
+
+            // Set the binding of the main graphic elements of the panel
+            Binding selectionMenuIsChangedImageBinding = new System.Windows.Data.Binding("IsOverrideTimeoutSelectionChanged");
+            // Only the change marker is bound here; numericUpDownDLAMutingTimeout gets no binding
+            // in this constructor.
+            selectionMenuIsChangedImage.SetBinding(System.Windows.Controls.Image.VisibilityProperty,
+                                                    selectionMenuIsChangedImageBinding);
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using SafetyProtocol.Network;
+using SafetyManagers.Main;
+using SG4E.ViewModels;
+using RMConfigurationLibrary.ViewModels;
+using SafetyProtocol;
+using SafetyProtocol.DataStructures;
+using DomainObjects.RFM.SG4E;
+using SafetyManagers.Main.SG4E;
+
+namespace SG4E.QuadrifoglioPanels
+{
+    /// <summary>
+    /// Interaction logic for SG4EConfigurationStep1RightPanelRestartBlanking.xaml
+    /// </summary>
+    public partial class SG4EConfigurationStep1RightPanelRestartBlanking : System.Windows.Controls.UserControl
+    {
+        /// <summary>
+        /// Binds against the inherited DataContext, which this panel does not set.
+        /// </summary>
+        public SG4EConfigurationStep1RightPanelRestartBlanking()
+        {
+
+            InitializeComponent();
+
+            //setup restart
+            Binding setRestartSelectionBlankingChanged = new Binding("IsRestartSelectionBlankingChanged");
+            selectionMenuIsChangedImage.SetBinding(Image.VisibilityProperty, setRestartSelectionBlankingChanged);
+            // Same path as the restart menu on the muting panel, so under one shared data context
+            // both menus edit one value. It is index based and depends on item order.
+            Binding selectionMenu = new Binding("RestartSelection");
+            selectionMenuBox.SetBinding(ComboBox.SelectedIndexProperty, selectionMenu);
+            
+            
+        }
+
+    }
+
+
+    }

@@ -1,0 +1,34 @@
+using System.Windows;
+using System.Windows.Controls;
+using SafetyProtocol.Network;
+using SafetyManagers.Main;
+using SG4E.ViewModels;
+using RMConfigurationLibrary.ViewModels;
+using SafetyProtocol;
+using SafetyProtocol.DataStructures;
+using DomainObjects.RFM.SG4E;
+
+namespace SG4E.QuadrifoglioPanels
+{
+    /// <summary>
+    /// Interaction logic for SG4EMonitorRightPanel.xaml
+    /// </summary>
+    public partial class SG4EMonitorRightPanel : System.Windows.Controls.UserControl
+    {
+        /// <summary>
+        /// Unlike the configuration panels, this one builds and owns its view model from the given
+        /// system and user instead of inheriting the host's data context.
+        /// </summary>
+        public SG4EMonitorRightPanel(SG4ESafetySystem ss, SafetySystemModel.User user)
+        {
+            SG4EMonitorRightPanelViewModel model = new SG4EMonitorRightPanelViewModel(ss, user);
+
+            InitializeComponent();
+
+            
+
+            // Setting it here overrides any data context inherited from the host.
+            this.DataContext = model;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using SafetySystemModel;
+
+namespace SG4E.SG4ELightCurtainModel
+{
+    public class SG4ETeachInErrorNoSync : TeachInError 
+    {
+    }
+}

@@ -1,0 +1,84 @@
+using System;
+using System.IO;
+using SafetySystemModel;
+using SafetyProtocol;
+
+namespace SG4E.SG4ESafetyProtocol
+{
+    public class SG4EReducedLCConfigurationGUIInformationMessageSubBlock : SafetyProtocol.MessageSubBlock
+    {
+
+        public override byte[] Parse(byte[] sourceArray, out object item)
+        {
+            Stream stream = beginParse(sourceArray);
+            BinaryReader reader = new BinaryReader(stream);
+
+            //volte e' little... sigh!
+            DateTime guiDateTime = new DateTime(BitConverter.ToInt64(invertArray(BitConverter.GetBytes(reader.ReadInt64())), 0));
+            User programmingUser = null;
+            byte user = reader.ReadByte();
+            switch (user)
+            {
+                case 10:
+                    {
+                        programmingUser = new User(UserType.MANUFACTURER);
+                        break;
+                    }
+                case 20:
+                    {
+                        programmingUser = new User(UserType.INTEGRATOR);
+                        break;
+                    }
+                case 30:
+                    {
+                        programmingUser = new User(UserType.MAINTAINER);
+                        break;
+                    }
+                default:
+                    {
+                        //error
+                        throw new SafetyProtocol.SafetyProtocolTranslationException();
+                    }
+            }
+            item = new ConfigurationGUIInformation(programmingUser, guiDateTime);
+            reader = null;
+            return endParse(stream);
+        }
+
+        public override byte[] toArray(object item)
+        {
+            MemoryStream memoryStream = new MemoryStream();
+            BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
+            binaryWriter.Write(((ConfigurationGUIInformation)item).getProgrammingDateTime().ToBinary());
+            switch (((ConfigurationGUIInformation)item).getProgrammingUser().getUserType())
+            {
+                case UserType.MANUFACTURER:
+                    {
+                        binaryWriter.Write((byte)10);
+                        break;
+                    }
+
+                case UserType.INTEGRATOR:
+                    {
+                        binaryWriter.Write((byte)20);
+                        break;
+                    }
+
+                case UserType.MAINTAINER:
+                    {
+                        binaryWriter.Write((byte)30);
+                        break;
+                    }
+
+                default:
+                    {
+                        //error
+                        throw new SafetyProtocol.SafetyProtocolTranslationException();
+                    }
+            }
+            binaryWriter = null;
+            memoryStream.Close();
+            return memoryStream.ToArray();
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Linq;
+using SafetyProtocol;
+using System.Text;
+using System.Net;
+
+using SafetySystemModel;
+
+using SG4E.SGDongleModel;
+
+namespace SG4E.SG4ESafetyProtocol
+{
+    public class SG4ESystemDGLIdentificationMessageSubBlock : SafetyProtocol.MessageSubBlock
+    {
+        public override byte[] Parse(byte[] sourceArray, out object item)
+        {
+            Stream stream = beginParse(sourceArray);
+            BinaryReader reader = new BinaryReader(stream);
+            SerialNumber serialNumber = new SerialNumber(Encoding.ASCII.GetString(readBytesWithCheck(reader, 9)));
+            SG4ESeriesID id = new SG4ESeriesID();
+            if (!(reader.ReadUInt32() == id.getID()))
+            {
+                //error
+                throw new SafetyProtocolTranslationException();
+            }
+
+            SoftwareVersion version = new SoftwareVersion(reader.ReadByte(), reader.ReadByte(), reader.ReadByte(), reader.ReadByte());
+            IPAddress ip = new IPAddress(readBytesWithCheck(reader, 4));
+            IPAddress networkMask = new IPAddress(readBytesWithCheck(reader, 4));
+            MACAddress mac = new MACAddress(readBytesWithCheck(reader, 6));
+            string hostname = Encoding.ASCII.GetString(readBytesWithCheck(reader, 16));
+            hostname.Remove(hostname.Count() - 1);
+            Hostname hostnameField = new Hostname();
+            SGDongleModelID idField = new SGDongleModelID();
+
+            item = new SGDongle(new ConfigurationDeviceInformation(), version, idField, serialNumber, mac, ip, networkMask, new SGDongleState(idField)) { Hostname = hostnameField };
+
+            reader = null;
+            return endParse(stream);
+        }
+
+        public override byte[] toArray(Object item)
+        {
+            //never send
+            throw new NotImplementedException();
+        }
+    }
+}
