@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Common.Dialogs;
 using GalaSoft.MvvmLight;
 using Localization;
 using SafetyManagers;
