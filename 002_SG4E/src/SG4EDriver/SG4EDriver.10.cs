@@ -19,7 +19,7 @@ namespace SG4E.SG4EDriver
     /// <summary>
     /// Writes the cloning template to every curtain in the cascade through the dongle. Returns OK
     /// only if every answer matches the request; any mismatch or I/O error returns KO. Throws only
-    /// when not connected or when the user is neither ADMIN nor MASTER.
+    /// when not connected or when the user is neither MANUFACTURER nor INTEGRATOR.
     /// </summary>
     CommandResult ISafetyDriverCommands.writeSafetySystemCloningConfigurationTemplateReportRepository(SafetySystemConfigurationReportCloner report)
     {
@@ -34,7 +34,7 @@ namespace SG4E.SG4EDriver
           throw new NotConnectedException();
 
         // Verify if connected user is allowed to reload settings
-        if ((!user.getUserType().Equals(UserType.ADMIN)) && (!user.getUserType().Equals(UserType.MASTER)))
+        if ((!user.getUserType().Equals(UserType.MANUFACTURER)) && (!user.getUserType().Equals(UserType.INTEGRATOR)))
           throw new UserNotAllowedException();
 
         // Verify if the dongle is not in error state

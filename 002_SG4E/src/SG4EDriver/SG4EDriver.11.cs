@@ -114,14 +114,14 @@ namespace SG4E.SG4EDriver
 
         protected virtual void OnDeviceStateUpdated(DeviceStateEventArgs e)
         {
-            if (b != null)
-                b(this, e);
+            if (DeviceStateUpdated != null)
+                DeviceStateUpdated(this, e);
         }
 
         protected virtual void OnDriverStateUpdated(DriverStateEventArgs e)
         {
-            if (c != null)
-                c(this, e);
+            if (DriverStateUpdated != null)
+                DriverStateUpdated(this, e);
         }
 
         #endregion

@@ -152,7 +152,7 @@ namespace SG4E.SG4EDriver
                 catch (Exception e)
                 {
                     sendReceiveFailed(e);
-                    lcDongleCommandsClient.Close();
+                    lcDongleCommandsClient?.Close();
                     lcDongleCommandsClient = null;
                     return CommandResult.FAIL;
                 }

@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using SG4E.SG4ELightCurtainModel;
 using SafetyManagers.DeviceManager.Driver;
-using SafetyManagers.DeviceManager.Driver.Data;
-using SafetyManagers.DeviceManager.Driver.Data.Dongles;
-using SafetyManagers.DeviceManager.Driver.Data.LightCurtains;
-using Component;
 using SafetyProtocol;
 using SG4E.SG4ESafetyProtocol;
 using SafetyManagers;
 using System.Net.Sockets;
 using SafetySystemModel;
-using SG4E.SG4ELightCurtainModel.SG4EReportContainers;
 
 namespace SG4E.SG4EDriver
 {
@@ -302,9 +297,9 @@ namespace SG4E.SG4EDriver
                     throw new NotConnectedException();
                 }
 
-                if (user.getUserType().Equals(UserType.Administrator)
+                if (user.getUserType().Equals(UserType.MANUFACTURER)
                     ||
-                    user.getUserType().Equals(UserType.Technician))
+                    user.getUserType().Equals(UserType.INTEGRATOR))
                 {
                     //User allowed
                 }
@@ -345,9 +340,9 @@ namespace SG4E.SG4EDriver
                     throw new NotConnectedException();
                 }
 
-                if (user.getUserType().Equals(UserType.Administrator)
+                if (user.getUserType().Equals(UserType.MANUFACTURER)
                     ||
-                    user.getUserType().Equals(UserType.Technician))
+                    user.getUserType().Equals(UserType.INTEGRATOR))
                 {
                     //User allowed
                 }

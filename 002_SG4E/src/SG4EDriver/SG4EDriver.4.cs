@@ -32,9 +32,9 @@ namespace SG4E.SG4EDriver
                     throw new NotConnectedException();
                 }
 
-                // Only operators and supervisors may write a configuration. Any other user type
+                // Only manufacturers and integrators may write a configuration. Any other user type
                 // gets an exception rather than a CommandResult.
-                if (!(user.getUserType().Equals(UserType.LIGHT_CURTAIN_OPERATOR)) && !(user.getUserType().Equals(UserType.LIGHT_CURTAIN_SUPERVISOR)))
+                if (!(user.getUserType().Equals(UserType.MANUFACTURER)) && !(user.getUserType().Equals(UserType.INTEGRATOR)))
                 {
                     throw new UserNotAllowedException();
                 }
@@ -496,7 +496,7 @@ namespace SG4E.SG4EDriver
                     throw new NotConnectedException();
                 }
 
-                if (!(user.getUserType().Equals(UserType.LIGHT_CURTAIN_OPERATOR)) && !(user.getUserType().Equals(UserType.LIGHT_CURTAIN_SUPERVISOR)))
+                if (!(user.getUserType().Equals(UserType.MANUFACTURER)) && !(user.getUserType().Equals(UserType.INTEGRATOR)))
                 {
                     throw new UserNotAllowedException();
                 }
@@ -523,7 +523,7 @@ namespace SG4E.SG4EDriver
                     throw new NotConnectedException();
                 }
 
-                if (!(user.getUserType().Equals(UserType.LIGHT_CURTAIN_OPERATOR)) && !(user.getUserType().Equals(UserType.LIGHT_CURTAIN_SUPERVISOR)))
+                if (!(user.getUserType().Equals(UserType.MANUFACTURER)) && !(user.getUserType().Equals(UserType.INTEGRATOR)))
                 {
                     throw new UserNotAllowedException();
                 }

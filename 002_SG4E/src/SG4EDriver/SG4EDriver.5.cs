@@ -8,25 +8,12 @@ namespace SG4E.SG4EDriver
     using System.Threading;
     using GalaSoft.MvvmLight.Messaging;
     using SafetyProtocol;
-    using SafetyProtocol.Log;
     using SafetySystemModel;
-    using SafetySystemModel.Table;
     using SG4E.SG4ESafetyProtocol;
     using Timer = System.Timers.Timer;
 
-    public class SG4EDriver : ISafetyDriver, ISafetyDriverCommands, ISafetyDriverEvents
+    public partial class SG4EDriver : ISafetyDriver, ISafetyDriverCommands, ISafetyDriverEvents
     {
-        protected const UInt32 SEED_RECEIVE = 0xFFFFFFFF;
-
-        protected SG4ESafetySystem SG4ESystemConnected;
-
-        protected User user;
-
-        protected Exception lastException;
-        protected Boolean connected;
-
-        protected TcpClient lcDongleCommandsClient;
-
         CommandResult ISafetyDriverCommands.readSafetySystemConnectionConfiguration()
         {
             lock (this)
@@ -35,10 +22,10 @@ namespace SG4E.SG4EDriver
                 {
                     throw new NotConnectedException();
                 }
-                // Only ADVANCED and SERVICE users may read the dongle's network settings. Any
+                // Only MANUFACTURER and INTEGRATOR users may read the dongle's network settings. Any
                 // other user type throws instead of returning ERROR.
-                if (!user.getUserType().Equals(UserType.ADVANCED) &&
-                    !user.getUserType().Equals(UserType.SERVICE))
+                if (!user.getUserType().Equals(UserType.MANUFACTURER) &&
+                    !user.getUserType().Equals(UserType.INTEGRATOR))
                 {
                     throw new UserNotAllowedException();
                 }
@@ -168,8 +155,8 @@ namespace SG4E.SG4EDriver
                 {
                     throw new NotConnectedException();
                 }
-                if (!user.getUserType().Equals(UserType.ADVANCED) &&
-                    !user.getUserType().Equals(UserType.SERVICE))
+                if (!user.getUserType().Equals(UserType.MANUFACTURER) &&
+                    !user.getUserType().Equals(UserType.INTEGRATOR))
                 {
                     throw new UserNotAllowedException();
                 }
@@ -296,8 +283,8 @@ namespace SG4E.SG4EDriver
                 {
                     throw new NotConnectedException();
                 }
-                if (!user.getUserType().Equals(UserType.ADVANCED) &&
-                    !user.getUserType().Equals(UserType.SERVICE))
+                if (!user.getUserType().Equals(UserType.MANUFACTURER) &&
+                    !user.getUserType().Equals(UserType.INTEGRATOR))
                 {
                     throw new UserNotAllowedException();
                 }

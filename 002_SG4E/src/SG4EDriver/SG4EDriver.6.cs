@@ -3,11 +3,10 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using SafetyManagers.DeviceManager.Driver;
-using SafetyManagers.LogManager;
+using SafetyManagers;
 using SafetySystemModel;
 using SafetyProtocol;
 using SG4E.SG4ELightCurtainModel;
-using SG4E.SG4ELightCurtainGUI;
 using SG4E.SG4ESafetyProtocol;
 
 namespace SG4E.SG4EDriver
@@ -583,9 +582,9 @@ namespace SG4E.SG4EDriver
             lock (this)
             {
                 if (!connected) throw new NotConnectedException();
-                // Only the MD and SV user types may read or erase the template; any other type
+                // Only the MANUFACTURER and INTEGRATOR user types may read or erase the template; any other type
                 // gets an exception, not a result code.
-                if (!user.getUserType().Equals(UserType.MD) && !user.getUserType().Equals(UserType.SV)) throw new UserNotAllowedException();
+                if (!user.getUserType().Equals(UserType.MANUFACTURER) && !user.getUserType().Equals(UserType.INTEGRATOR)) throw new UserNotAllowedException();
                 // A pending communication failure blocks the read until it has been cleared.
                 if (lastException != null) return CommandResult.IO_COMM_ERROR;
                 // While dongleTemporaryReport is set, the template is not read, and the call is
@@ -604,7 +603,7 @@ namespace SG4E.SG4EDriver
             lock (this)
             {
                 if (!connected) throw new NotConnectedException();
-                if (!user.getUserType().Equals(UserType.MD) && !user.getUserType().Equals(UserType.SV)) throw new UserNotAllowedException();
+                if (!user.getUserType().Equals(UserType.MANUFACTURER) && !user.getUserType().Equals(UserType.INTEGRATOR)) throw new UserNotAllowedException();
                 // Unlike the read, erase does not check lastException before it sends the command.
                 if (dongleTemporaryReport != null)
                 {

@@ -1,4 +1,3 @@
-using Brand;
 using DomainObjects;
 using SafetyManagers.DeviceManager.Driver;
 using SafetyProtocol;
@@ -29,10 +28,10 @@ namespace SG4E.SG4EDriver
                 if(!connected) 
                     throw new NotConnectedException ();
                 
-                // Only Configurator and Operator users may answer a configuration. Other roles and
+                // Only MANUFACTURER and INTEGRATOR users may answer a configuration. Other roles and
                 // a missing connection throw, so they do not produce COMMAND_FAILED.
-                if(!user.getUserType().Equals(UserType.Configurator) 
-                   && !user.getUserType().Equals(UserType.Operator)) 
+                if(!user.getUserType().Equals(UserType.MANUFACTURER) 
+                   && !user.getUserType().Equals(UserType.INTEGRATOR)) 
                     throw new UserNotAllowedException ();
             
                 SG4ELCConfigurationAcceptReject accepting = new SG4ELCConfigurationAcceptReject(AcceptReject.ACCEPT); 
@@ -164,8 +163,8 @@ namespace SG4E.SG4EDriver
                 if (!connected)
                     throw new NotConnectedException ();
 
-                if (!user.getUserType ().Equals (UserType.Configurator)
-                   && !user.getUserType ().Equals (UserType.Operator))
+                if (!user.getUserType ().Equals (UserType.MANUFACTURER)
+                   && !user.getUserType ().Equals (UserType.INTEGRATOR))
                     throw new UserNotAllowedException ();
 
                 SG4ELCConfigurationAcceptReject reject = new SG4ELCConfigurationAcceptReject (AcceptReject.REJECT); 
@@ -280,8 +279,8 @@ namespace SG4E.SG4EDriver
                 if (!connected)
                     throw new NotConnectedException ();
 
-                if (!user.getUserType ().Equals (UserType.Configurator)
-                   && !user.getUserType ().Equals (UserType.Operator))
+                if (!user.getUserType ().Equals (UserType.MANUFACTURER)
+                   && !user.getUserType ().Equals (UserType.INTEGRATOR))
                     throw new UserNotAllowedException ();
 
 	        // A pending exception from an earlier exchange blocks the command without contacting
@@ -404,8 +403,8 @@ namespace SG4E.SG4EDriver
                 if(!connected) 
                     throw new NotConnectedException ();
                 
-                if(!user.getUserType().Equals(UserType.Configurator) 
-                   && !user.getUserType().Equals(UserType.Operator)) 
+                if(!user.getUserType().Equals(UserType.MANUFACTURER) 
+                   && !user.getUserType().Equals(UserType.INTEGRATOR)) 
                     throw new UserNotAllowedException ();
 
 	        if (lastException != null)

@@ -1,5 +1,4 @@
 namespace SG4E.SG4EDriver {
-    using Localization;
     using SafetyManagers.DeviceManager.Driver;
     using SafetyProtocol;
     using SafetySystemModel;
@@ -28,9 +27,9 @@ namespace SG4E.SG4EDriver {
                     throw new NotConnectedException();
                 }
 
-                // Only OEM and PLANT_MANAGER users may erase or teach in. Any other user gets an
+                // Only MANUFACTURER and INTEGRATOR users may erase or teach in. Any other user gets an
                 // exception rather than a result code.
-                if (!user.getUserType().Equals(UserType.OEM) && !user.getUserType().Equals(UserType.PLANT_MANAGER)) {
+                if (!user.getUserType().Equals(UserType.MANUFACTURER) && !user.getUserType().Equals(UserType.INTEGRATOR)) {
                     throw new UserNotAllowedException();
                 }
 
@@ -59,12 +58,12 @@ namespace SG4E.SG4EDriver {
                     ConfigurationsDeviceInformation.Add(ConfigurationDeviceInformation);
                 }
 
-                // The report's GUI information uses a PLANT_MANAGER user and default date and
+                // The report's GUI information uses an INTEGRATOR user and default date and
                 // version, whatever the logged-in user is. Replies are compared against these
                 // values.
                 SG4ECascadeReport SG4ECascadeReport = new SG4ECascadeReport(new SG4ESafetySystemConfiguration(SG4ELightCurtainModelConfigurations),
                                                                             ConfigurationsDeviceInformation,
-                                                                            new ConfigurationGUIInformation(new User(UserType.PLANT_MANAGER),
+                                                                            new ConfigurationGUIInformation(new User(UserType.INTEGRATOR),
                                                                                                             new DateTime(),
                                                                                                             new SoftwareVersion()),
                                                                             new Location());
@@ -440,7 +439,7 @@ namespace SG4E.SG4EDriver {
                     throw new NotConnectedException();
                 }
 
-                if (!user.getUserType().Equals(UserType.OEM) && !user.getUserType().Equals(UserType.PLANT_MANAGER)) {
+                if (!user.getUserType().Equals(UserType.MANUFACTURER) && !user.getUserType().Equals(UserType.INTEGRATOR)) {
                     throw new UserNotAllowedException();
                 }
 

@@ -25,8 +25,8 @@ namespace SG4E.SG4EDriver {
 				if (!connected)
 					throw new NotConnectedException();
 				
-				// Only ADMINISTRATOR and ADVANCED users may use the dongle archive and the logs.
-				if (!user.getUserType().Equals(UserType.ADMINISTRATOR) && !user.getUserType().Equals(UserType.ADVANCED))
+				// Only MANUFACTURER and INTEGRATOR users may use the dongle archive and the logs.
+				if (!user.getUserType().Equals(UserType.MANUFACTURER) && !user.getUserType().Equals(UserType.INTEGRATOR))
 					throw new UserNotAllowedException();
 				
 				// A pending lastException blocks every command with GRISU until it is cleared
@@ -51,7 +51,7 @@ namespace SG4E.SG4EDriver {
 				if (!connected)
 					throw new NotConnectedException();
 				
-				if (!user.getUserType().Equals(UserType.ADMINISTRATOR) && !user.getUserType().Equals(UserType.ADVANCED))
+				if (!user.getUserType().Equals(UserType.MANUFACTURER) && !user.getUserType().Equals(UserType.INTEGRATOR))
 					throw new UserNotAllowedException();
 				
 				if (lastException != null) 
@@ -160,7 +160,7 @@ namespace SG4E.SG4EDriver {
 					if (!connected)
 						throw new NotConnectedException();
 					
-					if (!user.getUserType().Equals(UserType.ADMINISTRATOR) && !user.getUserType().Equals(UserType.ADVANCED))
+					if (!user.getUserType().Equals(UserType.MANUFACTURER) && !user.getUserType().Equals(UserType.INTEGRATOR))
 						throw new UserNotAllowedException();
 					
 					// This command only runs the precondition checks and returns OK. It sends
@@ -184,7 +184,7 @@ namespace SG4E.SG4EDriver {
 				if (!connected)
 					throw new NotConnectedException ();
 				
-				if (!user.getUserType().Equals(UserType.ADMINISTRATOR) && !user.getUserType().Equals(UserType.ADVANCED))
+				if (!user.getUserType().Equals(UserType.MANUFACTURER) && !user.getUserType().Equals(UserType.INTEGRATOR))
 					throw new UserNotAllowedException();
 				
 				if (lastException != null) 

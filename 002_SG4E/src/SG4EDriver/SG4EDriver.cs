@@ -6,11 +6,8 @@ using System.Threading;
 using SafetyProtocol;
 using SafetySystemModel;
 using SafetyManagers.DeviceManager.Driver;
-using LANBEVO_Brand;
 
-using SG4E.SG4ES7Protocol;
 using SG4E.SGDongleModel;
-using SG4E.SGDongleSafetyProtocol;
 using SG4E.SG4ELightCurtainModel;
 using SG4E.SG4ESafetyProtocol;
 
@@ -272,12 +269,12 @@ namespace SG4E.SG4EDriver
                         dongle,
                         lightCurtains,
                         dongleLocation,
-                        (connection.Availability == ConnectionAvailability.Available) ? false : true);
+                        (connection.Availability == SG4EConnection.CONNECTION_AVAILABILITY.AVAILABLE) ? false : true);
                 else
                     return new SG4ESafetySystem(
                         dongle,
                         lightCurtains,
-                        (connection.Availability == ConnectionAvailability.Available) ? false : true);
+                        (connection.Availability == SG4EConnection.CONNECTION_AVAILABILITY.AVAILABLE) ? false : true);
             }
         }
         

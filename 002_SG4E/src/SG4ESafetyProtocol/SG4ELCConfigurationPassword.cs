@@ -18,7 +18,7 @@ namespace SG4E.SG4ESafetyProtocol
         public SG4ELCConfigurationPassword(string password)
         {
             //try to decode
-            if (password.ToLower().StartsWith("0x") && password.Length == 10)
+            if (password != null && password.ToLower().StartsWith("0x") && password.Length == 10)
             {
                 try
                 {

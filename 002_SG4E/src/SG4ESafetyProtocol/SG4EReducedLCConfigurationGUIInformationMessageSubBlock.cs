@@ -49,7 +49,7 @@ namespace SG4E.SG4ESafetyProtocol
         {
             MemoryStream memoryStream = new MemoryStream();
             BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
-            binaryWriter.Write(((ConfigurationGUIInformation)item).getProgrammingDateTime().ToBinary());
+            binaryWriter.Write(invertArray(BitConverter.GetBytes(((ConfigurationGUIInformation)item).getProgrammingDateTime().Ticks)));
             switch (((ConfigurationGUIInformation)item).getProgrammingUser().getUserType())
             {
                 case UserType.MANUFACTURER:

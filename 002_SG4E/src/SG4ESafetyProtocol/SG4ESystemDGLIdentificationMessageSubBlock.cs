@@ -30,8 +30,8 @@ namespace SG4E.SG4ESafetyProtocol
             IPAddress networkMask = new IPAddress(readBytesWithCheck(reader, 4));
             MACAddress mac = new MACAddress(readBytesWithCheck(reader, 6));
             string hostname = Encoding.ASCII.GetString(readBytesWithCheck(reader, 16));
-            hostname.Remove(hostname.Count() - 1);
-            Hostname hostnameField = new Hostname();
+            hostname = hostname.Remove(hostname.Count() - 1).TrimEnd('\0');
+            Hostname hostnameField = new Hostname(hostname);
             SGDongleModelID idField = new SGDongleModelID();
 
             item = new SGDongle(new ConfigurationDeviceInformation(), version, idField, serialNumber, mac, ip, networkMask, new SGDongleState(idField)) { Hostname = hostnameField };
@@ -42,8 +42,22 @@ namespace SG4E.SG4ESafetyProtocol
 
         public override byte[] toArray(Object item)
         {
-            //never send
-            throw new NotImplementedException();
+            SGDongle dongle = (SGDongle)item;
+            MemoryStream memoryStream = new MemoryStream();
+            BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
+            binaryWriter.Write(Encoding.ASCII.GetBytes(dongle.SerialNumber.getSerialNumber().PadRight(9).Substring(0, 9)));
+            binaryWriter.Write(new SG4ESeriesID().getID());
+            binaryWriter.Write(dongle.FirmwareVersion.getFirst());
+            binaryWriter.Write(dongle.FirmwareVersion.getSecond());
+            binaryWriter.Write(dongle.FirmwareVersion.getThird());
+            binaryWriter.Write(dongle.FirmwareVersion.getFourth());
+            binaryWriter.Write(dongle.IPAddress.GetAddressBytes());
+            binaryWriter.Write(dongle.IPAddressMask.GetAddressBytes());
+            binaryWriter.Write(dongle.MACAddress.getBytes());
+            binaryWriter.Write(Encoding.ASCII.GetBytes(dongle.Hostname.getHostname().PadRight(16, '\0').Substring(0, 16)));
+            binaryWriter = null;
+            memoryStream.Close();
+            return memoryStream.ToArray();
         }
     }
 }

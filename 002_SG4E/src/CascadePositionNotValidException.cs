@@ -6,9 +6,9 @@ namespace SG4E
     /// Carries no message or data, so the exception type alone signals that a cascade position was
     /// not valid.
     /// </summary>
-    public class InvalidCascadePositionException : Exception
+    public class CascadePositionNotValidException : Exception
     {
-        public InvalidCascadePositionException()
+        public CascadePositionNotValidException()
             : base()
         {
         }
