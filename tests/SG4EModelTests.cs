@@ -7,7 +7,7 @@ using SG4E.SG4ELightCurtainModel;
 using SG4E.SG4ESafetyProtocol;
 using Xunit;
 using CascadePosition = SG4E.SG4ELightCurtainModel.SG4EConfigurationACMCommon.CascadePosition;
-using Common = SG4E.SG4ELightCurtainModel.SG4EConfigurationACMCommon;
+using ACMCommon = SG4E.SG4ELightCurtainModel.SG4EConfigurationACMCommon;
 using Muting = SG4E.SG4ELightCurtainModel.SG4EConfigurationACMMuting;
 
 namespace NorvaNo.Tests
@@ -19,15 +19,15 @@ namespace NorvaNo.Tests
 
         private static Muting muting(CascadePosition position, CascadePosition last, params MutingZone[] zones)
         {
-            return new Muting(Model14, position, last, Common.PNPNPNSelection.NPN, Common.ReductionRange.SHORT, Common.EDMEnable.ENABLED,
-                Common.RestartMode.AUTO, Common.Coding.CODE2, Muting.MutingSelectionTL.L, new SG4EMutingTimeoutValueFinite(120), new List<MutingZone>(zones),
+            return new Muting(Model14, position, last, ACMCommon.PNPNPNSelection.NPN, ACMCommon.ReductionRange.SHORT, ACMCommon.EDMEnable.ENABLED,
+                ACMCommon.RestartMode.AUTO, ACMCommon.Coding.CODE2, Muting.MutingSelectionTL.L, new SG4EMutingTimeoutValueFinite(120), new List<MutingZone>(zones),
                 Muting.OverrideImpulsiveMantained.EDGE, Muting.OverrideRestartMode.AUTO, true, Muting.MutingFilterOffOn.ON, 256, 9, 3, 700);
         }
 
         private static SG4EConfigurationACMBlanking blanking(params BlankingZoneBase[] zones)
         {
-            return new SG4EConfigurationACMBlanking(Model30, CascadePosition.SLAVE1, CascadePosition.SLAVE2, Common.PNPNPNSelection.PNP, Common.ReductionRange.LONG,
-                Common.EDMEnable.DISABLED, Common.RestartMode.MANUAL, Common.Coding.CODE1, 1, new List<BlankingZoneBase>(zones));
+            return new SG4EConfigurationACMBlanking(Model30, CascadePosition.SLAVE1, CascadePosition.SLAVE2, ACMCommon.PNPNPNSelection.PNP, ACMCommon.ReductionRange.LONG,
+                ACMCommon.EDMEnable.DISABLED, ACMCommon.RestartMode.MANUAL, ACMCommon.Coding.CODE1, 1, new List<BlankingZoneBase>(zones));
         }
 
         private static SG4ECascadeReport report(params SG4EConfiguration[] configurations)
