@@ -191,7 +191,7 @@ namespace SGDongleStandIn
 
         private void serveCommands(NetworkStream stream)
         {
-            Message header = new Message(C(new TypeIDMessageSubBlock()), C(new LengthMessageSubBlock()));
+            Message header = Utils.header();
             while (true)
             {
                 object[] h;

@@ -15,7 +15,7 @@ namespace SG4E.SG4ESafetyProtocol
             Stream stream = beginParse(sourceArray);
             BinaryReader reader = new BinaryReader(stream);
 
-            item = new SG4ECascadePosition(readCascadePosition(reader));
+            item = new SG4ECascadePosition(SG4ELCConfigurationMessageSubBlock.readEnum<SG4EConfigurationACMCommon.CascadePosition>(reader));
 
             reader = null;
             return endParse(stream);
@@ -24,16 +24,6 @@ namespace SG4E.SG4ESafetyProtocol
         public override byte[] toArray(object item)
         {
             return new byte[] { (byte)((SG4ECascadePosition)item).getCascadePosition() };
-        }
-
-        internal static SG4EConfigurationACMCommon.CascadePosition readCascadePosition(BinaryReader reader)
-        {
-            byte value = reader.ReadByte();
-            if (value > (byte)SG4EConfigurationACMCommon.CascadePosition.SLAVE2)
-            {
-                throw new SafetyProtocolNoConsistencyException();
-            }
-            return (SG4EConfigurationACMCommon.CascadePosition)value;
         }
     }
 }

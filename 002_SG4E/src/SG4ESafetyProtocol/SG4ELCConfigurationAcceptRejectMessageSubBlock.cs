@@ -14,12 +14,7 @@ namespace SG4E.SG4ESafetyProtocol
             Stream stream = beginParse(sourceArray);
             BinaryReader reader = new BinaryReader(stream);
 
-            byte value = reader.ReadByte();
-            if (value > (byte)AcceptReject.ACCEPT)
-            {
-                throw new SafetyProtocolNoConsistencyException();
-            }
-            item = new SG4ELCConfigurationAcceptReject((AcceptReject)value);
+            item = new SG4ELCConfigurationAcceptReject(SG4ELCConfigurationMessageSubBlock.readEnum<AcceptReject>(reader));
 
             reader = null;
             return endParse(stream);

@@ -37,8 +37,8 @@ namespace SG4E.SG4ESafetyProtocol
             }
             else
             {
-                var cascadePosition = SG4ECascadePositionMessageSubBlock.readCascadePosition(reader);
-                var cascadeConfiguration = SG4ECascadePositionMessageSubBlock.readCascadePosition(reader);
+                var cascadePosition = readEnum<SG4EConfigurationACMCommon.CascadePosition>(reader);
+                var cascadeConfiguration = readEnum<SG4EConfigurationACMCommon.CascadePosition>(reader);
                 var pnpNpnSelection = readEnum<SG4EConfigurationACMCommon.PNPNPNSelection>(reader);
                 var reductionRange = readEnum<SG4EConfigurationACMCommon.ReductionRange>(reader);
                 var edmEnable = readEnum<SG4EConfigurationACMCommon.EDMEnable>(reader);

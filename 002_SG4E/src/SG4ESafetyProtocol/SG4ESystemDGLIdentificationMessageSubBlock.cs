@@ -45,7 +45,7 @@ namespace SG4E.SG4ESafetyProtocol
             SGDongle dongle = (SGDongle)item;
             MemoryStream memoryStream = new MemoryStream();
             BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
-            binaryWriter.Write(Encoding.ASCII.GetBytes(dongle.SerialNumber.getSerialNumber().PadRight(9).Substring(0, 9)));
+            binaryWriter.Write(new SG4EDGLIDMessageSubBlock().toArray(dongle.SerialNumber));
             binaryWriter.Write(new SG4ESeriesID().getID());
             binaryWriter.Write(dongle.FirmwareVersion.getFirst());
             binaryWriter.Write(dongle.FirmwareVersion.getSecond());

@@ -15,7 +15,7 @@ namespace SafetyProtocol
     {
         private const int CHECK_WORD_SIZE = 4;
 
-        private static Message header()
+        public static Message header()
         {
             return new Message(new MessageItemComplemented(new TypeIDMessageSubBlock()), new MessageItemComplemented(new LengthMessageSubBlock()));
         }

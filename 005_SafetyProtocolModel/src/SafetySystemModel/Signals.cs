@@ -38,8 +38,7 @@ namespace SafetySystemModel
     {
         public enum WireState
         {
-            LOW,
-            HIGH
+            LOW
         }
 
         private WireState wireState;
@@ -57,20 +56,6 @@ namespace SafetySystemModel
     /// </summary>
     public class Button
     {
-        public enum ButtonState
-        {
-            RELEASED,
-            PRESSED
-        }
-
-        private ButtonState buttonState;
-
-        public Button() : this(ButtonState.RELEASED) { }
-
-        public Button(ButtonState buttonState)
-        {
-            this.buttonState = buttonState;
-        }
     }
 
     /// <summary>
