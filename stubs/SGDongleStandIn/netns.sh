@@ -2,13 +2,13 @@
 # The network namespace in which the driver meets the SG dongle stand-in (run as root).
 # A veth pair gives the host side and the dongle side their own addresses on one subnet; the
 # driver refuses loopback interfaces. Commands run inside it get NORVANO_HOST_IP and
-# NORVANO_DONGLE_IP.
+# NORVANO_DONGLE_IP. NORVANO_NS names another namespace, so that two runs do not meet.
 #   netns.sh up                 make the namespace
 #   netns.sh run CMD [ARGS]     run a command inside it (e.g. dotnet test NorvaNo.sln --no-build)
 #   netns.sh standin [OPTIONS]  start the stand-in inside it on the dongle side's address
 #   netns.sh down               remove the namespace
 set -euo pipefail
-NS=norvano
+NS=${NORVANO_NS:-norvano}
 HOST_IP=10.213.0.1
 DONGLE_IP=10.213.0.2
 PREFIX=24
