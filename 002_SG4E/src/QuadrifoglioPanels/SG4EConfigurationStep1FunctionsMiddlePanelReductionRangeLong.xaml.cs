@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using SafetyMasterConfigurator;
 using SafetySystemModel;
 
 namespace SG4E.QuadrifoglioPanels

@@ -5,7 +5,6 @@ using System.Windows.Media.Animation;
 
 using Utilities;
 using SafetyManagers;
-using SafetyManagers.Interfaces;
 using SafetySystemModel;
 
 

@@ -1,14 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using SafetyProtocol.Network;
-using SafetyManagers.Main;
 using SG4E.ViewModels;
-using RMConfigurationLibrary.ViewModels;
 using SafetyProtocol;
-using SafetyProtocol.DataStructures;
-using DomainObjects.RFM.SG4E;
-using SafetyManagers.Main.SG4E;
 
 namespace SG4E.QuadrifoglioPanels
 {

@@ -1,12 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using SafetyProtocol.Network;
-using SafetyManagers.Main;
 using SG4E.ViewModels;
-using RMConfigurationLibrary.ViewModels;
 using SafetyProtocol;
-using SafetyProtocol.DataStructures;
-using DomainObjects.RFM.SG4E;
 
 namespace SG4E.QuadrifoglioPanels
 {

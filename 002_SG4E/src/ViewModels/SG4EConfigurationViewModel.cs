@@ -5,19 +5,15 @@ using System.Windows.Controls;
 using GalaSoft.MvvmLight;
 using SafetyManagers.DeviceManager;
 using SafetyManagers.DeviceManager.ViewModels;
+using ConfigurationStep = SafetyManagers.DeviceManager.ConfigurationStep;
 
 using SafetySystemModel;
 using SG4E;
 using SG4E.SG4ELightCurtainModel;
 using SG4E.Views;
-using SafetyHMI.ViewModels;
 using SafetyManagers.DeviceManager.Driver;
 using SafetyManagers;
-using SafetyManagers.DevicesStatusManagement;
-using XmlReportDocumentLibrary;
 using System.Windows.Documents;
-using SafetyManagers.Card;
-using SafetyManagers.UserManagement;
 using System.Windows.Controls.Primitives;
 using VelraRaLibrary.WPFControls;
 

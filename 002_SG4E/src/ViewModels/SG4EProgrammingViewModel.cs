@@ -11,17 +11,10 @@ using SafetySystemModel;
 using SG4E;
 using SG4E.SG4ELightCurtainModel;
 using SG4E.Views;
-using SafetyHMI.ViewModels;
 using SafetyManagers.DeviceManager.Driver;
 using SafetyManagers;
-using SafetyManagers.DevicesStatusManagement;
-using XmlReportDocumentLibrary;
-using SafetyManagers.CommunicationManager;
-using SafetySystemModel.Exceptions;
-using SafetyManagers.UserManagement;
 using System.Windows.Controls.Primitives;
 using VelraRaLibrary.WPFControls;
-using SG4E.Views.GenericWindows;
 
 namespace SG4E.ViewModels
 {

@@ -11,8 +11,6 @@ using SG4E.Views;
 using SafetyManagers.DeviceManager.Driver;
 using System.Windows.Media;
 using SafetyManagers;
-using SafetyManagers.DevicesStatusManagement;
-using XmlReportDocumentLibrary;
 using System.Windows.Documents;
 using System.Windows.Controls;
 using VelraRaLibrary.WPFControls;

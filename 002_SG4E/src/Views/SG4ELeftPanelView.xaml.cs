@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using SG4E.ViewModels;
 using VelraRaLibrary.WPFControls.SG4ECascade;
-using SafetyManagers.Card;
 using SafetySystemModel;
 using System.Windows.Threading;
 

@@ -2,6 +2,7 @@ using VelraRaLibrary.WPFControls.SG4ECascade;
 using DomainObjects.Devices;
 using SG4E.SG4ELightCurtainModel;
 using SafetySystemModel;
+using LightCurtain = VelraRaLibrary.WPFControls.SG4ECascade.LightCurtain;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
