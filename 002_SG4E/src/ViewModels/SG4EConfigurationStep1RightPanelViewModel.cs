@@ -228,9 +228,8 @@ namespace SG4E.ViewModels
         }
 
         /// <summary>
-        /// Reading this property clears ChangesList before anything else is checked. It therefore
-        /// has to be evaluated before the other Is...Changed getters, or their entries are lost.
-        /// updateCommonFunctions raises it first for that reason.
+        /// Like the other Is...Changed getters, it keeps only its own entry in ChangesList.
+        /// updateCommonFunctions raises it first.
         /// </summary>
         public Visibility IsMutingBlankingSelectionChanged
         {
@@ -241,12 +240,11 @@ namespace SG4E.ViewModels
                 SafetyDeviceConfiguration current = _editableReport.Configurations.First();
                 SafetyDeviceConfiguration constant = _constantReport.Configurations.First();
 
-                ChangesList.Clear();
+                UpdateChanges("IsMutingBlankingSelectionChanged", false);
                 if (current is SG4ELightCurtainModel.SG4EConfigurationACMBlanking
                     && constant is SG4ELightCurtainModel.SG4EConfigurationACMBlanking)
                 {
-                    // Same kind on both sides means the mode is unchanged. Nothing is added to the
-                    // change list, and it has just been cleared anyway.
+                    // Same kind on both sides means the mode is unchanged.
                     return Visibility.Collapsed;
                 }
                 else if (current is SG4ELightCurtainModel.SG4EConfigurationACMMuting
@@ -477,8 +475,8 @@ namespace SG4E.ViewModels
         }
 
         /// <summary>
-        /// The direction section counts as changed if the T/L selection, the T12 multiplier or the
-        /// T12 maximum seconds differ.
+        /// The direction section counts as changed if the T/L selection, the T12 multiplier, the
+        /// T12 maximum seconds or the T muting delay differ.
         /// </summary>
         public Visibility IsMutingDirectionSelectionChanged
         {
@@ -498,10 +496,11 @@ namespace SG4E.ViewModels
                     return Visibility.Visible;
                 }
 
-                // All three values must match for the direction section to count as unchanged.
+                // All four values must match for the direction section to count as unchanged.
                 if (currentConf.getMutingSelectionTL().Equals(constantConf.getMutingSelectionTL())
                     && currentConf.T12Multiplier.Equals(constantConf.T12Multiplier)
-                    && currentConf.T12MaxSeconds.Equals(constantConf.T12MaxSeconds))
+                    && currentConf.T12MaxSeconds.Equals(constantConf.T12MaxSeconds)
+                    && currentConf.TMutingDelay.Equals(constantConf.TMutingDelay))
                 {
                     UpdateChanges("IsMutingDirectionSelectionChanged", false);
 
@@ -1186,9 +1185,9 @@ namespace SG4E.ViewModels
                     updateCommonFunctions();
                 }
 
-                // Reselects the device the panel was opened for, so the zone index and middle
-                // panel are worked out again against the new configuration objects.
-                setLightCurtain(this._initialLightCurtainIndex);
+                // Reselects the selected device, so the zone index and middle panel are worked out
+                // again against the new configuration objects.
+                setLightCurtain(this._selectedLightCurtainIndex);
             }
         }
 
@@ -3369,6 +3368,16 @@ namespace SG4E.ViewModels
                 tmp = new Expander();
                 tmp.Style = (System.Windows.Style)System.Windows.Application.Current.Resources["ExpanderStyle"];
                 tmp.HorizontalContentAlignment = HorizontalAlignment.Stretch; tmp.VerticalContentAlignment = VerticalAlignment.Stretch;
+                tmp.Content = new SG4EConfigurationStep1RightPanelMutingBlankingSelection();
+                tmp.Header = getLabel("SG4E.Configuration.MutingBlankingSelection.Title", "Content");
+                l.Add(tmp);
+
+                tmp = new Expander();
+                tmp.Style = (System.Windows.Style)System.Windows.Application.Current.Resources["ExpanderStyle"];
+                tmp.HorizontalContentAlignment = HorizontalAlignment.Stretch; tmp.VerticalContentAlignment = VerticalAlignment.Stretch;
+                tmp.Content = new SG4EConfigurationStep1RightPanelOSSDs();
+                tmp.Header = getLabel("SG4E.Configuration.OSSDs.Title", "Content");
+                l.Add(tmp);
 
                 tmp = new Expander();
                 tmp.Style = (System.Windows.Style)System.Windows.Application.Current.Resources["ExpanderStyle"];

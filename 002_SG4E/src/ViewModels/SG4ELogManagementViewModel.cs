@@ -68,11 +68,11 @@ namespace SG4E.ViewModels
                 // log or report.
                 SG4ECascadeReport report = _currentLog.Report as SG4ECascadeReport;
                 List<SG4ELightCurtain> lightCurtains = new List<SG4ELightCurtain>();
-                foreach (SG4EConfigurationACMCommon acm in report.SafetySystemConfiguration.Configurations)
+                foreach (SG4EConfiguration acm in report.SafetySystemConfiguration.Configurations)
                 {
                     // Serial numbers are matched to configurations by position, so both lists must
                     // have the same order and length.
-                    SG4ELightCurtain sg4eLightCurtain = new SG4ELightCurtain(acm.getSG4EModelID(), acm.getCascadePosition(), acm.getCascadeConfiguration());
+                    SG4ELightCurtain sg4eLightCurtain = new SG4ELightCurtain(acm.getSG4EModelID(), SG4ESafetySystem.getCascadePositionFromIndex(report.SafetySystemConfiguration.Configurations.IndexOf(acm)), SG4ESafetySystem.getCascadePositionFromIndex(report.SafetySystemConfiguration.Configurations.Count - 1));
                     sg4eLightCurtain.SerialNumber = report.ConfigurationsDeviceInformation.ElementAt<ConfigurationDeviceInformation>(_currentLog.Report.SafetySystemConfiguration.Configurations.IndexOf(acm)).getSerialNumber();
                     lightCurtains.Add(sg4eLightCurtain);
                 }

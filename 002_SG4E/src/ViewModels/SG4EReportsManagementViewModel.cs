@@ -75,9 +75,9 @@ namespace SG4E.ViewModels
                     // null and the serial lookup fails.
                     SG4ECascadeReport report = _currentReport as SG4ECascadeReport;
                     List<SG4ELightCurtain> lightCurtains = new List<SG4ELightCurtain>();
-                    foreach (SG4EConfigurationACMCommon acm in _currentReport.SafetySystemConfiguration.Configurations)
+                    foreach (SG4EConfiguration acm in _currentReport.SafetySystemConfiguration.Configurations)
                     {
-                        SG4ELightCurtain sg4eLightCurtain = new SG4ELightCurtain(acm.getSG4EModelID(), acm.getCascadePosition(), acm.getCascadeConfiguration());
+                        SG4ELightCurtain sg4eLightCurtain = new SG4ELightCurtain(acm.getSG4EModelID(), SG4ESafetySystem.getCascadePositionFromIndex(_currentReport.SafetySystemConfiguration.Configurations.IndexOf(acm)), SG4ESafetySystem.getCascadePositionFromIndex(_currentReport.SafetySystemConfiguration.Configurations.Count - 1));
                         // Device information is matched by list position, so it must follow
                         // configuration order.
                         sg4eLightCurtain.SerialNumber = report.ConfigurationsDeviceInformation.ElementAt<ConfigurationDeviceInformation>(_currentReport.SafetySystemConfiguration.Configurations.IndexOf(acm)).getSerialNumber();
