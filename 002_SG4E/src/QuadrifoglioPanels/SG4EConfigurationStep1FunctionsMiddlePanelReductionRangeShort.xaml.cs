@@ -14,9 +14,9 @@ namespace SG4E.QuadrifoglioPanels
       /// </summary>
       public SG4EConfigurationStep1FunctionsMiddlePanelReductionRangeShort()
       {
-         // Loads the XAML, which holds only an empty Grid; any controls or bindings added later
-         // must come after this call.
+         // Loads the XAML, which holds only an empty Grid; the explanation then replaces it.
          InitializeComponent();
+         Content = Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.MiddlePanel.ReductionRangeShort", new TextBlock() { TextWrapping = TextWrapping.Wrap, Margin = new Thickness(10) }, "Text", TextBlock.TextProperty);
       }
    }
 }

@@ -16,6 +16,7 @@ namespace SG4E.QuadrifoglioPanels
       {
          // Must run first: it creates the named controls that the bindings below reference.
          InitializeComponent();
+         selectionMenuBox.ItemsSource = Views.SG4EViewsConverters.getLocalizedItems(typeof(SG4ELightCurtainModel.SG4EConfigurationACMCommon.EDMEnable));
 
          // With no Source set, paths resolve against the inherited DataContext.
          Binding DataBindingService = new Binding("IsEDMSelectionChanged");

@@ -18,12 +18,18 @@ namespace SG4E.QuadrifoglioPanels
       {
          // Must run first: it creates the named controls that the bindings below reference.
          InitializeComponent();
+         Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.MutingBlankingSelection.Muting", MutingButton, "Content", ContentProperty);
+         Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.MutingBlankingSelection.Blanking", BlankingButton, "Content", ContentProperty);
+         // The two buttons show the one mode; only MutingButton is bound to it.
+         MutingButton.Checked += (s, e) => BlankingButton.IsChecked = false;
+         MutingButton.Unchecked += (s, e) => BlankingButton.IsChecked = true;
+         BlankingButton.Click += (s, e) => MutingButton.IsChecked = !BlankingButton.IsChecked;
 
          Binding DataBindingService = new Binding("IsMutingBlankingSelectionChanged");
          this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, DataBindingService);
 
-         // IsChecked binds two-way by default. Only MutingButton is bound, so BlankingButton's
-         // state reaches the model by other means, if at all.
+         // IsChecked binds two-way by default. Only MutingButton is bound; BlankingButton reaches
+         // the model through it (the handlers above).
          Binding DataBindingService2 = new Binding("MutingBlankingSelection");
          this.MutingButton.SetBinding(ToggleButton.IsCheckedProperty, DataBindingService2);
       }

@@ -16,6 +16,11 @@ namespace SG4E.QuadrifoglioPanels
       {
          // Must run first: it creates the named controls that the bindings below reference.
          InitializeComponent();
+         selectionMenuBox.ItemsSource = Views.SG4EViewsConverters.getLocalizedItems(typeof(SG4ELightCurtainModel.SG4EConfigurationACMMuting.MutingSelectionTL));
+         Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.MutingDirection.T12", DLAUpDownLabel, "Content", ContentProperty);
+         Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.MutingDirection.T12Multiplier", T12MultiplierLabel, "Content", ContentProperty);
+         Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.MutingDirection.TMutingDelay", TMutingDelayLabel, "Content", ContentProperty);
+         Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.MutingDirection.Alert", labelAlert, "Content", ContentProperty);
          
          // All three bindings resolve against the inherited DataContext, since none sets a Source.
          Binding DataBindingService = new Binding("IsMutingDirectionSelectionChanged");

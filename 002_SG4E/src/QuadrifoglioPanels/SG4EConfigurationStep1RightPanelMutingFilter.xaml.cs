@@ -16,6 +16,7 @@ namespace SG4E.QuadrifoglioPanels
       {
          // Must run first: it creates the named controls that the binding below references.
          InitializeComponent();
+         selectionMenuBox.ItemsSource = Views.SG4EViewsConverters.getLocalizedItems(typeof(SG4ELightCurtainModel.SG4EConfigurationACMMuting.MutingFilterOffOn));
 
          // Only the change marker is bound here. The combo box gets no binding in this
          // constructor.

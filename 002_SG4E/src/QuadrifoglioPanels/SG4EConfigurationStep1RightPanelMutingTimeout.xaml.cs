@@ -17,6 +17,8 @@ namespace SG4E.QuadrifoglioPanels
          // Must run first: numericUpDownDLAMutingTimeout and the other named controls exist only
          // after this call.
          InitializeComponent();
+         Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.MutingTimeout.Infinite", checkInfiniteMutingTimeoutLabel, "Content", ContentProperty);
+         Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.MutingTimeout.Directive", labelDirective, "Content", ContentProperty);
 
          // Value, Maximum, Minimum and Increment each come from the DataContext, so the model
          // alone sets the timeout's range and step. None of these bindings sets a Source.

@@ -33,6 +33,8 @@ namespace SG4E.QuadrifoglioPanels
             // selectionMenuBox and labelAlert, which are null until then, so the SetBinding calls
             // below depend on this order.
             InitializeComponent();
+            selectionMenuBox.ItemsSource = Views.SG4EViewsConverters.getLocalizedItems(typeof(SG4ELightCurtainModel.SG4EConfigurationACMCommon.PNPNPNSelection));
+            Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.OSSDs.Alert", labelAlert, "Content", ContentProperty);
 
             // Set the binding of the main graphic elements of the panel
             Binding selectionMenuIsChangedImageBinding = new System.Windows.Data.Binding("IsOSSDsSelectionChanged");

@@ -19,6 +19,8 @@ namespace SG4E.QuadrifoglioPanels
         {
             // Must precede the bindings, since the named controls exist only after this call.
             InitializeComponent();
+            selectionMenuBox.ItemsSource = Views.SG4EViewsConverters.getLocalizedItems(typeof(SG4ELightCurtainModel.SG4EConfigurationACMMuting.OverrideImpulsiveMantained));
+            Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.OverrideMode.Directive", labelDirective, "Content", ContentProperty);
 
             // Set the binding of the main graphic elements of the panel
             Binding selectionMenuIsChangedImageBinding = new System.Windows.Data.Binding("IsOverrideModeSelectionChanged");

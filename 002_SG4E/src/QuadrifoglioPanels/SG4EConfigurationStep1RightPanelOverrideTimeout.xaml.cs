@@ -19,6 +19,7 @@ namespace SG4E.QuadrifoglioPanels
             // Creates the named elements used below; calling SetBinding earlier would hit null
             // fields.
             InitializeComponent();
+            Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.OverrideTimeout.Minutes", DLAUpDownLabel, "Content", ContentProperty);
 
             // Set the binding of the main graphic elements of the panel
             Binding selectionMenuIsChangedImageBinding = new System.Windows.Data.Binding("IsOverrideTimeoutSelectionChanged");

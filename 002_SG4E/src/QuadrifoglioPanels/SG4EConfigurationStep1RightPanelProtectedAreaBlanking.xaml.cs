@@ -21,6 +21,7 @@ namespace SG4E.QuadrifoglioPanels
         {
             // Must run first: the named controls are null until the markup has loaded.
             InitializeComponent();
+            Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.ProtectedArea.TeachIn", buttonTeachIn, "Content", ContentProperty);
 
             //reduced resolution up down box
             Binding reducedResolutionValueBindingMM = new Binding("ReducedResolutionValueBinding");

@@ -19,6 +19,8 @@ namespace SG4E.QuadrifoglioPanels
         {
             // The named controls are null until this runs.
             InitializeComponent();
+            Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.ProtectedArea.PartialMuting", EnablePartialMutingLabel, "Content", ContentProperty);
+            Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.ProtectedArea.TeachIn", buttonTeachIn, "Content", ContentProperty);
 
             //muting dimension up down box (mm)
             Binding mutingDimensionValueBindingMM = new Binding("MutingDimensionValueBinding");

@@ -17,6 +17,7 @@ namespace SG4E.QuadrifoglioPanels
         public SG4EConfigurationStep1RightPanelReductionRange()
         {
             InitializeComponent();
+            selectionMenuBox.ItemsSource = Views.SG4EViewsConverters.getLocalizedItems(typeof(SG4ELightCurtainModel.SG4EConfigurationACMCommon.ReductionRange));
 
             //change selection overlay image connect
             Binding selectionMenuIsChanged = new Binding("IsReductionRangeSelectionChanged");

@@ -18,6 +18,7 @@ namespace SG4E.QuadrifoglioPanels
         {
 
             InitializeComponent();
+            selectionMenuBox.ItemsSource = Views.SG4EViewsConverters.getLocalizedItems(typeof(SG4ELightCurtainModel.SG4EConfigurationACMCommon.RestartMode));
 
             //setup restart
             Binding setRestartSelectionBlankingChanged = new Binding("IsRestartSelectionBlankingChanged");

@@ -17,6 +17,10 @@ namespace SG4E.QuadrifoglioPanels
         public SG4EConfigurationStep1RightPanelRestartMuting()
         {
             InitializeComponent();
+            selectionMenuBoxRestart.ItemsSource = Views.SG4EViewsConverters.getLocalizedItems(typeof(SG4ELightCurtainModel.SG4EConfigurationACMCommon.RestartMode));
+            selectionMenuBoxOverrideRestart.ItemsSource = Views.SG4EViewsConverters.getLocalizedItems(typeof(SG4ELightCurtainModel.SG4EConfigurationACMMuting.OverrideRestartMode));
+            Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.Restart.OverrideRestart", selectionMenuLabelOverrideRestart, "Content", ContentProperty);
+            Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.Restart.Directive", labelDirective, "Content", ContentProperty);
 
             //setup restart selection image
             Binding setRestartSelectionMutingChanged = new Binding("IsRestartSelectionMutingChanged");

@@ -70,5 +70,20 @@ namespace SG4E.Views
             return lightCurtainList;
         }
 
+        /// <summary>
+        /// The items of a selection combo, one per member of the enum in the order of its values
+        /// (the combo's SelectedIndex is the value), each localized with the key
+        /// SG4E.Configuration.enum name.member name.
+        /// </summary>
+        public static List<ComboBoxItem> getLocalizedItems(Type enumType)
+        {
+            List<ComboBoxItem> items = new List<ComboBoxItem>();
+            foreach (string name in Enum.GetNames(enumType))
+            {
+                items.Add(Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration." + enumType.Name + "." + name, new ComboBoxItem(), "Content", ComboBoxItem.ContentProperty) as ComboBoxItem);
+            }
+            return items;
+        }
+
     }
 }
