@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using GalaSoft.MvvmLight;
 using SafetyManagers.DeviceManager;
 using SafetyManagers.DeviceManager.ViewModels;
-using ConfigurationStep = SafetyManagers.DeviceManager.ConfigurationStep;
 
 using SafetySystemModel;
 using SG4E;

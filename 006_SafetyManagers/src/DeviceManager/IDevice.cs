@@ -31,16 +31,6 @@ namespace SafetyManagers.DeviceManager
     }
 
     /// <summary>
-    /// The three steps of the configuration mode: configure, program, monitor.
-    /// </summary>
-    public enum ConfigurationStep
-    {
-        StepLocalAppSide,
-        StepLocalDongleSide,
-        StepRemoteDeviceSide
-    }
-
-    /// <summary>
     /// Thrown when the models given cannot form a cascade of the family, or the cascade may not be edited.
     /// </summary>
     public class CannotEditCascadeTopologyException : Exception
