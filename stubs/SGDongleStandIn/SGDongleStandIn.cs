@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using SafetyManagers.CommunicationManager.SafetyDiscovery;
 using SafetyProtocol;
 using SafetySystemModel;
 using SG4E;
@@ -16,7 +17,8 @@ namespace SGDongleStandIn
 {
     /// <summary>
     /// Stand-in for the SG dongle and its cascade of SG4-E light curtains, a device that cannot be
-    /// had here. It listens on 36911 (commands), 36912 (dongle state) and 36910 (curtain states),
+    /// had here. It answers discovery (UDP, NetworkExplorer.DISCOVERY_PORT) and listens on 36911
+    /// (commands), 36912 (dongle state) and 36910 (curtain states),
     /// answers from what the host wrote, and writes every byte through the project's own frames
     /// and sub-blocks.
     /// Options: --ip A (required), --mask M, --mac 00-11-22-33-44-55, --serial S, --firmware 1.2.3.4,
@@ -70,6 +72,7 @@ namespace SGDongleStandIn
         private readonly List<List<object[]>> archive = new List<List<object[]>>();
         private readonly List<TcpListener> listeners = new List<TcpListener>();
         private readonly List<TcpClient> clients = new List<TcpClient>();
+        private UdpClient discovery;
 
         public StandIn(string[] args)
         {
@@ -85,7 +88,7 @@ namespace SGDongleStandIn
             IPAddress mask = IPAddress.Parse(option("--mask", "255.255.255.0"));
             SGDongleModelID dongleModel = new SGDongleModelID();
             dongle = new SGDongle(new ConfigurationDeviceInformation(), version(option("--firmware", "1.0.0.0")), dongleModel, new SerialNumber(option("--serial", "DGL000001")),
-                new MACAddress(option("--mac", "00-11-22-33-44-55").Split('-').Select(b => Convert.ToByte(b, 16)).ToArray()), ip, mask, new SGDongleState(dongleModel)) { Hostname = new Hostname() };
+                new MACAddress(option("--mac", "00-11-22-33-44-55").Split('-').Select(b => Convert.ToByte(b, 16)).ToArray()), ip, mask, new SGDongleState(dongleModel));
             ipConfiguration = new SafetySystemIPNetworkConnectionConfiguration(ip, mask, dongle.Hostname, false);
             lcFirmware = version(option("--lc-firmware", "1.0.0.0"));
             cloneOnto = list("--clone-onto").Select(s => new SerialNumber(s)).ToList();
@@ -121,6 +124,10 @@ namespace SGDongleStandIn
 
         public void Start()
         {
+            discovery = new UdpClient();
+            discovery.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            discovery.Client.Bind(new IPEndPoint(IPAddress.Any, NetworkExplorer.DISCOVERY_PORT));
+            new Thread(answerDiscovery) { IsBackground = true }.Start();
             listen(36911, serveCommands);
             listen(36912, stream => push(stream, () => new[] { frame(0xA1, new Timestamp(), new Message(ID, new MessageItem(new SG4EDGLStateMessageSubBlock())), dongle.SerialNumber, dongle.getState()) }));
             listen(36910, stream => push(stream, () => curtains.Select((c, i) => frame(0x22, new Timestamp(), new Message(LC_STATE), head(i).Concat(new object[] { c.Device.getState() }).ToArray())).ToArray()));
@@ -130,6 +137,7 @@ namespace SGDongleStandIn
         {
             lock (this)
             {
+                discovery.Close();
                 listeners.ForEach(l => l.Stop());
                 clients.ForEach(c => c.Close());
             }
@@ -172,6 +180,54 @@ namespace SGDongleStandIn
                     }) { IsBackground = true }.Start();
                 }
             }) { IsBackground = true }.Start();
+        }
+
+        /// <summary>
+        /// Answers every discovery request, except its own, with the discovery record, from its own address.
+        /// </summary>
+        private void answerDiscovery()
+        {
+            while (true)
+            {
+                IPEndPoint from = null;
+                try
+                {
+                    discovery.Receive(ref from);
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                if (from.Address.Equals(dongle.IPAddress))
+                    continue;
+                byte[] record;
+                lock (this)
+                {
+                    record = discoveryRecord();
+                }
+                using (UdpClient answer = new UdpClient(new IPEndPoint(dongle.IPAddress, 0)))
+                {
+                    answer.Send(record, record.Length, from);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The system as discovery and connection describe it: connection, dongle identification,
+        /// cascade count, then each curtain's identification and location.
+        /// </summary>
+        private byte[] discoveryRecord()
+        {
+            List<MessageItem> items = new List<MessageItem> { new MessageItem(new SG4EConnectionMessageSubBlock()), C(new SG4ESystemDGLIdentificationMessageSubBlock()), TOTAL };
+            List<object> values = new List<object> { new SG4EConnection(), dongle, new SG4ESystemCascadeTotalNumber((byte)curtains.Count) };
+            for (int i = 0; i < curtains.Count; i++)
+            {
+                items.Add(C(new SG4ESystemLCIdentificationMessageSubBlock(SG4ESafetySystem.getCascadePositionFromIndex(i), SG4ESafetySystem.getCascadePositionFromIndex(curtains.Count - 1))));
+                items.Add(new MessageItem(new SG4ELocationMessageSubBlock()));
+                values.Add(curtains[i].Device);
+                values.Add(curtains[i].Stored[4]);
+            }
+            return new Message(items.ToArray()).toArray(values.ToArray());
         }
 
         private void push(NetworkStream stream, Func<byte[][]> frames)
@@ -222,16 +278,7 @@ namespace SGDongleStandIn
             switch (type)
             {
                 case 0xB2:
-                    List<MessageItem> items = new List<MessageItem> { ID, new MessageItem(new SG4EConnectionMessageSubBlock()), C(new SG4ESystemDGLIdentificationMessageSubBlock()), TOTAL };
-                    List<object> values = new List<object> { dongle.SerialNumber, new SG4EConnection(), dongle, new SG4ESystemCascadeTotalNumber((byte)curtains.Count) };
-                    for (int i = 0; i < curtains.Count; i++)
-                    {
-                        items.Add(C(new SG4ESystemLCIdentificationMessageSubBlock(SG4ESafetySystem.getCascadePositionFromIndex(i), SG4ESafetySystem.getCascadePositionFromIndex(curtains.Count - 1))));
-                        items.Add(new MessageItem(new SG4ELocationMessageSubBlock()));
-                        values.Add(curtains[i].Device);
-                        values.Add(curtains[i].Stored[4]);
-                    }
-                    return one(0xB3, t, new Message(items.ToArray()), values.ToArray());
+                    return new[] { frame(0xB3, t, new Message(ID).toArray(dongle.SerialNumber).Concat(discoveryRecord()).ToArray()) };
 
                 case 0xB4:
                 case 0xFF:

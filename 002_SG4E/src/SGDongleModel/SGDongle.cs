@@ -29,6 +29,7 @@ namespace SG4E.SGDongleModel
             this.IPAddress = ipAddress;
             this.IPAddressMask = ipAddressMask;
             this.state = state;
+            this.Hostname = new Hostname();
         }
 
         public Hostname Hostname { get; set; }
