@@ -42,7 +42,7 @@ namespace SafetyManagers.DeviceManager
         /// <summary>
         /// A new driver of every plug-in.
         /// </summary>
-        public List<ISafetyDriver> getDrivers()
+        internal List<ISafetyDriver> getDrivers()
         {
             return devices.Values.Select(d => d.getDriver()).ToList();
         }
