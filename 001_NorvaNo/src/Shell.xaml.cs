@@ -13,7 +13,6 @@ using NorvaNo.Views;
 using NorvaNo.Views.Startup;
 using NorvaNo.Views.DeviceJobSelection;
 using NorvaNo.Views.JobConfigurationMode;
-using NorvaNo.Views.DeviceSimulators;
 using System.Windows.Interop;
 using SafetyManagers.CommunicationManager;
 using Localization;
@@ -34,11 +33,12 @@ namespace NorvaNo
         #region Private Members
 
         /// <summary>
-        /// Set by every Show...View method before swapping content and read by WmGetMinMaxInfo;
-        /// static because the window hook is static and has no instance to read from.
+        /// The window's DataContext, passed to the views and mode view models.
         /// </summary>
         private readonly MainWindowViewModel _mainWindowViewModel;
         /// <summary>
+        /// Set by every Show...View method before swapping content and read by WmGetMinMaxInfo;
+        /// static because the window hook is static and has no instance to read from.
         /// Minimum track size in pixels while on a view; start and selection views use 640 x 480,
         /// configuration, monitor, report and log views use 700 x 630.
         /// </summary>
@@ -735,6 +735,11 @@ namespace NorvaNo
         {
             AboutWindow aboutWindow = new AboutWindow();
             aboutWindow.ShowDialog();
+        }
+
+        public bool ShowDeviceConfigurationPasswordWindow(object deviceConfigurationPasswordViewModel)
+        {
+            return new DeviceConfigurationPasswordWindow((DeviceConfigurationPasswordViewModel)deviceConfigurationPasswordViewModel) { Owner = this }.ShowDialog() == true;
         }
 
         #endregion

@@ -27,5 +27,11 @@ namespace Common
         void ShowConnectionConfigurationWindow();
 
         void ShowAboutWindow();
+
+        /// <summary>
+        /// Shows the device password dialog over the given DeviceConfigurationPasswordViewModel;
+        /// true when the user confirmed it.
+        /// </summary>
+        bool ShowDeviceConfigurationPasswordWindow(object deviceConfigurationPasswordViewModel);
     }
 }

@@ -8,21 +8,15 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Common;
 using DomainObjects.Devices;
-using DomainObjects.Jobs;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Localization;
 using Microsoft.Win32;
 using SafetyManagers;
 using SafetyManagers.CommunicationManager;
-using SafetyManagers.CommunicationManager.Data;
 using SafetyManagers.DeviceManager;
 using SafetyManagers.DeviceManager.Driver;
 using SafetyManagers.DeviceManager.ViewModels;
-using SafetyManagers.JobManager;
-using SafetyManagers.JobManager.Data;
-using SafetyManagers.JobManager.Data.Facades;
-using SafetyManagers.JobManager.Reports.Controllers.JobConfiguration;
 using SafetyManagers.SafetySystemManager;
 using SafetyProtocol;
 using SafetySystemModel;
@@ -31,10 +25,7 @@ using UIController.Commands.Menu.Job;
 using UIController.ViewModels.MainWindow;
 using SafetyManagers.CommunicationManager.SafetyDiscovery;
 using Microsoft.Win32.SafeHandles;
-using SafetyManagers.DeviceManager.Simulator;
 using System.Collections.Generic;
-using UIController.Views.SimulatorsPanel;
-using SafetyManagers.SafetySystemManager.Data;
 
 namespace UIController.ViewModels.DeviceJobSelection
 {
@@ -748,6 +739,8 @@ namespace UIController.ViewModels.DeviceJobSelection
             _eraseConfigurationCommand = new RelayCommand(
                 EraseConfigurationCommandExecuted,
                 CanEraseConfigurationCommandExecute);
+            _acceptReportCommand = new RelayCommand(AcceptReportCommandExecuted);
+            _rejectReportCommand = new RelayCommand(RejectReportCommandExecuted);
             _isErasingConfiguration = false;
             // Intercept network device discovery
             CSafetyCommunicationManager.Instance.NetworkExplorer.DiscoveryListUpdated += new EventHandler<DiscoveryListEventArgs>(discoveryListUpdated);

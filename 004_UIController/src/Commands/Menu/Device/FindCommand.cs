@@ -24,7 +24,7 @@ namespace UIController.Commands.Menu.Device
             return true;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged { add { CommandManager.RequerySuggested += value; } remove { CommandManager.RequerySuggested -= value; } }
 
         #endregion
     }

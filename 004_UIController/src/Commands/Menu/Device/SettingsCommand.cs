@@ -33,7 +33,7 @@ namespace UIController.Commands.Menu.Device
             return UserManager.Instance.CurrentUser.CanEditDeviceSettings;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged { add { CommandManager.RequerySuggested += value; } remove { CommandManager.RequerySuggested -= value; } }
 
         #endregion
     }

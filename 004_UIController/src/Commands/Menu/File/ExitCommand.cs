@@ -69,7 +69,7 @@ namespace UIController.Commands.Menu.File
             return true;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged { add { CommandManager.RequerySuggested += value; } remove { CommandManager.RequerySuggested -= value; } }
 
         #endregion
     }

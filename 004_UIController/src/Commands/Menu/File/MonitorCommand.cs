@@ -78,7 +78,7 @@ namespace UIController.Commands.Menu.File
             return UserManager.Instance.CurrentUser.CanMonitor;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged { add { CommandManager.RequerySuggested += value; } remove { CommandManager.RequerySuggested -= value; } }
 
         #endregion
     }

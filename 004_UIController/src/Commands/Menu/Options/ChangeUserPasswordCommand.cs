@@ -34,7 +34,7 @@ namespace UIController.Commands.Menu.Options
             return (UserManager.Instance.CurrentUser.ManageableUsers.Count != 0);
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged { add { CommandManager.RequerySuggested += value; } remove { CommandManager.RequerySuggested -= value; } }
 
         #endregion
     }

@@ -79,9 +79,10 @@ namespace UIController.Commands.Menu.File.Open
         }
 
         /// <summary>
-        /// Never raised here, so WPF re-queries CanExecute only through its own refresh.
+        /// Raised through WPF's own refresh (CommandManager), which the view model also triggers
+        /// when the user changes.
         /// </summary>
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged { add { CommandManager.RequerySuggested += value; } remove { CommandManager.RequerySuggested -= value; } }
 
         #endregion
     }

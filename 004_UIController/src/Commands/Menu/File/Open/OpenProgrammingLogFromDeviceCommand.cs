@@ -77,7 +77,7 @@ namespace UIController.Commands.Menu.File.Open
             return UserManager.Instance.CurrentUser.CanViewLog;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged { add { CommandManager.RequerySuggested += value; } remove { CommandManager.RequerySuggested -= value; } }
 
         #endregion
     }

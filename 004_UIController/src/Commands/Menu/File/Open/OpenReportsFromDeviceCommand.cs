@@ -74,7 +74,7 @@ namespace UIController.Commands.Menu.File.Open
             return UserManager.Instance.CurrentUser.CanViewReports;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged { add { CommandManager.RequerySuggested += value; } remove { CommandManager.RequerySuggested -= value; } }
 
         #endregion
     }

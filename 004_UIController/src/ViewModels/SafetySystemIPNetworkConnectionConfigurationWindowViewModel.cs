@@ -1,0 +1,40 @@
+using System.Net;
+using GalaSoft.MvvmLight;
+using SafetySystemModel;
+
+namespace UIController.ViewModels
+{
+    /// <summary>
+    /// The network settings of the connected system as the window edits them: the four bytes of
+    /// the address and of the mask, the DHCP switch and the host name.
+    /// </summary>
+    public class SafetySystemIPNetworkConnectionConfigurationWindowViewModel : ViewModelBase
+    {
+        public byte[] IPAddressBytes { get; private set; } = new byte[4];
+
+        public byte[] IPAddressMaskBytes { get; private set; } = new byte[4];
+
+        public bool DHCPEnable { get; set; }
+
+        public string Hostname { get; set; }
+
+        /// <summary>
+        /// Set with the configuration read from the device; read back as the edited one.
+        /// </summary>
+        public SafetySystemIPNetworkConnectionConfiguration SafetySystemIPNetworkConnectionConfiguration
+        {
+            get { return new SafetySystemIPNetworkConnectionConfiguration(new IPAddress(IPAddressBytes), new IPAddress(IPAddressMaskBytes), new Hostname(Hostname), DHCPEnable); }
+            set
+            {
+                IPAddressBytes = value.IPAddress.GetAddressBytes();
+                IPAddressMaskBytes = value.IPAddressMask.GetAddressBytes();
+                DHCPEnable = value.DHCPEnable;
+                Hostname = value.Hostname.getHostname();
+                RaisePropertyChanged("IPAddressBytes");
+                RaisePropertyChanged("IPAddressMaskBytes");
+                RaisePropertyChanged("DHCPEnable");
+                RaisePropertyChanged("Hostname");
+            }
+        }
+    }
+}
