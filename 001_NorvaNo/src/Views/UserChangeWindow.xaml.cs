@@ -102,6 +102,7 @@ namespace NorvaNo.Views
             // password box triggers a login attempt.
             if (e.Key == Key.Return)
             {
+                e.Handled = true;
                 UserLogin();
             }
         }

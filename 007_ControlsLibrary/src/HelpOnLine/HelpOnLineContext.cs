@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Windows;
+using System.Windows.Controls;
 
 namespace HelpOnLine
 {
@@ -31,6 +33,24 @@ namespace HelpOnLine
         public Uri SourceUri
         {
             get { return new Uri(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help", _sourceUriFileName)); }
+        }
+
+        /// <summary>
+        /// Set on a WebBrowser (bound to <see cref="SourceUri"/> by the application's WebBrowser
+        /// style), it navigates the browser to the page: WebBrowser.Source cannot be bound.
+        /// </summary>
+        public static readonly DependencyProperty BrowserSourceProperty = DependencyProperty.RegisterAttached(
+            "BrowserSource", typeof(Uri), typeof(HelpOnLineContext),
+            new PropertyMetadata(null, (d, e) => ((WebBrowser)d).Navigate((Uri)e.NewValue)));
+
+        public static Uri GetBrowserSource(DependencyObject d)
+        {
+            return (Uri)d.GetValue(BrowserSourceProperty);
+        }
+
+        public static void SetBrowserSource(DependencyObject d, Uri value)
+        {
+            d.SetValue(BrowserSourceProperty, value);
         }
     }
 }

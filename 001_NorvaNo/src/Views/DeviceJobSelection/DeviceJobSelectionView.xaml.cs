@@ -256,12 +256,12 @@ namespace NorvaNo.Views.DeviceJobSelection
             if (e.LeftButton == MouseButtonState.Pressed)
             {
                 // A drag only starts when the press lands inside a ListBoxItem and the list's
-                // selected value is a SafetyDevice. Clicks elsewhere in the list do nothing.
+                // selected value is a ModelID. Clicks elsewhere in the list do nothing.
                 ListBoxItem draggedItem = _viewModel.FindAnchestor<ListBoxItem>((DependencyObject)e.OriginalSource);
                 ListBox sim = sender as ListBox;
                 if (sim != null && draggedItem != null)
                 {
-                    SafetyDevice selectedDevice = sim.SelectedValue as SafetyDevice;
+                    ModelID selectedDevice = sim.SelectedValue as ModelID;
                     if (selectedDevice != null)
                     {
                         // The payload is tagged with the simulator format, which
