@@ -2,7 +2,9 @@ using System;
 using System.Windows.Input;
 using System.Windows.Controls;
 using GalaSoft.MvvmLight;
+using SafetyManagers.CommunicationManager.SafetyDiscovery;
 using SafetyManagers.DeviceManager.Driver;
+using SafetyManagers.UserManager;
 using SafetySystemModel;
 
 namespace UIController.ViewModels.MainWindow
@@ -22,6 +24,11 @@ namespace UIController.ViewModels.MainWindow
         private string _driverErrorText;
 
         private string _driverProgressText;
+
+        public MainWindowViewModel()
+        {
+            CurrentUser = UserManager.Instance.CurrentUser;
+        }
 
         /// <summary>
         /// The current task, shown in the status bar.
@@ -83,9 +90,9 @@ namespace UIController.ViewModels.MainWindow
         /// <summary>
         /// The discovery's state or error, for the status bar.
         /// </summary>
-        public void DiscoveryStateUpdated(object sender, EventArgs e)
+        public void DiscoveryStateUpdated(object sender, DiscoveryStateEventArgs e)
         {
-            DiscoveryErrorText = e.ToString();
+            DiscoveryErrorText = e.Error == null ? string.Empty : e.Error.Message;
         }
 
         /// <summary>
