@@ -4,7 +4,6 @@ namespace NorvaNo.Views.JobConfigurationMode.UserControls.ControlToolBarItems
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
     using UIController.ViewModels.JobConfigurationMode;
-    using UIController.ViewModels.JobConfigurationMode.UserControls.ControlToolBarItems;
     public partial class ControlToolBarStep1UserControl : System.Windows.Controls.UserControl
     {
         /// <summary>

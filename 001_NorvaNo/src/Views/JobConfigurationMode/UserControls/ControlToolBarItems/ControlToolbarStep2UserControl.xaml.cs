@@ -2,7 +2,6 @@ namespace NorvaNo.Views.JobConfigurationMode.UserControls.ControlToolBarItems
 {
     using System.Windows;
     using System.Windows.Controls;
-    using UIController.ViewModels.JobConfigurationMode.UserControls.ControlToolBarItems;
 
     public partial class ControlToolBarStep2UserControl : System.Windows.Controls.UserControl
     {
