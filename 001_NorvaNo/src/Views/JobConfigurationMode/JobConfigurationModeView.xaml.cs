@@ -14,6 +14,7 @@ using NorvaNo.Views.JobConfigurationMode.UserControls.ControlToolBarItems;
 using HelpOnLine;
 using SafetySystemModel;
 using SafetyManagers.DeviceManager;
+using ConfigurationStep = SafetyManagers.DeviceManager.ConfigurationStep;
 
 namespace NorvaNo.Views.JobConfigurationMode
 {
