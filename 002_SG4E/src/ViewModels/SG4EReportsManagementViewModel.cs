@@ -11,14 +11,8 @@ using SafetySystemModel;
 using SG4E;
 using SG4E.SG4ELightCurtainModel;
 using SG4E.Views;
-using SafetyHMI.ViewModels;
 using SafetyManagers.DeviceManager.Driver;
 using SafetyManagers;
-using SafetyManagers.DevicesStatusManagement;
-using XmlReportDocumentLibrary;
-using SafetyManagers.CommunicationManager;
-using SafetySystemModel.Exceptions;
-using SafetyManagers.UserManagement;
 using System.Windows.Controls.Primitives;
 using VelraRaLibrary.WPFControls;
 
@@ -81,9 +75,9 @@ namespace SG4E.ViewModels
                     // null and the serial lookup fails.
                     SG4ECascadeReport report = _currentReport as SG4ECascadeReport;
                     List<SG4ELightCurtain> lightCurtains = new List<SG4ELightCurtain>();
-                    foreach (SG4EConfigurationACMCommon acm in _currentReport.SafetySystemConfiguration.Configurations)
+                    foreach (SG4EConfiguration acm in _currentReport.SafetySystemConfiguration.Configurations)
                     {
-                        SG4ELightCurtain sg4eLightCurtain = new SG4ELightCurtain(acm.getSG4EModelID(), acm.getCascadePosition(), acm.getCascadeConfiguration());
+                        SG4ELightCurtain sg4eLightCurtain = new SG4ELightCurtain(acm.getSG4EModelID(), SG4ESafetySystem.getCascadePositionFromIndex(_currentReport.SafetySystemConfiguration.Configurations.IndexOf(acm)), SG4ESafetySystem.getCascadePositionFromIndex(_currentReport.SafetySystemConfiguration.Configurations.Count - 1));
                         // Device information is matched by list position, so it must follow
                         // configuration order.
                         sg4eLightCurtain.SerialNumber = report.ConfigurationsDeviceInformation.ElementAt<ConfigurationDeviceInformation>(_currentReport.SafetySystemConfiguration.Configurations.IndexOf(acm)).getSerialNumber();
