@@ -37,7 +37,7 @@ namespace NorvaNo.Tests
 
             Assert.False(expander.IsProgrammingEnabled);
             Assert.False(expander.IsMonitoringEnabled);
-            Assert.Equal(new[] { ConfigurationStep.StepLocalAppSide }, picked);
+            Assert.Equal(ConfigurationStep.StepLocalAppSide, Assert.Single(picked));
         }
     }
 }
