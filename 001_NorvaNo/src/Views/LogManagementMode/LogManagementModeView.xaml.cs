@@ -37,6 +37,12 @@ namespace NorvaNo.Views.LogManagementMode
             HelpOnLineContext.Current.SourceUriFileName = "LogWindow.html";
 
             webBrowser.DataContext = HelpOnLineContext.Current;
+
+            LocalizationUtilities.getLocalized("LogManagement.EraseButton", EraseButton, "Content", Button.ContentProperty);
+            LocalizationUtilities.getLocalized("LogManagement.ProgrammingLog.SerialNumber", SerialNumberColumn, "Content", GridViewColumn.HeaderProperty);
+            LocalizationUtilities.getLocalized("LogManagement.ProgrammingLog.Date", DateColumn, "Content", GridViewColumn.HeaderProperty);
+            LocalizationUtilities.getLocalized("LogManagement.ProgrammingLog.User", UserColumn, "Content", GridViewColumn.HeaderProperty);
+            LocalizationUtilities.getLocalized("LogManagement.ProgrammingLog.ConfigurationID", ConfigurationIDColumn, "Content", GridViewColumn.HeaderProperty);
         }
 
         #endregion
@@ -306,11 +312,10 @@ namespace NorvaNo.Views.LogManagementMode
             OnlineDeviceModel selectedDevice = tmp.SelectedItem as OnlineDeviceModel;
             
             
-            // Only online devices that are cloners are loaded. The casts assume an
-            // OnlineDeviceModel is a SafetySystem.
+            // Online devices are loaded, cloners or not, as the shell serves both. The cast
+            // assumes an OnlineDeviceModel is a SafetySystem.
             if (selectedDevice != null && selectedDevice.IsOnline)
             {
-                if (!(selectedDevice as SafetySystem).isCloner()) return;
                 _viewModel.setSafetySystemFromNetwork(selectedDevice as SafetySystem);
             }
         }

@@ -44,6 +44,8 @@ namespace NorvaNo.Views.ReportsManagementMode
             // whichever view is built last decides the page shown.
             HelpOnLineContext.Current.SourceUriFileName = "ReportWindow.html";
             webBrowser.DataContext = HelpOnLineContext.Current;
+            Utilities.LocalizationUtilities.getLocalized("ReportsManagement.ReadButton", ReadButton, "Content", Button.ContentProperty);
+            Utilities.LocalizationUtilities.getLocalized("ReportsManagement.EraseButton", EraseButton, "Content", Button.ContentProperty);
         }
 
         private void LeftBorder_SizeChanged(object sender, SizeChangedEventArgs e)
