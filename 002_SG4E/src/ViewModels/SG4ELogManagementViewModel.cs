@@ -9,14 +9,9 @@ using SafetySystemModel;
 using SG4E;
 using SG4E.SG4ELightCurtainModel;
 using SG4E.Views;
-using SafetyHMI.ViewModels;
 using SafetyManagers.DeviceManager.Driver;
 using SafetyManagers;
-using SafetyManagers.DevicesStatusManagement;
-using XmlReportDocumentLibrary;
 using System.Windows.Documents;
-using SafetyManagers.Card;
-using SafetyManagers.UserManagement;
 using System.Windows.Controls.Primitives;
 using VelraRaLibrary.WPFControls;
 
@@ -73,11 +68,11 @@ namespace SG4E.ViewModels
                 // log or report.
                 SG4ECascadeReport report = _currentLog.Report as SG4ECascadeReport;
                 List<SG4ELightCurtain> lightCurtains = new List<SG4ELightCurtain>();
-                foreach (SG4EConfigurationACMCommon acm in report.SafetySystemConfiguration.Configurations)
+                foreach (SG4EConfiguration acm in report.SafetySystemConfiguration.Configurations)
                 {
                     // Serial numbers are matched to configurations by position, so both lists must
                     // have the same order and length.
-                    SG4ELightCurtain sg4eLightCurtain = new SG4ELightCurtain(acm.getSG4EModelID(), acm.getCascadePosition(), acm.getCascadeConfiguration());
+                    SG4ELightCurtain sg4eLightCurtain = new SG4ELightCurtain(acm.getSG4EModelID(), SG4ESafetySystem.getCascadePositionFromIndex(report.SafetySystemConfiguration.Configurations.IndexOf(acm)), SG4ESafetySystem.getCascadePositionFromIndex(report.SafetySystemConfiguration.Configurations.Count - 1));
                     sg4eLightCurtain.SerialNumber = report.ConfigurationsDeviceInformation.ElementAt<ConfigurationDeviceInformation>(_currentLog.Report.SafetySystemConfiguration.Configurations.IndexOf(acm)).getSerialNumber();
                     lightCurtains.Add(sg4eLightCurtain);
                 }
