@@ -70,10 +70,12 @@ namespace UIController.ViewModels.JobConfigurationMode
             SaveCommand = new RelayCommand(() => SafetySystemConfigurationManager.Instance.SaveConfigurationToFile());
             ResetCommand = new RelayCommand(() => setConfigurations(_constantConfiguration), () => !_isWaitingConfirmation);
 
+            // A cascade's is the configuration read; a cloner's the one built offline, else its
+            // template.
             SafetySystem safetySystem = ConnectedSafetySystem;
-            setConfigurations(safetySystem != null && !safetySystem.isCloner()
-                ? safetySystem.SafetySystemConfiguration
-                : SafetySystemConfigurationManager.Instance.CurrentSafetySystemConfiguration);
+            setConfigurations(safetySystem != null && !safetySystem.isCloner() ? safetySystem.SafetySystemConfiguration
+                : SafetySystemConfigurationManager.Instance.CurrentSafetySystemConfiguration
+                ?? safetySystem.CloningConfigurationReportsRepository.TemplateSafetySystemConfigurationReport.SafetySystemConfiguration);
         }
 
         #region Properties
