@@ -38,7 +38,7 @@ namespace NorvaNo.Views.LogManagementMode
 
             webBrowser.DataContext = HelpOnLineContext.Current;
 
-            LocalizationUtilities.getLocalized("LogManagement.EraseButton", EraseButton, "Content", Button.ContentProperty);
+            LocalizationUtilities.getLocalized("LogManagement.EraseButton", EraseButton, "Content", ContentControl.ContentProperty);
             LocalizationUtilities.getLocalized("LogManagement.ProgrammingLog.SerialNumber", SerialNumberColumn, "Content", GridViewColumn.HeaderProperty);
             LocalizationUtilities.getLocalized("LogManagement.ProgrammingLog.Date", DateColumn, "Content", GridViewColumn.HeaderProperty);
             LocalizationUtilities.getLocalized("LogManagement.ProgrammingLog.User", UserColumn, "Content", GridViewColumn.HeaderProperty);

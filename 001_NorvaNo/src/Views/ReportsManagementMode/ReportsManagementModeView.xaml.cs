@@ -7,7 +7,6 @@ using System.Windows.Input;
 using NorvaNo.Controls;
 using System.Resources;
 
-using ControlsLibrary;
 using DomainObjects.Devices;
 using SafetySystemModel;
 using System.Windows.Threading;
@@ -44,8 +43,8 @@ namespace NorvaNo.Views.ReportsManagementMode
             // whichever view is built last decides the page shown.
             HelpOnLineContext.Current.SourceUriFileName = "ReportWindow.html";
             webBrowser.DataContext = HelpOnLineContext.Current;
-            Utilities.LocalizationUtilities.getLocalized("ReportsManagement.ReadButton", ReadButton, "Content", Button.ContentProperty);
-            Utilities.LocalizationUtilities.getLocalized("ReportsManagement.EraseButton", EraseButton, "Content", Button.ContentProperty);
+            Utilities.LocalizationUtilities.getLocalized("ReportsManagement.ReadButton", ReadButton, "Content", ContentControl.ContentProperty);
+            Utilities.LocalizationUtilities.getLocalized("ReportsManagement.EraseButton", EraseButton, "Content", ContentControl.ContentProperty);
         }
 
         private void LeftBorder_SizeChanged(object sender, SizeChangedEventArgs e)

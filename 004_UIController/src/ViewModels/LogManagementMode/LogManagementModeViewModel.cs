@@ -38,7 +38,8 @@ namespace UIController.ViewModels.LogManagementMode
             ShowNetworkTabItemCommand = new RelayCommand(() => IsJobTabItemHidden = false);
             ShowHelpTabItemCommand = new RelayCommand(() => IsHelpTabItemHidden = false);
             EraseLogRepositoryCommand = new RelayCommand(EraseLogRepositoryCommandExecuted);
-            LogManagementViewModel = CSafetyDeviceManager.Instance.getLogManagementViewModel(CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem, _user);
+            SafetySystem system = CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem;
+            LogManagementViewModel = CSafetyDeviceManager.Instance.getLogManagementViewModel(system.getSeriesID(), system, _user);
             showLog();
             ProgrammingLog = readProgrammingLog(CSafetyCommunicationManager.Instance.DriverCommands);
             if (ProgrammingLog == null)

@@ -35,7 +35,7 @@ namespace UIController.ViewModels.MonitorMode
             ShowNetworkTabItemCommand = new RelayCommand(() => IsJobTabItemHidden = false);
             ShowControlTabItemCommand = new RelayCommand(() => IsControlTabItemHidden = false);
             ShowHelpTabItemCommand = new RelayCommand(() => IsControlTabItemHidden = false);
-            MonitoringViewModel = CSafetyDeviceManager.Instance.getMonitoringViewModel(safetySystem, _user);
+            MonitoringViewModel = CSafetyDeviceManager.Instance.getMonitoringViewModel(safetySystem.getSeriesID(), safetySystem, _user);
         }
 
         /// <summary>

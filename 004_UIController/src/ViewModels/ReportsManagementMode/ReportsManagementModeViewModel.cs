@@ -163,7 +163,7 @@ namespace UIController.ViewModels.ReportsManagementMode
         private void showReports()
         {
             SafetySystem system = CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem;
-            ReportsManagementViewModel = CSafetyDeviceManager.Instance.getReportsManagementViewModel(system, _user);
+            ReportsManagementViewModel = CSafetyDeviceManager.Instance.getReportsManagementViewModel(system.getSeriesID(), system, _user);
             RaisePropertyChanged("ReportsManagementViewModel");
             Reports = getReports(system);
             SelectedReport = null;
