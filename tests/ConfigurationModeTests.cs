@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using SafetyManagers.DeviceManager;
+using SafetySystemModel;
 using UIController.ViewModels.JobConfigurationMode.UserControls;
 using Xunit;
 

@@ -14,7 +14,6 @@ using NorvaNo.Views.JobConfigurationMode.UserControls.ControlToolBarItems;
 using HelpOnLine;
 using SafetySystemModel;
 using SafetyManagers.DeviceManager;
-using ConfigurationStep = SafetyManagers.DeviceManager.ConfigurationStep;
 
 namespace NorvaNo.Views.JobConfigurationMode
 {

@@ -11,7 +11,6 @@ using Localization;
 using SafetyManagers;
 using SafetyManagers.CommunicationManager;
 using SafetyManagers.DeviceManager;
-using ConfigurationStep = SafetyManagers.DeviceManager.ConfigurationStep;
 using SafetyManagers.DeviceManager.Driver;
 using SafetyManagers.DeviceManager.ViewModels;
 using SafetyManagers.SafetySystemManager;

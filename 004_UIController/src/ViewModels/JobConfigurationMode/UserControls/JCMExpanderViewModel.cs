@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GalaSoft.MvvmLight;
 using SafetyManagers.CommunicationManager;
-using SafetyManagers.DeviceManager;
+using SafetySystemModel;
 
 namespace UIController.ViewModels.JobConfigurationMode.UserControls
 {

@@ -1,5 +1,5 @@
 using System;
-using SafetyManagers.DeviceManager;
+using SafetySystemModel;
 
 namespace UIController.ViewModels.JobConfigurationMode.UserControls
 {

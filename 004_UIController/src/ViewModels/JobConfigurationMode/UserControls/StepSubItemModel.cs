@@ -1,7 +1,7 @@
 using System.Windows.Input;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using SafetyManagers.DeviceManager;
+using SafetySystemModel;
 
 namespace UIController.ViewModels.JobConfigurationMode.UserControls
 {
