@@ -17,6 +17,7 @@ namespace SafetyManagers.CommunicationManager
         private static readonly CSafetyCommunicationManager instance = new CSafetyCommunicationManager();
         private readonly ObservableCollection<SafetySystem> onlineDeviceModels = new ObservableCollection<SafetySystem>();
         private ISafetyDriver driver;
+        private Exception lastDriveException;
 
         private CSafetyCommunicationManager()
         {
@@ -45,22 +46,30 @@ namespace SafetyManagers.CommunicationManager
         public ISafetyDriverEvents DriverEvents { get; private set; }
 
         /// <summary>
-        /// The cause of the last failure of a connection or a disconnection.
+        /// The cause of the last failure: the driver's for its commands, else that of the last
+        /// connection or disconnection.
         /// </summary>
-        public Exception LastDriveException { get; private set; }
+        public Exception LastDriveException
+        {
+            get { return driver != null && driver.getLastException() != null ? driver.getLastException() : lastDriveException; }
+            private set { lastDriveException = value; }
+        }
 
         /// <summary>
-        /// The password refusal of the last failed connection, if any.
+        /// The password the driver found refused by its last write or erase, if any.
         /// </summary>
-        public SafetyProtocolInvalidPassword InvalidPassword { get; private set; }
+        public SafetyProtocolInvalidPassword InvalidPassword
+        {
+            get { return driver != null ? driver.getSafetyProtocolInvalidPassword() : null; }
+        }
 
         /// <summary>
         /// Connects to the system, for the user, through a new driver of the system's plug-in.
         /// </summary>
         public CommandResult connect(SafetySystem system, User user)
         {
-            InvalidPassword = null;
             CommandResult result;
+            driver = null;
             try
             {
                 driver = CSafetyDeviceManager.Instance.getDriver(system.getSeriesID());
@@ -68,7 +77,6 @@ namespace SafetyManagers.CommunicationManager
                 if (result != CommandResult.Succeded)
                 {
                     LastDriveException = driver.getLastException() ?? new Exception("Connection failed: " + result);
-                    InvalidPassword = driver.getSafetyProtocolInvalidPassword();
                     return result;
                 }
             }

@@ -1,7 +1,8 @@
 using System.Windows;
+using System.Windows.Documents;
 using Common;
-using Localization;
 using SafetyManagers.CommunicationManager;
+using SafetyManagers.DeviceManager;
 using SafetySystemModel;
 using SG4E;
 using SG4E.SG4ESafetyProtocol;
@@ -47,26 +48,42 @@ namespace UIController.ViewModels.DeviceJobSelection
             }
         }
 
+        private FixedDocument _eraseReportDocument;
+
         /// <summary>
-        /// The cascade holds the erase pending: the user accepts it or rejects it (keeping the old
-        /// configuration).
+        /// The report of the erase that the cascade holds pending, shown until the user accepts or
+        /// rejects it; null when none waits.
+        /// </summary>
+        public FixedDocument EraseReportDocument
+        {
+            get { return _eraseReportDocument; }
+            set
+            {
+                _eraseReportDocument = value;
+                RaisePropertyChanged("EraseReportDocument");
+                RaisePropertyChanged("IsEraseReportShown");
+            }
+        }
+
+        public bool IsEraseReportShown
+        {
+            get { return _eraseReportDocument != null; }
+        }
+
+        /// <summary>
+        /// The cascade holds the erase pending: its report is shown, and the user accepts it or
+        /// rejects it (keeping the old configuration) with AcceptReportCommand or RejectReportCommand.
         /// </summary>
         private void reportConfirmation()
         {
-            string message = LanguageDictionary.CurrentDictionary.Translate<string>("MessageBox.EraseConfirmation", "Content");
-            string title = LanguageDictionary.CurrentDictionary.Translate<string>("MessageBox.EraseConfirmation.Title", "Content");
-            if (MessageBox.Show(message, title, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
-            {
-                AcceptReportCommand.Execute(null);
-            }
-            else
-            {
-                RejectReportCommand.Execute(null);
-            }
+            SafetySystem system = CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem;
+            EraseReportDocument = CSafetyDeviceManager.Instance.getProgrammingViewModel(system.getSeriesID(), system, _user).getReportDocument(system.ConfigurationReport, null);
+            Application.Current.MainWindow.IsEnabled = true;
         }
 
         private void AcceptReportCommandExecuted()
         {
+            EraseReportDocument = null;
             Application.Current.MainWindow.IsEnabled = false;
             if (CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem.isCloner())
             {
@@ -82,6 +99,7 @@ namespace UIController.ViewModels.DeviceJobSelection
 
         private void RejectReportCommandExecuted()
         {
+            EraseReportDocument = null;
             Application.Current.MainWindow.IsEnabled = false;
             if (CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem.isCloner())
             {

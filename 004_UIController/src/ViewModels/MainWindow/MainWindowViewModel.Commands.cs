@@ -1,7 +1,8 @@
 using System.Windows;
 using System.Windows.Input;
 using Common;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
+using SafetyManagers.UserManager;
 using UIController.Commands.Menu.Device;
 using UIController.Commands.Menu.File;
 using UIController.Commands.Menu.File.Open;
@@ -12,12 +13,14 @@ namespace UIController.ViewModels.MainWindow
 {
     /// <summary>
     /// The menu commands, created once with the view model and bound by the Shell's menu.
+    /// Opening a configuration file, like a new configuration, needs a role that may program devices.
     /// </summary>
     public partial class MainWindowViewModel
     {
         public ICommand GettingStartedCommand { get; } = new GettingStartedCommand();
         public ICommand NewConfigurationCommand { get; } = new NewConfigurationCommand();
-        public ICommand OpenConfigurationFileCommand { get; } = new RelayCommand(() => ((IMainWindow)Application.Current.MainWindow).ShowConfigurationSreenFromLoadedJob());
+        public ICommand OpenConfigurationFileCommand { get; } = new RelayCommand(() => ((IMainWindow)Application.Current.MainWindow).ShowConfigurationSreenFromLoadedJob(),
+            () => UserManager.Instance.HasCurrentUser && UserManager.Instance.CurrentUser.CanEditDeviceSettings);
         public ICommand MonitorCommand { get; } = new MonitorCommand();
         public ICommand OpenReportsFromDeviceCommand { get; } = new OpenReportsFromDeviceCommand();
         public ICommand OpenLogFromDeviceCommand { get; } = new OpenLogFromDeviceCommand();
