@@ -98,6 +98,11 @@ namespace SG4E
             get { return dongle.CloningConfigurationReportsRepository; }
         }
 
+        public override SafetySystemLogRepository SafetySystemLogRepository
+        {
+            get { return dongle.SafetySystemLogRepository; }
+        }
+
         public override SeriesID getSeriesID()
         {
             return new SG4ESeriesID();

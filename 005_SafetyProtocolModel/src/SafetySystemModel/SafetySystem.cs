@@ -29,6 +29,11 @@ namespace SafetySystemModel
 
         public abstract CloningConfigurationReportsRepository CloningConfigurationReportsRepository { get; }
 
+        /// <summary>
+        /// The log of the system, as last read from it.
+        /// </summary>
+        public abstract SafetySystemLogRepository SafetySystemLogRepository { get; }
+
         public abstract SeriesID getSeriesID();
 
         public Location Location { get; set; }

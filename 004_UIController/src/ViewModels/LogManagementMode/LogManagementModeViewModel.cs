@@ -14,7 +14,6 @@ using SafetyManagers.DeviceManager;
 using SafetyManagers.DeviceManager.Driver;
 using SafetyManagers.DeviceManager.ViewModels;
 using SafetySystemModel;
-using SG4E;
 using UIController.ViewModels.MainWindow;
 using UIController.ViewModels.MonitorMode;
 
@@ -117,12 +116,9 @@ namespace UIController.ViewModels.LogManagementMode
             showLog();
         }
 
-        /// <summary>
-        /// The log is kept on the SG dongle, where the driver wrote it.
-        /// </summary>
         private void showLog()
         {
-            LogManagementViewModel.CurrentLog = ((SG4ESafetySystem)CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem).getDongle().SafetySystemLogRepository;
+            LogManagementViewModel.CurrentLog = CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem.SafetySystemLogRepository;
             RaisePropertyChanged("LogDocument");
         }
 
