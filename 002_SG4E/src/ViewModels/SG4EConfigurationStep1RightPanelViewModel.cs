@@ -123,8 +123,7 @@ namespace SG4E.ViewModels
             // The UserControl property is set inside the constructor.    
             FunctionsExpanders = getFunctionsExpander();
 
-            // Stored so that a muting/blanking switch can reselect the same device after the
-            // configuration list is rebuilt.
+            // The first selection.
             this._initialLightCurtainIndex = _lightCurtainIndex;
 
             // Stays null until a blanking zone is selected. For muting devices
@@ -994,8 +993,6 @@ namespace SG4E.ViewModels
             RaisePropertyChanged("ReductionRangeSelection");
             RaisePropertyChanged("CodingSelection");
             RaisePropertyChanged("RestartSelection");
-            // Must stay ahead of the other Is...Changed names, because its getter clears
-            // ChangesList.
             RaisePropertyChanged("IsMutingBlankingSelectionChanged");
             RaisePropertyChanged("IsOSSDsSelectionChanged");
             RaisePropertyChanged("IsEDMSelectionChanged");
@@ -1145,6 +1142,9 @@ namespace SG4E.ViewModels
             // configuration objects become stale.
             set
             {
+                // The other mode's changes go; the rebuilt panels list the changes again as
+                // their bindings read them.
+                ChangesList.Clear();
                 // The new list is filled first and assigned in one step. The report therefore
                 // never holds a mix of muting and blanking devices.
                 List<SG4ELightCurtainModel.SG4EConfiguration> _sg4eConfigurationListTmp = new List<SG4ELightCurtainModel.SG4EConfiguration>();

@@ -22,7 +22,7 @@ namespace SafetySystemModel
             return modelID;
         }
 
-        public SerialNumber SerialNumber { get; set; }
+        public SerialNumber SerialNumber { get; set; } = new SerialNumber();
 
         public SoftwareVersion FirmwareVersion { get; set; }
 

@@ -16,6 +16,7 @@ namespace SafetyManagers.SafetySystemManager
         private static readonly SafetySystemConfigurationManager instance = new SafetySystemConfigurationManager();
         private SafetySystemConfiguration currentSafetySystemConfiguration;
         private byte[] lastStoredConfiguration;
+        private SafetySystemConfiguration lastLoadedConfiguration;
 
         public static SafetySystemConfigurationManager Instance
         {
@@ -23,7 +24,8 @@ namespace SafetyManagers.SafetySystemManager
         }
 
         /// <summary>
-        /// The current job's configuration. The first one set after a reset counts as created, unchanged.
+        /// The current job's configuration. The first one set after a reset, and the one last
+        /// loaded from a file, count as created or loaded, unchanged.
         /// </summary>
         public SafetySystemConfiguration CurrentSafetySystemConfiguration
         {
@@ -31,7 +33,7 @@ namespace SafetyManagers.SafetySystemManager
             set
             {
                 currentSafetySystemConfiguration = value;
-                if (lastStoredConfiguration == null && value != null)
+                if ((lastStoredConfiguration == null || value == lastLoadedConfiguration) && value != null)
                 {
                     lastStoredConfiguration = CSafetyDeviceManager.Instance.toArray(value);
                 }
@@ -96,7 +98,7 @@ namespace SafetyManagers.SafetySystemManager
             {
                 byte[] stream = File.ReadAllBytes(path);
                 SafetySystemConfiguration configuration = CSafetyDeviceManager.Instance.parse(BitConverter.ToUInt32(stream, 0), stream.Skip(4).ToArray());
-                lastStoredConfiguration = CSafetyDeviceManager.Instance.toArray(configuration);
+                lastLoadedConfiguration = configuration;
                 return configuration;
             }
             catch (Exception e)

@@ -8,19 +8,20 @@ namespace VelraRaLibrary.WPFControls
 {
     /// <summary>
     /// <see cref="NumericUpDown"/> class.
-    /// A whole number in a text box with up and down buttons; Value is kept within Minimum and
-    /// Maximum and binds two-way by default.
+    /// A whole number in a text box with up and down buttons that step it within Minimum and
+    /// Maximum; Value binds two-way by default and is not coerced, so a bound value is never
+    /// written back clamped to limits that are not yet updated.
     /// </summary>
     public class NumericUpDown : UserControl
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(int), typeof(NumericUpDown),
-            new FrameworkPropertyMetadata(0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, null, coerceValue));
+            new FrameworkPropertyMetadata(0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register("Maximum", typeof(int), typeof(NumericUpDown),
-            new PropertyMetadata(int.MaxValue, limitChanged));
+            new PropertyMetadata(int.MaxValue));
 
         public static readonly DependencyProperty MinimumProperty = DependencyProperty.Register("Minimum", typeof(int), typeof(NumericUpDown),
-            new PropertyMetadata(int.MinValue, limitChanged));
+            new PropertyMetadata(int.MinValue));
 
         public static readonly DependencyProperty IncrementProperty = DependencyProperty.Register("Increment", typeof(int), typeof(NumericUpDown),
             new PropertyMetadata(1));
@@ -76,17 +77,6 @@ namespace VelraRaLibrary.WPFControls
         private void step(int increment)
         {
             Value = (int)Math.Max(Minimum, Math.Min(Maximum, (long)Value + increment));
-        }
-
-        private static object coerceValue(DependencyObject d, object value)
-        {
-            NumericUpDown upDown = (NumericUpDown)d;
-            return Math.Max(upDown.Minimum, Math.Min(upDown.Maximum, (int)value));
-        }
-
-        private static void limitChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-        {
-            d.CoerceValue(ValueProperty);
         }
     }
 }

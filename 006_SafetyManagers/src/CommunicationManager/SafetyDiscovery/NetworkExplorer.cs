@@ -83,6 +83,8 @@ namespace SafetyManagers.CommunicationManager.SafetyDiscovery
         {
             lock (this)
             {
+                // The next round lists what answers as new, so whoever listens now hears of it.
+                found = new Dictionary<string, SafetySystem>();
                 setState(DISCOVERY_STATE.RUNNING, null);
                 if (thread == null)
                 {
@@ -214,14 +216,14 @@ namespace SafetyManagers.CommunicationManager.SafetyDiscovery
         }
 
         /// <summary>
-        /// Adds the system of a record, read by the first driver that knows it; a system already listed is kept as it is.
+        /// Adds the system of a record, read by the first driver that knows it; a system already listed through the same local address is kept as it is.
         /// </summary>
         private void add(Dictionary<string, SafetySystem> answers, byte[] record, IPAddress networkBoard)
         {
             string key = BitConverter.ToString(record);
             if (answers.ContainsKey(key))
                 return;
-            if (found.ContainsKey(key))
+            if (found.ContainsKey(key) && networkBoard.Equals(found[key].NetworkBoard))
             {
                 answers[key] = found[key];
                 return;
