@@ -2985,14 +2985,15 @@ namespace SG4E.ViewModels
         }
 
         /// <summary>
-        /// Teach-in needs a live connection. Beyond that it needs partial muting, or blanking with
+        /// Teach-in needs a live connection to a cascade (not a cloner). Beyond that it needs partial muting, or blanking with
         /// no reduced resolution.
         /// </summary>
         public bool CanTeach
         {
             get
             {
-                if (SafetyManagers.CommunicationManager.CSafetyCommunicationManager.Instance.IsConnected)
+                if (SafetyManagers.CommunicationManager.CSafetyCommunicationManager.Instance.IsConnected
+                    && !SafetyManagers.CommunicationManager.CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem.isCloner())
                 {
                     if (_editableReport.Configurations.ElementAt(_selectedLightCurtainIndex) is SG4ELightCurtainModel.SG4EConfigurationACMMuting)
                     {
@@ -3712,6 +3713,8 @@ namespace SG4E.ViewModels
                 }
             }
 
+            // A new list, so that whoever shows the list hears of the change.
+            ChangesList = ChangesList.ToList();
             ChangesDetected = ChangesList.Any();
         }
 

@@ -201,9 +201,8 @@ namespace NorvaNo.Views.JobConfigurationMode
 
         private void RightBorder_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            // The right panel collapses at 250 px or less, a wider threshold than the left panel's
-            // 30 px.
-            if (e.NewSize.Width <= 250 && !_viewModel.IsControlTabItemHidden)
+            // The right panel collapses once it is dragged to 30 px or less, as the left panel does.
+            if (e.NewSize.Width <= 30 && !_viewModel.IsControlTabItemHidden)
             {
                 _viewModel.IsControlTabItemHidden = true;
 

@@ -1315,7 +1315,8 @@ namespace UIController.ViewModels.DeviceJobSelection
                                 customViewModel = null;
                                 MiddlePanelContainerContent = null;
                             }
-                            IsNextButtonEnabled = true;
+                            // An empty cloner goes on once a model is dropped (AddDeviceModelID).
+                            IsNextButtonEnabled = customViewModel != null;
                         }
                         else
                         {

@@ -116,9 +116,16 @@ namespace UIController.ViewModels.LogManagementMode
             showLog();
         }
 
+        /// <summary>
+        /// A cloner has no curtains and so no log: its document stays empty.
+        /// </summary>
         private void showLog()
         {
-            LogManagementViewModel.CurrentLog = CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem.SafetySystemLogRepository;
+            SafetySystemLogRepository log = CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem.SafetySystemLogRepository;
+            if (log != null)
+            {
+                LogManagementViewModel.CurrentLog = log;
+            }
             RaisePropertyChanged("LogDocument");
         }
 
