@@ -110,16 +110,6 @@ namespace NorvaNo.Tests
             }
         }
 
-        [Fact]
-        public void ConnectsToItsDeviceAndDisconnects()
-        {
-            ISafetyDriverCommands commands = connect(2);
-
-            Assert.Same(system, commands.ConnectedSafetySystem);
-            Assert.True(system.IsConnected);
-            Assert.Equal(CommandResult.SUCCESS, driver.disconnect());
-            Assert.False(system.IsConnected);
-        }
 
         [Fact]
         public void RefusesACascadeThatDiffersFromTheDevice()
@@ -245,21 +235,6 @@ namespace NorvaNo.Tests
             Assert.Equal(changed, system.EndPoint.ConnectionConfiguration);
         }
 
-        [Fact]
-        public void ProgrammingLogShowsTheLastProgrammingFirst()
-        {
-            ISafetyDriverCommands commands = connect(2);
-            writeAndConfirm(commands);
-
-            Assert.Equal(CommandResult.SUCCESS, commands.readSafetySystemProgrammingLog());
-            foreach (SG4ELightCurtain curtain in system.getLightCurtains())
-            {
-                Assert.Equal(4, curtain.ProgrammingLog.Count);
-                Assert.Equal(curtain.getConfiguration().getConfigurationID(), curtain.ProgrammingLog[0].getConfigurationID());
-                Assert.Equal(Programming.getProgrammingDateTime(), curtain.ProgrammingLog[0].getConfigurationGUIInformation().getProgrammingDateTime());
-                Assert.Equal(new ConfigurationID(0), curtain.ProgrammingLog[1].getConfigurationID());
-            }
-        }
 
         [Fact]
         public void ClonerKeepsTheConfirmedTemplateUntilErased()

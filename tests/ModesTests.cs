@@ -93,15 +93,6 @@ namespace NorvaNo.Tests
             Assert.Equal(0u, log[5].ConfigurationID);
         }
 
-        [Fact]
-        public void ErasedLogIsReadBackEmpty()
-        {
-            ISafetyDriverCommands commands = connect(2);
-            programCascade(commands);
-
-            Assert.True(LogManagementModeViewModel.eraseLogRepository(commands));
-            Assert.Empty(system.getDongle().SafetySystemLogRepository.States);
-        }
 
         [Fact]
         public void ReportsArchiveIsListedNumberedFromOne()

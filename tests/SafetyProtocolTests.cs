@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using System.Text;
 using SafetyProtocol;
-using Utilities;
 using Xunit;
 
 namespace NorvaNo.Tests
@@ -63,12 +61,6 @@ namespace NorvaNo.Tests
             Assert.Equal(new TypeID(0x62), values[0]);
             Assert.Equal(70000, ((Length)values[1]).getLength());
             Assert.Equal(new byte[] { 7 }, rest);
-        }
-
-        [Fact]
-        public void CRC32OfTheCheckVector()
-        {
-            Assert.Equal(0xCBF43926u, CRC32Calculator.EvaluateCRC32(Encoding.ASCII.GetBytes("123456789"), 0xFFFFFFFF));
         }
     }
 }

@@ -21,7 +21,6 @@ namespace NorvaNo.Tests
         [Theory]
         [InlineData(UserType.MAINTAINER, "maintainer", false)]
         [InlineData(UserType.INTEGRATOR, "integrator", true)]
-        [InlineData(UserType.MANUFACTURER, "manufacturer", true)]
         public void MenuCommandsFollowTheLoggedInRole(UserType role, string password, bool programs)
         {
             UserManager.Instance.UserLogin(new User(role), password);

@@ -89,7 +89,7 @@ namespace UIController.ViewModels.LogManagementMode
         /// <summary>
         /// Erases the log and reads it again, so that the empty log is shown.
         /// </summary>
-        public static bool eraseLogRepository(ISafetyDriverCommands commands)
+        private static bool eraseLogRepository(ISafetyDriverCommands commands)
         {
             return commands.eraseSafetySystemLogRepository() == CommandResult.cr_Success
                 && commands.readSafetySystemLogRepository() == CommandResult.cr_Success;
