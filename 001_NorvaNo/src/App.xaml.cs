@@ -41,5 +41,17 @@ namespace NorvaNo
             ShutdownMode = ShutdownMode.OnMainWindowClose;
             shell.Show();
         }
+
+        /// <summary>
+        /// However the program ends, the device is let go: the driver's threads would keep it running.
+        /// </summary>
+        protected override void OnExit(ExitEventArgs e)
+        {
+            if (CSafetyCommunicationManager.Instance.IsConnected)
+            {
+                CSafetyCommunicationManager.Instance.disconnect();
+            }
+            base.OnExit(e);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Net;
 using GalaSoft.MvvmLight;
 using SafetySystemModel;
@@ -6,13 +7,14 @@ namespace UIController.ViewModels
 {
     /// <summary>
     /// The network settings of the connected system as the window edits them: the four bytes of
-    /// the address and of the mask, the DHCP switch and the host name.
+    /// the address and of the mask (lists, whose typed indexer lets a binding convert the text),
+    /// the DHCP switch and the host name.
     /// </summary>
     public class SafetySystemIPNetworkConnectionConfigurationWindowViewModel : ViewModelBase
     {
-        public byte[] IPAddressBytes { get; private set; } = new byte[4];
+        public List<byte> IPAddressBytes { get; private set; } = new List<byte>(new byte[4]);
 
-        public byte[] IPAddressMaskBytes { get; private set; } = new byte[4];
+        public List<byte> IPAddressMaskBytes { get; private set; } = new List<byte>(new byte[4]);
 
         public bool DHCPEnable { get; set; }
 
@@ -23,11 +25,11 @@ namespace UIController.ViewModels
         /// </summary>
         public SafetySystemIPNetworkConnectionConfiguration SafetySystemIPNetworkConnectionConfiguration
         {
-            get { return new SafetySystemIPNetworkConnectionConfiguration(new IPAddress(IPAddressBytes), new IPAddress(IPAddressMaskBytes), new Hostname(Hostname), DHCPEnable); }
+            get { return new SafetySystemIPNetworkConnectionConfiguration(new IPAddress(IPAddressBytes.ToArray()), new IPAddress(IPAddressMaskBytes.ToArray()), new Hostname(Hostname), DHCPEnable); }
             set
             {
-                IPAddressBytes = value.IPAddress.GetAddressBytes();
-                IPAddressMaskBytes = value.IPAddressMask.GetAddressBytes();
+                IPAddressBytes = new List<byte>(value.IPAddress.GetAddressBytes());
+                IPAddressMaskBytes = new List<byte>(value.IPAddressMask.GetAddressBytes());
                 DHCPEnable = value.DHCPEnable;
                 Hostname = value.Hostname.getHostname();
                 RaisePropertyChanged("IPAddressBytes");

@@ -115,7 +115,7 @@ namespace SafetyManagers.CommunicationManager
         }
 
         /// <summary>
-        /// Starts the discovery, or lets a paused one run again.
+        /// Starts the discovery afresh, with an empty list, or lets a paused one run again.
         /// </summary>
         public void restartDiscovery()
         {

@@ -83,8 +83,10 @@ namespace SafetyManagers.CommunicationManager.SafetyDiscovery
         {
             lock (this)
             {
-                // The next round lists what answers as new, so whoever listens now hears of it.
+                // The list starts again: the next round lists what answers as new, so whoever
+                // listens now hears of it.
                 found = new Dictionary<string, SafetySystem>();
+                post(() => safetySystems.Clear());
                 setState(DISCOVERY_STATE.RUNNING, null);
                 if (thread == null)
                 {

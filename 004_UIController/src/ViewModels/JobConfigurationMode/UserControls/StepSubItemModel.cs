@@ -17,7 +17,9 @@ namespace UIController.ViewModels.JobConfigurationMode.UserControls
         public StepSubItemModel(JCMExpanderViewModel expander, ConfigurationStep step)
         {
             _tag = new SafetyStepChangedEventArgs(step);
-            _selectCommand = new RelayCommand(() => expander.onStepSubItemSelected(this));
+            // The action captures the expander, so the command keeps it alive (a weak reference
+            // would let the collector drop it).
+            _selectCommand = new RelayCommand(() => expander.onStepSubItemSelected(this), true);
         }
 
         public object Tag
