@@ -68,6 +68,16 @@ namespace NorvaNo.Tests
         }
 
         [Fact]
+        public void AFileConfigurationSuitsACascadeOfTheSameModelsInOrderAndAnyCloner()
+        {
+            SafetySystemConfiguration file = device.getSafetySystemConfiguration(new List<ModelID> { Model14, Model30 });
+
+            Assert.True(device.getSafetySystem(new List<ModelID> { Model14, Model30 }).IsCompliantWith(file));
+            Assert.False(device.getSafetySystem(new List<ModelID> { Model30, Model14 }).IsCompliantWith(file));
+            Assert.True(device.getSafetySystem(new List<ModelID>()).IsCompliantWith(file));
+        }
+
+        [Fact]
         public void TheAvailableModelsAreTheBrandsAndEachMakesASystem()
         {
             List<ModelID> models = device.getAvailableModels();
