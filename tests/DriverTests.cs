@@ -10,13 +10,16 @@ using SG4E;
 using SG4E.SG4ELightCurtainModel;
 using SG4E.SGDongleModel;
 using SGDongleStandIn;
+using UIController.ViewModels.LogManagementMode;
+using UIController.ViewModels.ReportsManagementMode;
 using Xunit;
 
 namespace NorvaNo.Tests
 {
     /// <summary>
-    /// The driver's jobs against the SG dongle stand-in. They run inside the network namespace
-    /// that stubs/SGDongleStandIn/netns.sh makes (bash .ci/run), which gives the addresses.
+    /// The driver's jobs, and what the log and reports modes make of them, against the SG dongle
+    /// stand-in. They run inside the network namespace that stubs/SGDongleStandIn/netns.sh makes
+    /// (bash .ci/run), which gives the addresses.
     /// </summary>
     public class DriverTests : IDisposable
     {
@@ -235,6 +238,20 @@ namespace NorvaNo.Tests
             Assert.Equal(changed, system.EndPoint.ConnectionConfiguration);
         }
 
+        [Fact]
+        public void ProgrammingLogListsEachCurtainsProgrammingsTheLastFirst()
+        {
+            ISafetyDriverCommands commands = connect(2);
+            writeAndConfirm(commands);
+
+            List<ProgrammingLogEntryModel> log = LogManagementModeViewModel.readProgrammingLog(commands);
+
+            Assert.Equal(new[] { Serials[0], Serials[0], Serials[0], Serials[0], Serials[1], Serials[1], Serials[1], Serials[1] }, log.Select(e => e.SerialNumber));
+            Assert.Equal(system.getLightCurtains()[1].getConfiguration().getConfigurationID().getID(), log[4].ConfigurationID);
+            Assert.Equal(Programming.getProgrammingDateTime(), log[4].Date);
+            Assert.Equal(new User(UserType.INTEGRATOR), log[4].User);
+            Assert.Equal(0u, log[5].ConfigurationID);
+        }
 
         [Fact]
         public void ClonerKeepsTheConfirmedTemplateUntilErased()
@@ -264,7 +281,9 @@ namespace NorvaNo.Tests
             Assert.Equal(CommandResult.SUCCESS, commands.confirmSafetySystemCloningConfigurationTemplateReportRepository());
 
             Assert.Equal(CommandResult.SUCCESS, commands.readSafetySystemCloningConfigurationReportsRepository());
-            SafetySystemConfigurationReport archived = system.CloningConfigurationReportsRepository.Archive.Single();
+            ReportsRepositoryEntryModel entry = ReportsManagementModeViewModel.getReports(system).Single();
+            Assert.Equal(1, entry.Progressive);
+            SafetySystemConfigurationReport archived = entry.Report;
             Assert.Equal(new[] { "LC0000007", "LC0000008" }, archived.ConfigurationsDeviceInformation.Select(d => d.getSerialNumber().getSerialNumber()));
             Assert.Equal(configurations(2), archived.SafetySystemConfiguration.Configurations);
 
