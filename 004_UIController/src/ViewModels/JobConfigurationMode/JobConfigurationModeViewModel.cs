@@ -28,7 +28,7 @@ namespace UIController.ViewModels.JobConfigurationMode
     /// loaded from a file, step 2 writes it with its passwords and shows the report of what was
     /// written until it is accepted or rejected, step 3 monitors the device.
     /// </summary>
-    public class JobConfigurationModeViewModel : ViewModelBase
+    public class JobConfigurationModeViewModel : ModeViewModel
     {
         private readonly JCMExpanderViewModel _jCMExpanderViewModel;
         private readonly User _user;
@@ -38,11 +38,7 @@ namespace UIController.ViewModels.JobConfigurationMode
         private object _rightPanelDataContext;
         private ViewModelBase _rightPanelStep1ViewModel;
         private bool _isResolutionControlVisible;
-        private bool _isJobTabItemHidden;
         private bool _isNetworkTabItemSelected;
-        private bool _isControlTabItemHidden;
-        private bool _isControlTabItemSelected = true;
-        private bool _isHelpTabItemSelected;
 
         private SafetySystemConfiguration _constantConfiguration;
         private SafetySystemConfiguration _editableConfiguration;
@@ -59,8 +55,6 @@ namespace UIController.ViewModels.JobConfigurationMode
 
             ShowJobTabItemCommand = new RelayCommand(() => { IsJobTabItemHidden = false; IsNetworkTabItemSelected = false; });
             ShowNetworkTabItemCommand = new RelayCommand(() => { IsJobTabItemHidden = false; IsNetworkTabItemSelected = true; });
-            ShowControlTabItemCommand = new RelayCommand(() => IsControlTabItemHidden = false);
-            ShowHelpTabItemCommand = new RelayCommand(() => IsControlTabItemHidden = false);
 
             WriteCommand = new RelayCommand(WriteCommandExecuted, () => !_isWaitingConfirmation);
             AcceptCommand = new RelayCommand(() => confirm(true), () => _isWaitingConfirmation);
@@ -174,16 +168,6 @@ namespace UIController.ViewModels.JobConfigurationMode
             }
         }
 
-        public bool IsJobTabItemHidden
-        {
-            get { return _isJobTabItemHidden; }
-            set
-            {
-                _isJobTabItemHidden = value;
-                RaisePropertyChanged("IsJobTabItemHidden");
-            }
-        }
-
         public bool IsNetworkTabItemSelected
         {
             get { return _isNetworkTabItemSelected; }
@@ -191,36 +175,6 @@ namespace UIController.ViewModels.JobConfigurationMode
             {
                 _isNetworkTabItemSelected = value;
                 RaisePropertyChanged("IsNetworkTabItemSelected");
-            }
-        }
-
-        public bool IsControlTabItemHidden
-        {
-            get { return _isControlTabItemHidden; }
-            set
-            {
-                _isControlTabItemHidden = value;
-                RaisePropertyChanged("IsControlTabItemHidden");
-            }
-        }
-
-        public bool IsControlTabItemSelected
-        {
-            get { return _isControlTabItemSelected; }
-            set
-            {
-                _isControlTabItemSelected = value;
-                RaisePropertyChanged("IsControlTabItemSelected");
-            }
-        }
-
-        public bool IsHelpTabItemSelected
-        {
-            get { return _isHelpTabItemSelected; }
-            set
-            {
-                _isHelpTabItemSelected = value;
-                RaisePropertyChanged("IsHelpTabItemSelected");
             }
         }
 
@@ -236,11 +190,6 @@ namespace UIController.ViewModels.JobConfigurationMode
                 RaisePropertyChanged("ReportDocument");
             }
         }
-
-        public ICommand ShowJobTabItemCommand { get; private set; }
-        public ICommand ShowNetworkTabItemCommand { get; private set; }
-        public ICommand ShowControlTabItemCommand { get; private set; }
-        public ICommand ShowHelpTabItemCommand { get; private set; }
 
         public ICommand WriteCommand { get; private set; }
         public ICommand AcceptCommand { get; private set; }

@@ -1,8 +1,5 @@
 using System.Windows;
-using System.Windows.Input;
 using Common;
-using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
 using SafetyManagers;
 using SafetyManagers.CommunicationManager;
 using SafetyManagers.DeviceManager;
@@ -16,25 +13,16 @@ namespace UIController.ViewModels.MonitorMode
     /// <summary>
     /// The monitor of the connected safety system: the plug-in's panels with its live beams and states.
     /// </summary>
-    public class MonitorModeViewModel : ViewModelBase
+    public class MonitorModeViewModel : ModeViewModel
     {
         private readonly MainWindowViewModel _mainWindowViewModel;
 
         private readonly User _user;
 
-        private bool _isControlTabItemSelected;
-
-        private bool _isHelpTabItemSelected;
-
         public MonitorModeViewModel(SafetySystem safetySystem, MainWindowViewModel _mainWindowViewModel, User _user)
         {
             this._mainWindowViewModel = _mainWindowViewModel;
             this._user = _user;
-            IsControlTabItemSelected = true;
-            ShowJobTabItemCommand = new RelayCommand(() => IsJobTabItemHidden = false);
-            ShowNetworkTabItemCommand = new RelayCommand(() => IsJobTabItemHidden = false);
-            ShowControlTabItemCommand = new RelayCommand(() => IsControlTabItemHidden = false);
-            ShowHelpTabItemCommand = new RelayCommand(() => IsControlTabItemHidden = false);
             MonitoringViewModel = CSafetyDeviceManager.Instance.getMonitoringViewModel(safetySystem.getSeriesID(), safetySystem, _user);
         }
 
@@ -42,38 +30,6 @@ namespace UIController.ViewModels.MonitorMode
         /// The plug-in's left (cascade), middle (beams) and right (states) panels.
         /// </summary>
         public CustomMonitoringViewModel MonitoringViewModel { get; private set; }
-
-        public bool IsJobTabItemHidden { get; set; }
-
-        public bool IsControlTabItemHidden { get; set; }
-
-        public bool IsControlTabItemSelected
-        {
-            get { return _isControlTabItemSelected; }
-            set
-            {
-                _isControlTabItemSelected = value;
-                RaisePropertyChanged("IsControlTabItemSelected");
-            }
-        }
-
-        public bool IsHelpTabItemSelected
-        {
-            get { return _isHelpTabItemSelected; }
-            set
-            {
-                _isHelpTabItemSelected = value;
-                RaisePropertyChanged("IsHelpTabItemSelected");
-            }
-        }
-
-        public ICommand ShowJobTabItemCommand { get; private set; }
-
-        public ICommand ShowNetworkTabItemCommand { get; private set; }
-
-        public ICommand ShowControlTabItemCommand { get; private set; }
-
-        public ICommand ShowHelpTabItemCommand { get; private set; }
 
         /// <summary>
         /// Monitors the device double-clicked in the network list instead of the connected one.

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Input;
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Localization;
 using SafetyManagers;
@@ -22,15 +21,11 @@ namespace UIController.ViewModels.ReportsManagementMode
     /// The reports archive of the connected cloner, as the shell read it: the report picked is
     /// drawn and shown by the plug-in. The archive can be erased and read again.
     /// </summary>
-    public class ReportsManagementModeViewModel : ViewModelBase
+    public class ReportsManagementModeViewModel : ModeViewModel
     {
         private readonly MainWindowViewModel _mainWindowViewModel;
 
         private readonly User _user;
-
-        private bool _isControlTabItemSelected;
-
-        private bool _isHelpTabItemSelected;
 
         private List<ReportsRepositoryEntryModel> _reports;
 
@@ -40,11 +35,6 @@ namespace UIController.ViewModels.ReportsManagementMode
         {
             this._mainWindowViewModel = _mainWindowViewModel;
             this._user = _user;
-            IsControlTabItemSelected = true;
-            ShowJobTabItemCommand = new RelayCommand(() => IsJobTabItemHidden = false);
-            ShowNetworkTabItemCommand = new RelayCommand(() => IsJobTabItemHidden = false);
-            ShowControlTabItemCommand = new RelayCommand(() => IsControlTabItemHidden = false);
-            ShowHelpTabItemCommand = new RelayCommand(() => IsControlTabItemHidden = false);
             ReadReportsRepositoryCommand = new RelayCommand(readReportsRepository);
             EraseReportsRepositoryCommand = new RelayCommand(EraseReportsRepositoryCommandExecuted);
             showReports();
@@ -81,38 +71,6 @@ namespace UIController.ViewModels.ReportsManagementMode
         {
             get { return ReportsManagementViewModel.ReportDocument; }
         }
-
-        public bool IsJobTabItemHidden { get; set; }
-
-        public bool IsControlTabItemHidden { get; set; }
-
-        public bool IsControlTabItemSelected
-        {
-            get { return _isControlTabItemSelected; }
-            set
-            {
-                _isControlTabItemSelected = value;
-                RaisePropertyChanged("IsControlTabItemSelected");
-            }
-        }
-
-        public bool IsHelpTabItemSelected
-        {
-            get { return _isHelpTabItemSelected; }
-            set
-            {
-                _isHelpTabItemSelected = value;
-                RaisePropertyChanged("IsHelpTabItemSelected");
-            }
-        }
-
-        public ICommand ShowJobTabItemCommand { get; private set; }
-
-        public ICommand ShowNetworkTabItemCommand { get; private set; }
-
-        public ICommand ShowControlTabItemCommand { get; private set; }
-
-        public ICommand ShowHelpTabItemCommand { get; private set; }
 
         public ICommand ReadReportsRepositoryCommand { get; private set; }
 
