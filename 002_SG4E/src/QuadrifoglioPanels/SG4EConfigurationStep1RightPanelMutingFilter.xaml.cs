@@ -18,8 +18,7 @@ namespace SG4E.QuadrifoglioPanels
          InitializeComponent();
          selectionMenuBox.ItemsSource = Views.SG4EViewsConverters.getLocalizedItems(typeof(SG4ELightCurtainModel.SG4EConfigurationACMMuting.MutingFilterOffOn));
 
-         // Only the change marker is bound here. The combo box gets no binding in this
-         // constructor.
+         // The change marker is bound here; the combo box is bound in the XAML.
          Binding DataBindingService = new Binding("IsMutingFilterSelectionChanged");
          this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, DataBindingService);
       }

@@ -23,8 +23,7 @@ namespace SG4E.QuadrifoglioPanels
 
             // Set the binding of the main graphic elements of the panel
             Binding selectionMenuIsChangedImageBinding = new System.Windows.Data.Binding("IsOverrideTimeoutSelectionChanged");
-            // Only the change marker is bound here; numericUpDownDLAMutingTimeout gets no binding
-            // in this constructor.
+            // The change marker is bound here; numericUpDownDLAMutingTimeout is bound in the XAML.
             selectionMenuIsChangedImage.SetBinding(System.Windows.Controls.Image.VisibilityProperty,
                                                     selectionMenuIsChangedImageBinding);
         }

@@ -89,14 +89,15 @@ namespace SG4E.ViewModels
         public event EventHandler<ProtectedAreaEditZoneEventArgs> ProtectedAreaZoneEdited;
 
         /// <summary>
-        /// The right panel edited a zone or picked another one: redraws and selects it.
+        /// The right panel edited a zone or picked another one: redraws and selects it. The
+        /// selection is passed back, so the right panel refreshes its read-outs.
         /// </summary>
         public void updateZonesFromRightPanel(object sender, ProtectedAreaEditZoneEventArgs e)
         {
             _isUpdating = true;
             RaisePropertyChanged("Zones");
-            SelectedZoneIndex = e.ZoneIndex;
             _isUpdating = false;
+            SelectedZoneIndex = e.ZoneIndex;
         }
         #endregion
     }

@@ -639,9 +639,9 @@ namespace SG4E.ViewModels
         }
 
         /// <summary>
-        /// Compares the zone list and the partial flag of the configuration at index 0, and returns
-        /// on that first pass of the loop. With an empty configuration list the loop is skipped and
-        /// the result is Hidden.
+        /// Compares the zone list and the partial flag of each configuration, and returns Visible at
+        /// the first one that differs. When none differs, or the list is empty, the result is
+        /// Hidden.
         /// </summary>
         public Visibility AreaMutingZonesChanged
         {
@@ -667,20 +667,15 @@ namespace SG4E.ViewModels
 
                     // SequenceEqual uses each zone's Equals, so the result depends on how
                     // MutingZone defines equality.
-                    if (currentConf.getAllocatedMutingZonesArray().SequenceEqual(constantConf.getAllocatedMutingZonesArray())
-                        && currentConf.PartialMuting.Equals(constantConf.PartialMuting))
-                    {
-                        UpdateChanges("AreaMutingZonesChanged", false);
-                        return Visibility.Hidden;
-                    }
-                    else
+                    if (!currentConf.getAllocatedMutingZonesArray().SequenceEqual(constantConf.getAllocatedMutingZonesArray())
+                        || !currentConf.PartialMuting.Equals(constantConf.PartialMuting))
                     {
                         UpdateChanges("AreaMutingZonesChanged", true);
                         return Visibility.Visible;
                     }
                 }
 
-                // Reached only when the configuration list is empty.
+                // Reached when no configuration differs.
                 UpdateChanges("AreaMutingZonesChanged", false);
                 return Visibility.Hidden;
             }
@@ -712,13 +707,8 @@ namespace SG4E.ViewModels
 
                     // Zones are compared in order, so the same zones in a different order count as
                     // a change.
-                    if (currentConf.getAllocatedBlankingZoneList().SequenceEqual(constantConf.getAllocatedBlankingZoneList())
-                        && currentConf.ReducedResolution.Equals(constantConf.ReducedResolution))
-                    {
-                        UpdateChanges("AreaBlankingZonesChanged", false);
-                        return Visibility.Hidden;
-                    }
-                    else
+                    if (!currentConf.getAllocatedBlankingZoneList().SequenceEqual(constantConf.getAllocatedBlankingZoneList())
+                        || !currentConf.ReducedResolution.Equals(constantConf.ReducedResolution))
                     {
                         UpdateChanges("AreaBlankingZonesChanged", true);
                         return Visibility.Visible;
@@ -760,8 +750,7 @@ namespace SG4E.ViewModels
         protected System.Collections.Generic.List<string> _changesList = new List<string>();
 
         /// <summary>
-        /// Entries are added and removed in place, so replacing the list is the only change that
-        /// raises PropertyChanged.
+        /// UpdateChanges replaces the list at each change, so PropertyChanged tells the view.
         /// </summary>
         public System.Collections.Generic.List<string> ChangesList
         {

@@ -231,12 +231,16 @@ namespace UIController.ViewModels.JobConfigurationMode
 
         /// <summary>
         /// The constant configuration is kept; the editable one is a copy of the source and
-        /// becomes the current one (the one saved). Back to step 1 with a new configuration view.
+        /// becomes the current one (the one saved). A blank (BCM) source is edited from the
+        /// default configuration of its models, as a new configuration offline is. Back to step 1
+        /// with a new configuration view.
         /// </summary>
         private void setConfigurations(SafetySystemConfiguration constant, SafetySystemConfiguration source)
         {
             _constantConfiguration = constant;
-            _editableConfiguration = CSafetyDeviceManager.Instance.parse(source.SeriesID.getID(), CSafetyDeviceManager.Instance.toArray(source));
+            _editableConfiguration = source.Configurations.Any(c => c is SG4E.SG4ELightCurtainModel.SG4EConfigurationBCM)
+                ? CSafetyDeviceManager.Instance.getSafetySystemConfiguration(source.SeriesID, source.ModelsIDs)
+                : CSafetyDeviceManager.Instance.parse(source.SeriesID.getID(), CSafetyDeviceManager.Instance.toArray(source));
             SafetySystemConfigurationManager.Instance.CurrentSafetySystemConfiguration = _editableConfiguration;
             _configurationViewModel = null;
             ReportDocument = null;
@@ -301,18 +305,28 @@ namespace UIController.ViewModels.JobConfigurationMode
         }
 
         /// <summary>
-        /// Accepts or rejects on the device what was written.
+        /// Accepts or rejects on the device what was written. The driver keeps what was written
+        /// in its model even after a reject, so what the device holds is read again.
         /// </summary>
         private void confirm(bool accept)
         {
             ISafetyDriverCommands commands = CSafetyCommunicationManager.Instance.DriverCommands;
-            CommandResult result = commands.ConnectedSafetySystem.isCloner()
+            bool isCloner = commands.ConnectedSafetySystem.isCloner();
+            CommandResult result = isCloner
                 ? (accept ? commands.confirmSafetySystemCloningConfigurationTemplateReportRepository() : commands.rejectSafetySystemCloningConfigurationTemplateReportRepository())
                 : (accept ? commands.confirmSafetySystemConfiguration() : commands.rejectSafetySystemConfiguration());
             _isWaitingConfirmation = false;
             if (result != CommandResult.SUCCESS)
             {
                 operationError(result);
+                return;
+            }
+
+            ReadConfigurationResult readResult;
+            result = isCloner ? commands.readSafetySystemCloningConfigurationTemplateReportRepository() : commands.readSafetySystemConfiguration(out readResult);
+            if (result != CommandResult.SUCCESS && CSafetyCommunicationManager.Instance.LastDriveException != null)
+            {
+                LogManager.Instance.persistentAndVolatileLog(CSafetyCommunicationManager.Instance.LastDriveException.ToString());
             }
         }
 
