@@ -656,6 +656,7 @@ namespace NorvaNo
             {
                 _mainWindowViewModel.CurrentUser = SafetyManagers.UserManager.UserManager.Instance.CurrentUser;
                 ShowStartUpView();
+                _mainWindowViewModel.TaskText = LocalizationUtilities.getLocalized("StatusBar.Tasks.Selection", new TextBlock(), "Text", TextBlock.TextProperty) as TextBlock;
                 ok = true;
             }
             else

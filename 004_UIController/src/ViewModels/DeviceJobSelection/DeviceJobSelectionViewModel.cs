@@ -1005,6 +1005,7 @@ namespace UIController.ViewModels.DeviceJobSelection
                     SafetySystemConfigurationManager.Instance.ResetCurrentSafetySystem();
                 }
                 // Keep the form "clean"
+                IsNextButtonEnabled = false;
                 _isEraseConfigurationButtonEnabled = false;                
                 RaisePropertyChanged("IsEraseConfigurationButtonEnabled");
                 // Se IsEraseConfigurationButtonEnabled allora il bottone deve essere invisibile, e viceversa.
@@ -1215,6 +1216,7 @@ namespace UIController.ViewModels.DeviceJobSelection
                             SafetySystemConfigurationManager.Instance.ResetCurrentSafetySystem();
                             customViewModel = null;
                             MiddlePanelContainerContent = null;
+                            IsNextButtonEnabled = false;
                         }
                         else
                         {

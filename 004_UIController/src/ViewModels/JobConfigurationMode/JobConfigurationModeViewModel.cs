@@ -38,7 +38,6 @@ namespace UIController.ViewModels.JobConfigurationMode
         private object _rightPanelDataContext;
         private ViewModelBase _rightPanelStep1ViewModel;
         private bool _isResolutionControlVisible;
-        private bool _isNetworkTabItemSelected;
 
         private SafetySystemConfiguration _constantConfiguration;
         private SafetySystemConfiguration _editableConfiguration;
@@ -52,9 +51,6 @@ namespace UIController.ViewModels.JobConfigurationMode
         {
             _jCMExpanderViewModel = jCMExpanderViewModel;
             _user = user;
-
-            ShowJobTabItemCommand = new RelayCommand(() => { IsJobTabItemHidden = false; IsNetworkTabItemSelected = false; });
-            ShowNetworkTabItemCommand = new RelayCommand(() => { IsJobTabItemHidden = false; IsNetworkTabItemSelected = true; });
 
             WriteCommand = new RelayCommand(WriteCommandExecuted, () => !_isWaitingConfirmation);
             AcceptCommand = new RelayCommand(() => confirm(true), () => _isWaitingConfirmation);
@@ -165,16 +161,6 @@ namespace UIController.ViewModels.JobConfigurationMode
             {
                 _isResolutionControlVisible = value;
                 RaisePropertyChanged("IsResolutionControlVisible");
-            }
-        }
-
-        public bool IsNetworkTabItemSelected
-        {
-            get { return _isNetworkTabItemSelected; }
-            set
-            {
-                _isNetworkTabItemSelected = value;
-                RaisePropertyChanged("IsNetworkTabItemSelected");
             }
         }
 

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Input;
 using Common;
-using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Localization;
 using SafetyManagers;
@@ -23,7 +22,7 @@ namespace UIController.ViewModels.LogManagementMode
     /// The log of the connected device, as the shell read it, drawn and shown by the plug-in, and
     /// the programming log of its curtains. The log can be erased.
     /// </summary>
-    public class LogManagementModeViewModel : ViewModelBase
+    public class LogManagementModeViewModel : ModeViewModel
     {
         private readonly MainWindowViewModel _mainWindowViewModel;
 
@@ -33,8 +32,7 @@ namespace UIController.ViewModels.LogManagementMode
         {
             this._mainWindowViewModel = _mainWindowViewModel;
             this._user = _user;
-            ShowJobTabItemCommand = new RelayCommand(() => IsJobTabItemHidden = false);
-            ShowNetworkTabItemCommand = new RelayCommand(() => IsJobTabItemHidden = false);
+            // The help has a panel of its own on the right, with no tabs.
             ShowHelpTabItemCommand = new RelayCommand(() => IsHelpTabItemHidden = false);
             EraseLogRepositoryCommand = new RelayCommand(EraseLogRepositoryCommandExecuted);
             SafetySystem system = CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem;
@@ -62,15 +60,7 @@ namespace UIController.ViewModels.LogManagementMode
         /// </summary>
         public List<ProgrammingLogEntryModel> ProgrammingLog { get; private set; }
 
-        public bool IsJobTabItemHidden { get; set; }
-
         public bool IsHelpTabItemHidden { get; set; }
-
-        public ICommand ShowJobTabItemCommand { get; private set; }
-
-        public ICommand ShowNetworkTabItemCommand { get; private set; }
-
-        public ICommand ShowHelpTabItemCommand { get; private set; }
 
         public ICommand EraseLogRepositoryCommand { get; private set; }
 

@@ -101,7 +101,7 @@ namespace UIController.ViewModels.MainWindow
         public void DriverStateUpdated(object sender, DriverStateEventArgs e)
         {
             DriverProgressText = e.Progress + " %";
-            DriverErrorText = e.State == DRIVER_STATE.DISCONNECTED ? e.State.ToString() : string.Empty;
+            DriverErrorText = e.State == DRIVER_STATE.DISCONNECTED || e.State == DRIVER_STATE.PENDING ? e.State.ToString() : string.Empty;
         }
     }
 }
