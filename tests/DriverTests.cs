@@ -163,13 +163,18 @@ namespace NorvaNo.Tests
         }
 
         [Fact]
-        public void ErasedCascadeReadsBlank()
+        public void ErasedCascadeReadsBlankOnceConfirmedAndKeepsItsConfigurationWhenRejected()
         {
             ISafetyDriverCommands commands = connect(2);
             writeAndConfirm(commands);
 
             Assert.Equal(CommandResult.SUCCESS, commands.eraseSafetySystemConfiguration());
+            Assert.Equal(CommandResult.SUCCESS, commands.rejectSafetySystemConfiguration());
+            Assert.True(read(commands).IsConsistent);
+            Assert.Equal(configurations(2), system.getLightCurtains().Select(c => c.getConfiguration()));
 
+            Assert.Equal(CommandResult.SUCCESS, commands.eraseSafetySystemConfiguration());
+            Assert.Equal(CommandResult.SUCCESS, commands.confirmSafetySystemConfiguration());
             Assert.True(read(commands).IsConsistent);
             Assert.All(system.getLightCurtains(), c => Assert.IsType<SG4EConfigurationBCM>(c.getConfiguration()));
         }

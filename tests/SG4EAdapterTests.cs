@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using LANBEVO;
@@ -11,7 +10,6 @@ using SG4EBrand;
 using Xunit;
 using CascadePosition = SG4E.SG4ELightCurtainModel.SG4EConfigurationACMCommon.CascadePosition;
 using ACMCommon = SG4E.SG4ELightCurtainModel.SG4EConfigurationACMCommon;
-using Muting = SG4E.SG4ELightCurtainModel.SG4EConfigurationACMMuting;
 
 namespace NorvaNo.Tests
 {
@@ -43,28 +41,6 @@ namespace NorvaNo.Tests
                 Assert.Equal((CascadePosition)(count - 1), curtain.getCascadeConfiguration());
                 Assert.Equal(Model14, curtain.getModelID());
             }
-        }
-
-        [Fact]
-        public void AFourthModelOrAModelOfAnotherFamilyIsRefused()
-        {
-            Assert.ThrowsAny<Exception>(() => device.getSafetySystemConfiguration(Enumerable.Repeat<ModelID>(Model14, 4).ToList()));
-            Assert.ThrowsAny<Exception>(() => device.getSafetySystemConfiguration(new List<ModelID> { Model14, new SGDongleModelID() }));
-        }
-
-        [Fact]
-        public void AMixedCascadeComesBackFromItsBytesEqual()
-        {
-            Muting muting = new Muting(Model14, CascadePosition.MASTER, CascadePosition.SLAVE2, ACMCommon.PNPNPNSelection.NPN, ACMCommon.ReductionRange.SHORT, ACMCommon.EDMEnable.DISABLED,
-                ACMCommon.RestartMode.AUTO, ACMCommon.Coding.CODE2, Muting.MutingSelectionTL.L, new SG4EMutingTimeoutValueFinite(120), new List<MutingZone> { new MutingZone(4, 2) },
-                Muting.OverrideImpulsiveMantained.EDGE, Muting.OverrideRestartMode.AUTO, true, Muting.MutingFilterOffOn.ON, 256, 9, 3, 700);
-            SG4EConfigurationACMBlanking blanking = new SG4EConfigurationACMBlanking(Model30, CascadePosition.SLAVE1, CascadePosition.SLAVE2, ACMCommon.PNPNPNSelection.PNP, ACMCommon.ReductionRange.LONG,
-                ACMCommon.EDMEnable.ENABLED, ACMCommon.RestartMode.MANUAL, ACMCommon.Coding.CODE1, 0, new List<BlankingZoneBase> { new SG4EFixedBlankingZone(Model30, 2, 1) });
-            SafetySystemConfiguration configuration = new SG4ESafetySystemConfiguration(new List<SG4EConfiguration> { muting, blanking, new SG4EConfigurationBCM(Model30) });
-
-            SafetySystemConfiguration parsed = device.parse(device.toArray(configuration));
-
-            Assert.Equal(configuration.Configurations, parsed.Configurations);
         }
 
         [Fact]

@@ -1,3 +1,5 @@
+// Stand-in for the SG dongle and its cascade of SG4-E light curtains: a device, which cannot be
+// had here. It runs as a program (or inside the tests) and answers the driver over the network.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -290,13 +292,8 @@ namespace SGDongleStandIn
 
                 case 0x03:
                     c = curtain(payload, out q, CFG9);
+                    // Held, an erase too, until the host accepts or rejects it.
                     c.Pending = q.Skip(3).ToArray();
-                    if (c.Pending[0] is SG4EConfigurationBCM)
-                    {
-                        // An erase needs no confirmation.
-                        apply(c, c.Pending);
-                        record();
-                    }
                     return one(0x04, t, new Message(CFG9), q);
 
                 case 0x05:
