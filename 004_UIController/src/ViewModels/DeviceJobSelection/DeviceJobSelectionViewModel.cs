@@ -1134,6 +1134,10 @@ namespace UIController.ViewModels.DeviceJobSelection
                     return;
                 }
 
+                // The driver keeps the erase in its model after a reject: the configuration the
+                // cascade kept is read again.
+                ReadConfigurationResult readResult;
+                CSafetyCommunicationManager.Instance.DriverCommands.readSafetySystemConfiguration(out readResult);
                 _panelDispatcher.Invoke(new OperationCompletedDelegate(operationCompleted));
             }
         }

@@ -310,7 +310,13 @@ namespace UIController.ViewModels.JobConfigurationMode
 
             ReadConfigurationResult readResult;
             result = isCloner ? commands.readSafetySystemCloningConfigurationTemplateReportRepository() : commands.readSafetySystemConfiguration(out readResult);
-            if (result != CommandResult.SUCCESS && CSafetyCommunicationManager.Instance.LastDriveException != null)
+            if (result == CommandResult.SUCCESS && !isCloner)
+            {
+                // Step 1 marks the changes against what the cascade now holds.
+                _constantConfiguration = commands.ConnectedSafetySystem.SafetySystemConfiguration;
+                _configurationViewModel = null;
+            }
+            else if (result != CommandResult.SUCCESS && CSafetyCommunicationManager.Instance.LastDriveException != null)
             {
                 LogManager.Instance.persistentAndVolatileLog(CSafetyCommunicationManager.Instance.LastDriveException.ToString());
             }
