@@ -347,6 +347,8 @@ namespace NorvaNo
 
                     SafetyManagers.SafetySystemManager.SafetySystemConfigurationManager.Instance.CurrentSafetySystemConfiguration = loadedConfiguration;
 
+                    minWidth = 700;
+                    minHeigth = 630;
                     ContentPlaceholder.Content = new JobConfigurationModeView(DataContext as MainWindowViewModel, SafetyManagers.UserManager.UserManager.Instance.CurrentUser);
                 }
 
@@ -355,6 +357,8 @@ namespace NorvaNo
             {
                 SafetyManagers.SafetySystemManager.SafetySystemConfigurationManager.Instance.CurrentSafetySystemConfiguration = loadedConfiguration;
 
+                minWidth = 700;
+                minHeigth = 630;
                 ContentPlaceholder.Content = new JobConfigurationModeView(DataContext as MainWindowViewModel, SafetyManagers.UserManager.UserManager.Instance.CurrentUser);
 
             }

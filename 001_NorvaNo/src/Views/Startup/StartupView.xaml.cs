@@ -73,8 +73,9 @@ namespace NorvaNo.Views.Startup
         {
             Double p_unLayRoot = this.LayoutRoot.ActualWidth;
             // The help panel gets 250 px worth of share and the left side the rest. At 1000 px
-            // that is 0.25 and 0.75. A zero root width gives infinity here.
-            Double pourcentageRightPanel = 250 / p_unLayRoot;
+            // that is 0.25 and 0.75. A root of 250 px or less, or not yet measured, goes to the
+            // help panel whole.
+            Double pourcentageRightPanel = p_unLayRoot > 250 ? 250 / p_unLayRoot : 1;
             Double pourcentageLeftPanel = 1 - pourcentageRightPanel;
             this.RightFirstColumn.Width = new GridLength(1, GridUnitType.Auto);
             this.RightFirstColumn.MaxWidth = double.MaxValue;
