@@ -18,7 +18,7 @@ namespace NorvaNo.Tests
     public class DiscoveryTests : IDisposable
     {
         private readonly IPAddress host = IPAddress.Parse(Environment.GetEnvironmentVariable("NORVANO_HOST_IP"));
-        private readonly StandIn device = new StandIn(new[] { "--ip", Environment.GetEnvironmentVariable("NORVANO_DONGLE_IP"), "--serial", "DGL000009", "--curtains", ManagerTests.Model.Name });
+        private readonly StandIn device = new StandIn(new[] { "--ip", Environment.GetEnvironmentVariable("NORVANO_DONGLE_IP"), "--serial", "DGL000009", "--hostname", "line1", "--curtains", ManagerTests.Model.Name });
         private readonly CSafetyCommunicationManager manager = CSafetyCommunicationManager.Instance;
 
         public DiscoveryTests()
@@ -55,6 +55,7 @@ namespace NorvaNo.Tests
             SG4ESafetySystem system = discovered();
 
             Assert.Equal("DGL000009", system.getDongle().SerialNumber.getSerialNumber());
+            Assert.Equal(new Hostname("line1"), system.getDongle().Hostname);
             Assert.Equal(host, system.NetworkBoard);
             Assert.Single(system.CascadeDevices);
             device.Stop();

@@ -23,7 +23,7 @@ namespace SGDongleStandIn
     /// (commands), 36912 (dongle state) and 36910 (curtain states),
     /// answers from what the host wrote, and writes every byte through the project's own frames
     /// and sub-blocks.
-    /// Options: --ip A (required), --mask M, --mac 00-11-22-33-44-55, --serial S, --firmware 1.2.3.4,
+    /// Options: --ip A (required), --mask M, --mac 00-11-22-33-44-55, --serial S, --hostname H, --firmware 1.2.3.4,
     /// --curtains MODEL,MODEL (none: a cloner), --lc-serials S,S, --lc-firmware 1.2.3.4,
     /// --interrupted B,B/B (the beams each curtain sees interrupted, the first being 0),
     /// --clone-onto S,S (a cloner clones each confirmed template onto the curtains of these serials).
@@ -90,7 +90,7 @@ namespace SGDongleStandIn
             IPAddress mask = IPAddress.Parse(option("--mask", "255.255.255.0"));
             SGDongleModelID dongleModel = new SGDongleModelID();
             dongle = new SGDongle(new ConfigurationDeviceInformation(), version(option("--firmware", "1.0.0.0")), dongleModel, new SerialNumber(option("--serial", "DGL000001")),
-                new MACAddress(option("--mac", "00-11-22-33-44-55").Split('-').Select(b => Convert.ToByte(b, 16)).ToArray()), ip, mask, new SGDongleState(dongleModel));
+                new MACAddress(option("--mac", "00-11-22-33-44-55").Split('-').Select(b => Convert.ToByte(b, 16)).ToArray()), ip, mask, new SGDongleState(dongleModel)) { Hostname = new Hostname(option("--hostname", "")) };
             ipConfiguration = new SafetySystemIPNetworkConnectionConfiguration(ip, mask, dongle.Hostname, false);
             lcFirmware = version(option("--lc-firmware", "1.0.0.0"));
             cloneOnto = list("--clone-onto").Select(s => new SerialNumber(s)).ToList();

@@ -93,6 +93,7 @@ namespace SG4E.SG4EDriver
                                         // search goes on with the next matching address, and the
                                         // failure shows only as NotConnectedException once every
                                         // address is exhausted.
+                                        lcDongleCommandsClient.Close();
                                         lcDongleCommandsClient = null;
                                     }
                                 }
@@ -401,6 +402,7 @@ namespace SG4E.SG4EDriver
 
                     lcDongleCommandsClient.Close();
                     lcDongleCommandsClient = null;
+                    dongleStateClient.Close();
                     dongleStateClient = null;
 
                     return CommandResult.FAIL;
@@ -423,6 +425,7 @@ namespace SG4E.SG4EDriver
 
                     dongleStateClient.Close();
                     lcDongleCommandsClient.Close();
+                    lcStateClient.Close();
                     lcStateClient = null;
                     dongleStateClient = null;
                     lcDongleCommandsClient = null;

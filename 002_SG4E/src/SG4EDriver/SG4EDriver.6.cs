@@ -191,9 +191,8 @@ namespace SG4E.SG4EDriver
                     }
 
                     q = 0;
-                    // The dongle serial number in each packet is read only to move q on; the check
-                    // further down compares the header's serial number, not this one.
-                    _ = (SerialNumber)additional_projection_parameters_receive[q++];
+                    // Each packet carries the dongle serial number, checked further down.
+                    SerialNumber packetSerialNumber = (SerialNumber)additional_projection_parameters_receive[q++];
                     SerialNumber cascadeSerialNumber = (SerialNumber)additional_projection_parameters_receive[q++];
                     SG4ECascadePosition candidateCascadePosition = (SG4ECascadePosition)additional_projection_parameters_receive[q++];
                     SG4EConfiguration candidateConfiguration = (SG4EConfiguration)additional_projection_parameters_receive[q++];
@@ -248,9 +247,8 @@ namespace SG4E.SG4EDriver
 						programmingID = candidateProgrammingID;
 					}
 
-                    // serialNumber here is the header value checked before the loop, so this test
-                    // repeats that earlier check.
-                    if (!serialNumber.Equals(SG4ESystemConnected.getDongle().SerialNumber))
+                    // A packet of another dongle is refused, as the header is before the loop.
+                    if (!packetSerialNumber.Equals(SG4ESystemConnected.getDongle().SerialNumber))
                     {
                         sendReceiveFailed(new SafetyProtocolNoConsistencyException());
                         return CommandResult.IO_COMM_ERROR;

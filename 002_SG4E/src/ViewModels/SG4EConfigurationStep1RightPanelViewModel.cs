@@ -1134,6 +1134,9 @@ namespace SG4E.ViewModels
                 // The other mode's changes go; the rebuilt panels list the changes again as
                 // their bindings read them.
                 ChangesList.Clear();
+                // The open panel goes with the old expanders; the middle panel falls back to EDM,
+                // the expander that opens expanded.
+                functionPanel = null;
                 // The new list is filled first and assigned in one step. The report therefore
                 // never holds a mix of muting and blanking devices.
                 List<SG4ELightCurtainModel.SG4EConfiguration> _sg4eConfigurationListTmp = new List<SG4ELightCurtainModel.SG4EConfiguration>();
@@ -1149,8 +1152,7 @@ namespace SG4E.ViewModels
 
                     _editableReport.Configurations = _sg4eConfigurationListTmp.ToList<SafetyDeviceConfiguration>();
 
-                    // The expanders depend on the mode, so they are rebuilt; that also clears
-                    // functionPanel's match with the visible panels. The middle panel is then
+                    // The expanders depend on the mode, so they are rebuilt. The middle panel is then
                     // chosen, and only after that are notifications raised.
                     FunctionsExpanders = getFunctionsExpander();
                     setMiddlePanelContent();
@@ -3236,8 +3238,7 @@ namespace SG4E.ViewModels
             else if (functionPanel is SG4EConfigurationStep1RightPanelMutingDirection)
             {
                 // This cast and the following muting/blanking casts assume the open panel matches
-                // the device type. After a mode switch the expanders are rebuilt, so functionPanel
-                // refers to a panel that is no longer shown.
+                // the device type. A mode switch clears functionPanel, so they do.
                 if ((currentConfiguration as SG4ELightCurtainModel.SG4EConfigurationACMMuting).getMutingSelectionTL().Equals(SG4ELightCurtainModel.SG4EConfigurationACMMuting.MutingSelectionTL.L))
                 {
                     _viewModel.MiddlePanelContainerContent = new SG4EConfigurationStep1FunctionsMiddlePanelMutingDirectionL();
@@ -3450,8 +3451,8 @@ namespace SG4E.ViewModels
                     tmp.Header = getLabel("SG4E.Configuration.TotalPartialMuting.Title", "Content");
                     tmp.Content = cont;
                     // Called while the list is still being built. functionPanel at this point is
-                    // still whatever it was before, so this picks the middle panel for the earlier
-                    // selection.
+                    // still whatever it was before (null after a mode switch), so this picks the
+                    // middle panel for the earlier selection.
                     setMiddlePanelContent();
                     l.Add(tmp);
                 }

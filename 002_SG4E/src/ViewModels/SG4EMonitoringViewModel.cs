@@ -31,6 +31,11 @@ namespace SG4E.ViewModels
         protected UserControl _rightPanelContainerContent;
 
         private SG4ELeftPanelViewModel _leftPanelViewModel;
+
+        /// <summary>
+        /// The events the middle and right panels listen to, until Cleanup.
+        /// </summary>
+        private readonly ISafetyDriverEvents _driverEvents = CSafetyCommunicationManager.Instance.DriverEvents;
         #endregion Fields
 
          #region Properties
@@ -51,19 +56,29 @@ namespace SG4E.ViewModels
 
             SG4EMonitorMiddlePanelViewModel monitorMiddlePanelViewModel = new SG4EMonitorMiddlePanelViewModel(_selectedSafetySystem);
             MiddlePanelContainerContent = monitorMiddlePanelViewModel.Content;
-            // Subscribes to a singleton's event, so this view model stays referenced by it for as
-            // long as the subscription exists.
-            CSafetyCommunicationManager.Instance.DriverEvents.DeviceStateUpdated += new EventHandler<DeviceStateEventArgs>(monitorMiddlePanelViewModel.DeviceStateUpdated);
+            // Subscribes to a singleton's event, so this view model stays referenced by it until
+            // Cleanup.
+            _driverEvents.DeviceStateUpdated += new EventHandler<DeviceStateEventArgs>(monitorMiddlePanelViewModel.DeviceStateUpdated);
 
             RightPanelContainerContent = new SG4EMonitorRightPanel(_selectedSafetySystem, user);
             // The right panel's DataContext must be an SG4EMonitorRightPanelViewModel, otherwise
             // the handler target is null and subscription fails.
-            CSafetyCommunicationManager.Instance.DriverEvents.DeviceStateUpdated += new EventHandler<DeviceStateEventArgs>((RightPanelContainerContent.DataContext as SG4EMonitorRightPanelViewModel).DeviceStateUpdated);
+            _driverEvents.DeviceStateUpdated += new EventHandler<DeviceStateEventArgs>((RightPanelContainerContent.DataContext as SG4EMonitorRightPanelViewModel).DeviceStateUpdated);
 
             // The left panel handles its own selection changes here.
             _leftPanelViewModel.LightCurtainSelectionChanged += new EventHandler<ChangeLightCurtainSelectionEventArgs>(_leftPanelViewModel.ResolutionLightCurtainSelectionChanged);
         }
         #endregion
+
+        /// <summary>
+        /// The view is left: the middle and right panels stop listening to the device states.
+        /// </summary>
+        public override void Cleanup()
+        {
+            _driverEvents.DeviceStateUpdated -= (MiddlePanelContainerContent.DataContext as SG4EMonitorMiddlePanelViewModel).DeviceStateUpdated;
+            _driverEvents.DeviceStateUpdated -= (RightPanelContainerContent.DataContext as SG4EMonitorRightPanelViewModel).DeviceStateUpdated;
+            base.Cleanup();
+        }
 
         #region Properties
         public override UserControl MiddlePanelContainerContent

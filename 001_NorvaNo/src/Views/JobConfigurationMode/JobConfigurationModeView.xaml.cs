@@ -70,6 +70,8 @@ namespace NorvaNo.Views.JobConfigurationMode
             // Temporary files are deleted when the dispatcher shuts down, which covers application
             // exit even if this view is never unloaded.
             this.Dispatcher.ShutdownStarted += this.OnDispatcherShutDownStarted;
+            // The view is not shown again once it is replaced.
+            this.Unloaded += (sender, e) => _viewModel.Cleanup();
         }
 
         /// <summary>

@@ -27,6 +27,8 @@ namespace NorvaNo.Views.Startup
             // flags from it, so it must exist before the first layout pass.
             this._viewModel = new MonitorModeViewModel(safetySystem, _mainWindowViewModel, _user);
             this.DataContext = this._viewModel;
+            // The view is not shown again once it is replaced.
+            this.Unloaded += (sender, e) => this._viewModel.MonitoringViewModel.Cleanup();
             // The help page is set before the browser is bound to the shared help context, so the
             // Help tab opens on the monitor page.
             HelpOnLineContext.Current.SourceUriFileName = "MonitorSafetySystem.html";

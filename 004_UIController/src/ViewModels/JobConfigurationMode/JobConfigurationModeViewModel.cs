@@ -206,6 +206,18 @@ namespace UIController.ViewModels.JobConfigurationMode
         {
         }
 
+        /// <summary>
+        /// The view is left: the monitoring step's panels stop listening to the device.
+        /// </summary>
+        public override void Cleanup()
+        {
+            if (_monitoringViewModel != null)
+            {
+                _monitoringViewModel.Cleanup();
+            }
+            base.Cleanup();
+        }
+
         #endregion
 
         #region Private methods
