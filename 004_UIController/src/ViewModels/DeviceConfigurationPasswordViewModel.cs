@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using GalaSoft.MvvmLight;
 using Localization;
@@ -22,7 +23,7 @@ namespace UIController.ViewModels
                 private bool _IsOldPasswordEnabled = true;
        
          
-                private bool _IsNewPasswordEnabled = true;
+                private bool _IsNewPasswordEnabled = false;
        
          
                 /// <summary>
@@ -94,9 +95,12 @@ namespace UIController.ViewModels
                 if (this._OldPassword != String.Empty)
                 {
                     // Password as hex 0x00000000
-                    if (this._OldPassword.ToLower().StartsWith("0x") && this._OldPassword.Length == 10)
+                    // Eight characters that are not all hex are taken as a string, as the device
+                    // password takes them.
+                    long value;
+                    if (this._OldPassword.ToLower().StartsWith("0x") && this._OldPassword.Length == 10
+                        && long.TryParse(this._OldPassword.Substring(2), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out value))
                     {
-                        long value = Convert.ToInt64(this._OldPassword.Substring(2), 16);
                         List<byte> data = new List<byte>();
                         byte[] bytes = BitConverter.GetBytes(value);
                         // BitConverter gives little-endian bytes; walking indices 3 to 0 reverses

@@ -1012,7 +1012,7 @@ namespace UIController.ViewModels.DeviceJobSelection
                 ShowTopologyArea = !IsEraseConfigurationButtonEnabled;
             }
             // The main window is re-enabled on every completion path, including after an error,
-            // because operationError always ends here.
+            // because operationError ends here or re-enables it itself.
             Application.Current.MainWindow.IsEnabled = true;
         }
 
@@ -1061,8 +1061,15 @@ namespace UIController.ViewModels.DeviceJobSelection
                     }
                 }
             }
-            // The error dialog is always followed by the normal completion, so the view reset and
-            // window re-enable happen once the user closes the dialog.
+            // The error dialog is followed by the normal completion, so the view reset and window
+            // re-enable happen once the user closes the dialog. A cloner whose operation failed
+            // still holds its template, and its view stays as it is.
+            if (CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem.isCloner()
+                && CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem.CloningConfigurationReportsRepository.IsTemplateSafetySystemConfigurationReportAvailable)
+            {
+                Application.Current.MainWindow.IsEnabled = true;
+                return;
+            }
             operationCompleted();
         }
 
