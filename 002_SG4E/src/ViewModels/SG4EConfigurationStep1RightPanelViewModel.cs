@@ -3451,8 +3451,8 @@ namespace SG4E.ViewModels
                     tmp.Header = getLabel("SG4E.Configuration.TotalPartialMuting.Title", "Content");
                     tmp.Content = cont;
                     // Called while the list is still being built. functionPanel at this point is
-                    // still whatever it was before (null after a mode switch), so this picks the
-                    // middle panel for the earlier selection.
+                    // still whatever it was before, so this picks the middle panel for the earlier
+                    // selection; after a mode switch it is null, and this picks the EDM panel.
                     setMiddlePanelContent();
                     l.Add(tmp);
                 }

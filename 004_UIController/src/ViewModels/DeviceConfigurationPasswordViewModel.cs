@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Text;
 using GalaSoft.MvvmLight;
 using Localization;
@@ -95,22 +94,26 @@ namespace UIController.ViewModels
                 if (this._OldPassword != String.Empty)
                 {
                     // Password as hex 0x00000000
-                    // Eight characters that are not all hex are taken as a string, as the device
-                    // password takes them.
-                    long value;
-                    if (this._OldPassword.ToLower().StartsWith("0x") && this._OldPassword.Length == 10
-                        && long.TryParse(this._OldPassword.Substring(2), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out value))
+                    if (this._OldPassword.ToLower().StartsWith("0x") && this._OldPassword.Length == 10)
                     {
-                        List<byte> data = new List<byte>();
-                        byte[] bytes = BitConverter.GetBytes(value);
-                        // BitConverter gives little-endian bytes; walking indices 3 to 0 reverses
-                        // them, so 0x1A2B3C4D becomes 1A 2B 3C 4D.
-                        for (int i = 3; i >= 0; i--)
+                        try
                         {
-                            data.Add(bytes[i]);
+                            long value = Convert.ToInt64(this._OldPassword.Substring(2), 16);
+                            List<byte> data = new List<byte>();
+                            byte[] bytes = BitConverter.GetBytes(value);
+                            // BitConverter gives little-endian bytes; walking indices 3 to 0 reverses
+                            // them, so 0x1A2B3C4D becomes 1A 2B 3C 4D.
+                            for (int i = 3; i >= 0; i--)
+                            {
+                                data.Add(bytes[i]);
+                            }
+                            uint crc = CRC32Calculator.EvaluateCRC32(data.ToArray(), this._SeedPassword);
+                            return "0x" + crc.ToString("X8");
                         }
-                        uint crc = CRC32Calculator.EvaluateCRC32(data.ToArray(), this._SeedPassword);
-                        return "0x" + crc.ToString("X8");
+                        catch
+                        {
+                            // Not hex: taken as a string below, as the device password takes it.
+                        }
                     }
                     // Password as string
                     uint stringCrc = CRC32Calculator.EvaluateCRC32(Encoding.Default.GetBytes(this._OldPassword), this._SeedPassword);
