@@ -20,6 +20,7 @@ using SafetyManagers.DeviceManager.ViewModels;
 using SafetyManagers.SafetySystemManager;
 using SafetyProtocol;
 using SafetySystemModel;
+using SG4E;
 using UIController.Commands.Menu.Device;
 using UIController.Commands.Menu.Job;
 using UIController.ViewModels.MainWindow;
@@ -1449,7 +1450,7 @@ namespace UIController.ViewModels.DeviceJobSelection
                 // With no configuration available, the list holds exactly the one added model
                 // here, so this comparison is always true on this path and the topology area is
                 // shown.
-                ShowTopologyArea = modelIDsnc.Count < 3;
+                ShowTopologyArea = modelIDsnc.Count < SG4ESafetySystem.CASCADE_MAX;
             }
             else
             {
@@ -1465,7 +1466,7 @@ namespace UIController.ViewModels.DeviceJobSelection
                 // The topology area stays visible only while the system has fewer than three
                 // models. For example, a second model gives a count of 2 and keeps it shown, and a
                 // third gives 3 and hides it.
-                ShowTopologyArea = modelIDs.Count < 3;
+                ShowTopologyArea = modelIDs.Count < SG4ESafetySystem.CASCADE_MAX;
             }
         }
     }
