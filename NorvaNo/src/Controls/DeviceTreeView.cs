@@ -30,8 +30,8 @@ namespace NorvaNo.Controls
             DataObject data;
             // The format name is the ModelID type name, so drop targets must ask for that exact
             // string.
-            string ecuText = typeof (ModelID).Name;
-            data = new DataObject(ecuText, SelectedItem);
+            string format = typeof (ModelID).Name;
+            data = new DataObject(format, SelectedItem);
 
             DragDrop.DoDragDrop(treeViewItem, data  , DragDropEffects.All);
         }

@@ -18,8 +18,8 @@ namespace NorvaNo.Views
             InitializeComponent();
 
             // Product name
-            AssemblyProductAttribute productAttr0 = (AssemblyProductAttribute)AssemblyProductAttribute.GetCustomAttribute(Assembly.GetEntryAssembly(), typeof(AssemblyProductAttribute));
-            ProductName.Content = productAttr0.Product;
+            AssemblyProductAttribute productAttribute = (AssemblyProductAttribute)AssemblyProductAttribute.GetCustomAttribute(Assembly.GetEntryAssembly(), typeof(AssemblyProductAttribute));
+            ProductName.Content = productAttribute.Product;
 
             // Software version
             SoftwareVersion.Content = SafetyManagers.VersionManager.Instance.CurrentGUISoftwareVersion;

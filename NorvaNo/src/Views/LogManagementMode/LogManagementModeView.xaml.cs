@@ -308,8 +308,8 @@ namespace NorvaNo.Views.LogManagementMode
 
         private void onDevicesListMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            DevicesListBox tmp = (DevicesListBox)sender;
-            OnlineDeviceModel selectedDevice = tmp.SelectedItem as OnlineDeviceModel;
+            DevicesListBox devicesListBox = (DevicesListBox)sender;
+            OnlineDeviceModel selectedDevice = devicesListBox.SelectedItem as OnlineDeviceModel;
             
             
             // Online devices are loaded, cloners or not, as the shell serves both. The cast

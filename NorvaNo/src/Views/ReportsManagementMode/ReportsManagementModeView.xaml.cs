@@ -290,19 +290,19 @@ namespace NorvaNo.Views.ReportsManagementMode
         {
             // This cast throws if the handler is attached to anything other than a DevicesListBox.
             var devicesListBox = (DevicesListBox)sender;
-            var OnlineDeviceToSave = devicesListBox.SelectedItem as OnlineDeviceModel;
+            var selectedDevice = devicesListBox.SelectedItem as OnlineDeviceModel;
 
-            if ((OnlineDeviceToSave != null) && OnlineDeviceToSave.IsOnline)
+            if ((selectedDevice != null) && selectedDevice.IsOnline)
             {
                 // The cast to SafetySystem yields null if the device is not a SafetySystem, so
                 // isCloner would then be called on null.
-                if ((OnlineDeviceToSave as SafetySystem).isCloner() == false)
+                if ((selectedDevice as SafetySystem).isCloner() == false)
                 {
                     return;
                 }
                 else
                 {
-                    _viewModel.setSafetySystemFromNetwork(OnlineDeviceToSave as SafetySystem);
+                    _viewModel.setSafetySystemFromNetwork(selectedDevice as SafetySystem);
                 }
             }
         }

@@ -57,11 +57,11 @@ namespace NorvaNo.Views.DeviceJobSelection.UserControls
                 // being set elsewhere.
                 if (parentDependencyObject is DeviceJobSelectionView)
                 {
-                    DeviceJobSelectionView deviceJobSelectionViewNetworkSettings =
+                    DeviceJobSelectionView deviceJobSelectionView =
                         (DeviceJobSelectionView)parentDependencyObject;
 
                     OnlineDeviceDropContainerViewModel.DeviceJobSelectionViewModel =
-                        (DeviceJobSelectionViewModel)deviceJobSelectionViewNetworkSettings.DataContext;
+                        (DeviceJobSelectionViewModel)deviceJobSelectionView.DataContext;
                 }
             }
             else
