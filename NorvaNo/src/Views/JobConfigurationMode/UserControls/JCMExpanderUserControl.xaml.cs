@@ -84,12 +84,12 @@ namespace NorvaNo.Views.JobConfigurationMode.UserControls
         #endregion
 
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void RightScrollBar_Click(object sender, RoutedEventArgs e)
         {
             StepsPanelScrollViewer.LineRight();
         }
 
-        private void Button2_Click(object sender, RoutedEventArgs e)
+        private void LeftScrollBar_Click(object sender, RoutedEventArgs e)
         {
             StepsPanelScrollViewer.LineLeft();
         }
