@@ -695,7 +695,7 @@ namespace NorvaNo
                         if ((result.HasValue) && ((bool)result))
                         {
                                                         
-                            if (SafetyManagers.CommunicationManager.CSafetyCommunicationManager.Instance.DriverCommands.writeSafetySystemConnectionConfiguration((ipNetworkConnectionConfigurationWindow.DataContext as SafetySystemIPNetworkConnectionConfigurationWindowViewModel).SafetySystemIPNetworkConnectionConfiguration as SafetySystemConnectionConfiguration) == SafetyManagers.DeviceManager.Driver.CommandResult.cr_Success)
+                            if (SafetyManagers.CommunicationManager.CSafetyCommunicationManager.Instance.DriverCommands.writeSafetySystemConnectionConfiguration((ipNetworkConnectionConfigurationWindow.DataContext as SafetySystemIPNetworkConnectionConfigurationWindowViewModel).SafetySystemIPNetworkConnectionConfiguration) == SafetyManagers.DeviceManager.Driver.CommandResult.cr_Success)
                             {
                                 String infoString = LanguageDictionary.CurrentDictionary.Translate<String>("MessageBox.WriteConnectionConfigurationOK", "Content");
                                 String titleString = LanguageDictionary.CurrentDictionary.Translate<string>("MessageBox.WriteConnectionConfigurationOK.Title", "Content");

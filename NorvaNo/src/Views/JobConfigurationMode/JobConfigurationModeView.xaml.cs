@@ -102,7 +102,7 @@ namespace NorvaNo.Views.JobConfigurationMode
 
                     if (dataContext != null)
                     {
-                        _viewModel.RightPanelStep1ViewModel = (ViewModelBase)dataContext.RightPanelViewModelStep1;
+                        _viewModel.RightPanelStep1ViewModel = dataContext.RightPanelViewModelStep1;
                         _viewModel.IsResolutionControlVisible = true;
                     }
                 }
@@ -134,7 +134,7 @@ namespace NorvaNo.Views.JobConfigurationMode
                     // unchanged.
                     if (dataContext != null && !dataContext.LeftPanelViewModel.IsStandAloneSGDongle)
                     {
-                        _viewModel.RightPanelStep1ViewModel = (ViewModelBase)dataContext.LeftPanelViewModel;
+                        _viewModel.RightPanelStep1ViewModel = dataContext.LeftPanelViewModel;
                         _viewModel.IsResolutionControlVisible = dataContext.LeftPanelViewModel.LightCurtains != null
                             && dataContext.LeftPanelViewModel.LightCurtains.Any();
                     }
@@ -164,7 +164,7 @@ namespace NorvaNo.Views.JobConfigurationMode
 
                     if (dataContext != null && !dataContext.LeftPanelViewModel.IsStandAloneSGDongle)
                     {
-                        _viewModel.RightPanelStep1ViewModel = (ViewModelBase)dataContext.LeftPanelViewModel;
+                        _viewModel.RightPanelStep1ViewModel = dataContext.LeftPanelViewModel;
                         _viewModel.IsResolutionControlVisible = dataContext.LeftPanelViewModel.LightCurtains != null
                             && dataContext.LeftPanelViewModel.LightCurtains.Any();
                     }
