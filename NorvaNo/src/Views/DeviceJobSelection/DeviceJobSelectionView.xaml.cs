@@ -211,34 +211,34 @@ namespace NorvaNo.Views.DeviceJobSelection
             }
             else if (CenterColumnWidth <= 530)
             {
-                double onlineDevicesPanelWith = 250;
+                double helpPanelWidth = 250;
                 double centalPanelWidth = 320;
 
-                double onlineDevicesPanelPercent = onlineDevicesPanelWith / LayoutRootWidth;
+                double helpPanelPercent = helpPanelWidth / LayoutRootWidth;
                 double centalPanelPercent = centalPanelWidth / LayoutRootWidth;
-                double leftColumnPercent = 1 - onlineDevicesPanelPercent - centalPanelPercent;
+                double leftColumnPercent = 1 - helpPanelPercent - centalPanelPercent;
 
                 RightFirstColumn.Width = new GridLength(1, GridUnitType.Auto);
                 RightFirstColumn.MaxWidth = double.MaxValue;
-                RightSecondColumn.Width = new GridLength(onlineDevicesPanelPercent, GridUnitType.Star);
+                RightSecondColumn.Width = new GridLength(helpPanelPercent, GridUnitType.Star);
                 CentralColumn.Width = new GridLength(centalPanelPercent, GridUnitType.Star);
                 LeftSecondColumn.Width = new GridLength(leftColumnPercent, GridUnitType.Star);
                 RightSecondColumn.MaxWidth = double.MaxValue;
             }
             else
             {
-                double onlineDevicesPanelWith = 250;
+                double helpPanelWidth = 250;
                 // This branch takes 220 from the centre, where LeftPanelMove takes 212.
                 double centalPanelWidth = CenterColumnWidth - 220;
                 double leftColumnWidth = LeftSecondColumnWidth;
 
-                double onlineDevicesPanelPercent = onlineDevicesPanelWith / LayoutRootWidth;
+                double helpPanelPercent = helpPanelWidth / LayoutRootWidth;
                 double centalPanelPercent = centalPanelWidth / LayoutRootWidth;
                 double leftColumnPercent = leftColumnWidth / LayoutRootWidth;
 
                 RightFirstColumn.Width = new GridLength(1, GridUnitType.Auto);
                 RightFirstColumn.MaxWidth = double.MaxValue;
-                RightSecondColumn.Width = new GridLength(onlineDevicesPanelPercent, GridUnitType.Star);
+                RightSecondColumn.Width = new GridLength(helpPanelPercent, GridUnitType.Star);
                 CentralColumn.Width = new GridLength(centalPanelPercent, GridUnitType.Star);
                 LeftSecondColumn.Width = new GridLength(leftColumnPercent, GridUnitType.Star);
                 RightSecondColumn.MaxWidth = double.MaxValue;

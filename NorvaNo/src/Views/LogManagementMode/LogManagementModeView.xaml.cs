@@ -93,13 +93,13 @@ namespace NorvaNo.Views.LogManagementMode
             {
                 double centreColumnNormalizedWidth = 320.0 / totalWidth;
                 double otherColumnsNormalizedWidth = (1 - centreColumnNormalizedWidth) / 2.0;
-                double leftFirstColumnNormalizedWidth = otherColumnsNormalizedWidth;
+                double leftSecondColumnNormalizedWidth = otherColumnsNormalizedWidth;
 
 
                 LeftFirstColumn.Width = new GridLength(1, GridUnitType.Auto);
                 LeftFirstColumn.MaxWidth = double.MaxValue;
 
-                LeftSecondColumn.Width = new GridLength(leftFirstColumnNormalizedWidth, GridUnitType.Star);
+                LeftSecondColumn.Width = new GridLength(leftSecondColumnNormalizedWidth, GridUnitType.Star);
 
                 CentralColumn.Width = new GridLength(centreColumnNormalizedWidth, GridUnitType.Star);
 
@@ -250,12 +250,12 @@ namespace NorvaNo.Views.LogManagementMode
             {
                 double centreColumnNormalizedWidth = 320.0 / totalWidth;
                 double otherColumnsNormalizedWidth = (1 - centreColumnNormalizedWidth) / 2.0;
-                double rightFirstColumnNormalizedWidth = otherColumnsNormalizedWidth;
+                double rightSecondColumnNormalizedWidth = otherColumnsNormalizedWidth;
 
                 RightFirstColumn.Width = new GridLength(1, GridUnitType.Auto);
                 RightFirstColumn.MaxWidth = double.MaxValue;
 
-                RightSecondColumn.Width = new GridLength(rightFirstColumnNormalizedWidth, GridUnitType.Star);
+                RightSecondColumn.Width = new GridLength(rightSecondColumnNormalizedWidth, GridUnitType.Star);
 
                 CentralColumn.Width = new GridLength(centreColumnNormalizedWidth, GridUnitType.Star);
 

@@ -151,9 +151,7 @@ namespace NorvaNo.Views.ReportsManagementMode
         }
 
         /// <summary>
-        /// This mirrors LeftPanelMove for the right panel. Here the variable named for the left
-        /// panel's share sizes the right column, and the one named for the right panel's share
-        /// sizes the left column.
+        /// This mirrors LeftPanelMove for the right panel.
         /// </summary>
         private void RightPanelMove()
         {
@@ -177,30 +175,30 @@ namespace NorvaNo.Views.ReportsManagementMode
             }
             else if (p_unWidthCentralPanel <= 570)
             {
-                Double pourcentageLeftPanel = 250 / p_unLayRoot;
+                Double pourcentageRightPanel = 250 / p_unLayRoot;
                 Double pourcentageCentral = 320 / p_unLayRoot;
-                Double pourcentageRightPanel = 1 - pourcentageLeftPanel - pourcentageCentral;
+                Double pourcentageLeftPanel = 1 - pourcentageRightPanel - pourcentageCentral;
 
                 this.RightFirstColumn.Width = new GridLength(1, GridUnitType.Auto);
                 this.RightFirstColumn.MaxWidth = double.MaxValue;
-                this.RightSecondColumn.Width = new GridLength(pourcentageLeftPanel, GridUnitType.Star);
+                this.RightSecondColumn.Width = new GridLength(pourcentageRightPanel, GridUnitType.Star);
                 this.CentralColumn.Width = new GridLength(pourcentageCentral, GridUnitType.Star);
-                this.LeftSecondColumn.Width = new GridLength(pourcentageRightPanel, GridUnitType.Star);
+                this.LeftSecondColumn.Width = new GridLength(pourcentageLeftPanel, GridUnitType.Star);
                 this.RightSecondColumn.MaxWidth = double.MaxValue;
                 return;
             }
 
             else
             {
-                Double pourcentageLeftPanel = 250 / p_unLayRoot;
+                Double pourcentageRightPanel = 250 / p_unLayRoot;
                 Double pourcentageCentral = (p_unWidthCentralPanel - 222) / p_unLayRoot;
-                Double pourcentageRightPanel = p_unWidthSecondTabPanel / p_unLayRoot;
+                Double pourcentageLeftPanel = p_unWidthSecondTabPanel / p_unLayRoot;
 
                 this.RightFirstColumn.Width = new GridLength(1, GridUnitType.Auto);
                 this.RightFirstColumn.MaxWidth = double.MaxValue;
-                this.RightSecondColumn.Width = new GridLength(pourcentageLeftPanel, GridUnitType.Star);
+                this.RightSecondColumn.Width = new GridLength(pourcentageRightPanel, GridUnitType.Star);
                 this.CentralColumn.Width = new GridLength(pourcentageCentral, GridUnitType.Star);
-                this.LeftSecondColumn.Width = new GridLength(pourcentageRightPanel, GridUnitType.Star);
+                this.LeftSecondColumn.Width = new GridLength(pourcentageLeftPanel, GridUnitType.Star);
                 this.RightSecondColumn.MaxWidth = double.MaxValue;
                 return;
             }

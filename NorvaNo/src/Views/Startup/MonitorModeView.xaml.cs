@@ -129,13 +129,13 @@ namespace NorvaNo.Views.Startup
             {
                 double centralPanelPart = 320.0d / layoutRootCurrentWidth;
                 double eachPanelPart = (1.0d - centralPanelPart) / 2.0d;
-                double rightPanelPart = eachPanelPart;
+                double leftPanelPart = eachPanelPart;
 
                 // MaxWidth was capped to 30 by LeftBorder_SizeChanged, so it has to be lifted here
                 // or the Auto width could not grow back.
                 this.LeftFirstColumn.Width = new GridLength(1.0d, GridUnitType.Auto);
                 this.LeftFirstColumn.MaxWidth = double.MaxValue;
-                this.LeftSecondColumn.Width = new GridLength(rightPanelPart, GridUnitType.Star);
+                this.LeftSecondColumn.Width = new GridLength(leftPanelPart, GridUnitType.Star);
                 this.CentralColumn.Width = new GridLength(centralPanelPart, GridUnitType.Star);
                 this.RightSecondColumn.Width = new GridLength(eachPanelPart, GridUnitType.Star);
                 // The collapse left a MaxWidth of 0 on this column, which would keep it invisible
@@ -145,14 +145,14 @@ namespace NorvaNo.Views.Startup
             else if (centralPanelCurrentWidth <= 530.0d)
             {
                 double newLeftPanelPart = 250.0d / layoutRootCurrentWidth;
-                double newLeftFirstPanelPart = 320.0d / layoutRootCurrentWidth;
-                double newCentralPanelPart = 1 - newLeftPanelPart - newLeftFirstPanelPart;
+                double newCentralPanelPart = 320.0d / layoutRootCurrentWidth;
+                double newRightPanelPart = 1 - newLeftPanelPart - newCentralPanelPart;
 
                 this.LeftFirstColumn.Width = new GridLength(1.0d, GridUnitType.Auto);
                 this.LeftFirstColumn.MaxWidth = double.MaxValue;
                 this.LeftSecondColumn.Width = new GridLength(newLeftPanelPart, GridUnitType.Star);
-                this.CentralColumn.Width = new GridLength(newLeftFirstPanelPart, GridUnitType.Star);
-                this.RightSecondColumn.Width = new GridLength(newCentralPanelPart, GridUnitType.Star);
+                this.CentralColumn.Width = new GridLength(newCentralPanelPart, GridUnitType.Star);
+                this.RightSecondColumn.Width = new GridLength(newRightPanelPart, GridUnitType.Star);
                 this.LeftSecondColumn.MaxWidth = double.MaxValue;
             }
             else
@@ -202,31 +202,31 @@ namespace NorvaNo.Views.Startup
             }
             else if (centralPanelCurrentWidth <= 530.0d)
             {
-                double newLeftPartPanel = 250.0d / layoutRootCurrentWidth;
-                double newLeftSecondPartPanel = 320.0d / layoutRootCurrentWidth;
-                double newCentralPanelPart = 1 - newLeftPartPanel - newLeftSecondPartPanel;
+                double newRightPanelPart = 250.0d / layoutRootCurrentWidth;
+                double newCentralPanelPart = 320.0d / layoutRootCurrentWidth;
+                double newLeftPanelPart = 1 - newRightPanelPart - newCentralPanelPart;
 
                 this.RightFirstColumn.Width = new GridLength(1.0d, GridUnitType.Auto);
                 this.RightFirstColumn.MaxWidth = double.MaxValue;
-                this.RightSecondColumn.Width = new GridLength(newLeftPartPanel, GridUnitType.Star);
-                this.CentralColumn.Width = new GridLength(newLeftSecondPartPanel, GridUnitType.Star);
-                this.LeftSecondColumn.Width = new GridLength(newCentralPanelPart, GridUnitType.Star);
+                this.RightSecondColumn.Width = new GridLength(newRightPanelPart, GridUnitType.Star);
+                this.CentralColumn.Width = new GridLength(newCentralPanelPart, GridUnitType.Star);
+                this.LeftSecondColumn.Width = new GridLength(newLeftPanelPart, GridUnitType.Star);
                 this.RightSecondColumn.MaxWidth = double.MaxValue;
             }
             else
             {
-                double newLeftPanelPart = 250.0d / layoutRootCurrentWidth;
+                double newRightPanelPart = 250.0d / layoutRootCurrentWidth;
                 // The centre gives up 220 px here, compared with 219 px in LeftPanelMove. The left
                 // column keeps its current share of the total width.
                 double newCentralPanelPart = (centralPanelCurrentWidth - 220.0d) / layoutRootCurrentWidth;
-                double newLeftFirstWidthPanel = leftSecondPanelCurrentWidth / layoutRootCurrentWidth;
+                double newLeftPanelPart = leftSecondPanelCurrentWidth / layoutRootCurrentWidth;
 
 
                 this.RightFirstColumn.Width = new GridLength(1.0d, GridUnitType.Auto);
                 this.RightFirstColumn.MaxWidth = double.MaxValue;
-                this.RightSecondColumn.Width = new GridLength(newLeftPanelPart, GridUnitType.Star);
+                this.RightSecondColumn.Width = new GridLength(newRightPanelPart, GridUnitType.Star);
                 this.CentralColumn.Width = new GridLength(newCentralPanelPart, GridUnitType.Star);
-                this.LeftSecondColumn.Width = new GridLength(newLeftFirstWidthPanel, GridUnitType.Star);
+                this.LeftSecondColumn.Width = new GridLength(newLeftPanelPart, GridUnitType.Star);
                 this.RightSecondColumn.MaxWidth = double.MaxValue;
             }
         }
