@@ -43,11 +43,11 @@ namespace NorvaNo.Views.Startup
         private void ChangeJobTabItemContent(object sender, StepSubItemSelectionChangedEventArgs e)
         {
             /* find out tabItem in *this, if it isn't - retrun; */
-            object objTabItem;
+            object tabItem;
             // This only acts on tab items that can be found by name in this view. Other names
             // return without any change.
-            objTabItem = this.FindName(e.TabItemName);
-            if (objTabItem == null)
+            tabItem = this.FindName(e.TabItemName);
+            if (tabItem == null)
             {
                 return;
             }
@@ -57,9 +57,9 @@ namespace NorvaNo.Views.Startup
             // receives the button name.
             Type type = Type.GetType(e.ContentControlQualifiedName);
             UserControl userControl = (UserControl)Activator.CreateInstance(type);
-            object objText = userControl.FindName("imageParamSettingsLabel");
-            ((TextBlock)objText).Text = e.ButtonName;
-            ((ContentControl)objTabItem).Content = userControl;
+            object settingsLabel = userControl.FindName("imageParamSettingsLabel");
+            ((TextBlock)settingsLabel).Text = e.ButtonName;
+            ((ContentControl)tabItem).Content = userControl;
         }
 
         private void LeftBorder_SizeChanged(object sender, SizeChangedEventArgs e)
