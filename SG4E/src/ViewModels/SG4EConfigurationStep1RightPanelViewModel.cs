@@ -1311,9 +1311,7 @@ namespace SG4E.ViewModels
                     confMut.setEDMEnable(SG4ELightCurtainModel.SG4EConfigurationACMCommon.EDMEnable.DISABLED);
                 }
 
-                // Compared with 0 because 0 is PNP in this mapping. Reordering the enum would
-                // change which value turns EDM on.
-                if (confMut.getPnpNpnSelection() == 0)
+                if (confMut.getPnpNpnSelection() == SG4ELightCurtainModel.SG4EConfigurationACMCommon.PNPNPNSelection.PNP)
                 {
                     confMut.setEDMEnable(SG4ELightCurtainModel.SG4EConfigurationACMCommon.EDMEnable.ENABLED);
                 }
@@ -1751,7 +1749,7 @@ namespace SG4E.ViewModels
         {
             get
             {
-                return (int)16;
+                return SG4ELightCurtainModel.SG4EConfigurationACMMuting.T12_MULTIPLIER_MAX;
             }
         }
 
@@ -1759,7 +1757,7 @@ namespace SG4E.ViewModels
         {
             get
             {
-                return (int)1;
+                return SG4ELightCurtainModel.SG4EConfigurationACMMuting.T12_MULTIPLIER_MIN;
             }
         }
 
@@ -1767,7 +1765,7 @@ namespace SG4E.ViewModels
         {
             get
             {
-                return (int)1;
+                return 1;
             }
         }
 
@@ -1807,7 +1805,7 @@ namespace SG4E.ViewModels
         {
             get
             {
-                return (int)1000;
+                return SG4ELightCurtainModel.SG4EConfigurationACMMuting.TMUTING_DELAY_MS_MAX;
             }
         }
 
@@ -1815,7 +1813,7 @@ namespace SG4E.ViewModels
         {
             get
             {
-                return (int)0;
+                return SG4ELightCurtainModel.SG4EConfigurationACMMuting.TMUTING_DELAY_MS_MIN;
             }
         }
 
@@ -1823,7 +1821,7 @@ namespace SG4E.ViewModels
         {
             get
             {
-                return (int)100;
+                return SG4ELightCurtainModel.SG4EConfigurationACMMuting.TMUTING_DELAY_MS_INCREMENT;
             }
         }
 
@@ -1863,7 +1861,7 @@ namespace SG4E.ViewModels
         {
             get
             {
-                return (int)16;
+                return SG4ELightCurtainModel.SG4EConfigurationACMMuting.T12_MAX_SEC_MAX;
             }
         }
 
@@ -1871,7 +1869,7 @@ namespace SG4E.ViewModels
         {
             get
             {
-                return (int)1;
+                return SG4ELightCurtainModel.SG4EConfigurationACMMuting.T12_MAX_SEC_MIN;
             }
         }
 
@@ -1879,7 +1877,7 @@ namespace SG4E.ViewModels
         {
             get
             {
-                return (int)1;
+                return 1;
             }
         }
 
@@ -1919,7 +1917,7 @@ namespace SG4E.ViewModels
         {
             get
             {
-                return (int)256;
+                return SG4ELightCurtainModel.SG4EConfigurationACMMuting.OVERRIDE_TIMEOUT_MINUTES_MAX;
             }
         }
 
@@ -1927,7 +1925,7 @@ namespace SG4E.ViewModels
         {
             get
             {
-                return (int)1;
+                return SG4ELightCurtainModel.SG4EConfigurationACMMuting.OVERRIDE_TIMEOUT_MINUTES_MIN;
             }
         }
 
@@ -1935,7 +1933,7 @@ namespace SG4E.ViewModels
         {
             get
             {
-                return (int)1;
+                return 1;
             }
         }
 
@@ -2099,7 +2097,7 @@ namespace SG4E.ViewModels
                 // last position, so that the millimetre conversion uses the geometry of this
                 // device in the chain.
                 SG4ELightCurtain sg4e = new SG4ELightCurtain(currentConf.getSG4EModelID(), SG4ESafetySystem.getCascadePositionFromIndex(_selectedLightCurtainIndex), SG4ESafetySystem.getCascadePositionFromIndex(_editableReport.Configurations.Count - 1));
-                sg4e.setConfiguration((SafetyDeviceConfiguration)currentConf);
+                sg4e.setConfiguration(currentConf);
                 // Rounded to whole millimetres for display.
                 return Math.Round(sg4e.getProtectedAreaZoneDimension_MM(selected));
             }
@@ -2219,7 +2217,7 @@ namespace SG4E.ViewModels
 
                 MutingZone selected = currentConf.getAllocatedMutingZonesArray().ElementAt(SelectedZoneIndex);
                 SG4ELightCurtain sg4e = new SG4ELightCurtain(currentConf.getSG4EModelID(), SG4ESafetySystem.getCascadePositionFromIndex(_selectedLightCurtainIndex), SG4ESafetySystem.getCascadePositionFromIndex(_editableReport.Configurations.Count - 1));
-                sg4e.setConfiguration((SafetyDeviceConfiguration)currentConf);
+                sg4e.setConfiguration(currentConf);
                 return Math.Round(sg4e.getProtectedAreaZonePosition_MM(selected));
             }
             set
@@ -2282,7 +2280,7 @@ namespace SG4E.ViewModels
                 }
 
                 SG4ELightCurtain sg4e = new SG4ELightCurtain(currentConf.getSG4EModelID(), SG4ESafetySystem.getCascadePositionFromIndex(_selectedLightCurtainIndex), SG4ESafetySystem.getCascadePositionFromIndex(_editableReport.Configurations.Count - 1));
-                sg4e.setConfiguration((SafetyDeviceConfiguration)currentConf);
+                sg4e.setConfiguration(currentConf);
                 return Math.Round(sg4e.getReducedResolution_MM());
             }
             set
@@ -2486,7 +2484,7 @@ namespace SG4E.ViewModels
 
                 BlankingZoneBase selected = currentConf.getAllocatedBlankingZoneList().ElementAt(SelectedZoneIndex);
                 SG4ELightCurtain sg4e = new SG4ELightCurtain(currentConf.getSG4EModelID(), SG4ESafetySystem.getCascadePositionFromIndex(_selectedLightCurtainIndex), SG4ESafetySystem.getCascadePositionFromIndex(_editableReport.Configurations.Count - 1));
-                sg4e.setConfiguration((SafetyDeviceConfiguration)currentConf);
+                sg4e.setConfiguration(currentConf);
                 return Math.Round(sg4e.getProtectedAreaZoneDimension_MM(selected));
             }
             set
@@ -2606,7 +2604,7 @@ namespace SG4E.ViewModels
                 BlankingZoneBase selected = currentConf.getAllocatedBlankingZoneList().ElementAt(SelectedZoneIndex);
 
                 SG4ELightCurtain sg4e = new SG4ELightCurtain(currentConf.getSG4EModelID(), SG4ESafetySystem.getCascadePositionFromIndex(_selectedLightCurtainIndex), SG4ESafetySystem.getCascadePositionFromIndex(_editableReport.Configurations.Count - 1));
-                sg4e.setConfiguration((SafetyDeviceConfiguration)currentConf);
+                sg4e.setConfiguration(currentConf);
                 return Math.Round(sg4e.getProtectedAreaZoneDimensionTolerance_MM(selected));
 
             }
@@ -2727,7 +2725,7 @@ namespace SG4E.ViewModels
                 BlankingZoneBase selected = currentConf.getAllocatedBlankingZoneList().ElementAt(SelectedZoneIndex);
 
                 SG4ELightCurtain sg4e = new SG4ELightCurtain(currentConf.getSG4EModelID(), SG4ESafetySystem.getCascadePositionFromIndex(_selectedLightCurtainIndex), SG4ESafetySystem.getCascadePositionFromIndex(_editableReport.Configurations.Count - 1));
-                sg4e.setConfiguration((SafetyDeviceConfiguration)currentConf);
+                sg4e.setConfiguration(currentConf);
 
                 return Math.Round(sg4e.getProtectedAreaZonePosition_MM(selected));
             }
@@ -2847,7 +2845,7 @@ namespace SG4E.ViewModels
 
                 BlankingZoneBase selected = currentConf.getAllocatedBlankingZoneList().ElementAt(SelectedZoneIndex);
                 SG4ELightCurtain sg4e = new SG4ELightCurtain(currentConf.getSG4EModelID(), SG4ESafetySystem.getCascadePositionFromIndex(_selectedLightCurtainIndex), SG4ESafetySystem.getCascadePositionFromIndex(_editableReport.Configurations.Count - 1));
-                sg4e.setConfiguration((SafetyDeviceConfiguration)currentConf);
+                sg4e.setConfiguration(currentConf);
 
                 return Math.Round(sg4e.getProtectedAreaZonePositionTolerance_MM(selected));
             }
@@ -3089,7 +3087,7 @@ namespace SG4E.ViewModels
                         // Taught blanking zones are always created as fixed blanking zones for
                         // this device model. The user can change the type afterwards through the
                         // type combo.
-                        list.Add(new SG4ELightCurtainModel.SG4EFixedBlankingZone((currentConfig as SG4ELightCurtainModel.SG4EConfiguration).getSG4EModelID(), (int)z.Size, (int)z.Position));
+                        list.Add(new SG4ELightCurtainModel.SG4EFixedBlankingZone((currentConfig as SG4ELightCurtainModel.SG4EConfiguration).getSG4EModelID(), z.Size, z.Position));
                     }
 
                     try
