@@ -213,7 +213,7 @@ namespace SG4E.SG4ELightCurtainModel
                 zones.Add(zone.clone() as MutingZone);
             }
 
-            var result = new SG4EConfigurationACMMuting(modelID,
+            return new SG4EConfigurationACMMuting(modelID,
                 cascadePosition,
                 cascadeConfiguration,
                 pnpNpnSelection,
@@ -232,7 +232,6 @@ namespace SG4E.SG4ELightCurtainModel
                 this.T12MaxSeconds,
                 this.T12Multiplier,
                 this.TMutingDelay);
-            return result;
         }
 
         public MutingSelectionTL getMutingSelectionTL()
@@ -314,7 +313,7 @@ namespace SG4E.SG4ELightCurtainModel
 
             foreach (ZoneNew zone in allocatedMutingZonesArray)
             {
-                temp.Add(zone as MutingZone as ZoneNew);
+                temp.Add(zone);
             }
 
             if (!this.mutingZoneCheckerMain(temp))
@@ -525,8 +524,7 @@ namespace SG4E.SG4ELightCurtainModel
                 return false;
             }
 
-            bool base_equal = base.Equals(objAsConfigurationACM);
-            return base_equal
+            return base.Equals(objAsConfigurationACM)
                 && this.mutingSelectionTL == objAsConfigurationACM.mutingSelectionTL
                 && this.mutingTimeout.Equals(objAsConfigurationACM.mutingTimeout)
                 && this.overrideImpulsiveMantained == objAsConfigurationACM.overrideImpulsiveMantained
