@@ -1139,18 +1139,17 @@ namespace SG4E.ViewModels
                 functionPanel = null;
                 // The new list is filled first and assigned in one step. The report therefore
                 // never holds a mix of muting and blanking devices.
-                List<SG4ELightCurtainModel.SG4EConfiguration> _sg4eConfigurationListTmp = new List<SG4ELightCurtainModel.SG4EConfiguration>();
+                List<SG4ELightCurtainModel.SG4EConfiguration> configurations = new List<SG4ELightCurtainModel.SG4EConfiguration>();
                 if (value == true)
                 {
                     for (int i = 0; i < this._editableReport.Configurations.Count; i++)
                     {
                         // Each conversion starts from the old configuration seen as ACMCommon, so
                         // that is the data passed on to the new object.
-                        SG4ELightCurtainModel.SG4EConfiguration tmpConf = new SG4ELightCurtainModel.SG4EConfigurationACMMuting(_editableReport.Configurations.ElementAt(i) as SG4ELightCurtainModel.SG4EConfigurationACMCommon);
-                        _sg4eConfigurationListTmp.Add(tmpConf);
+                        configurations.Add(new SG4ELightCurtainModel.SG4EConfigurationACMMuting(_editableReport.Configurations.ElementAt(i) as SG4ELightCurtainModel.SG4EConfigurationACMCommon));
                     }
 
-                    _editableReport.Configurations = _sg4eConfigurationListTmp.ToList<SafetyDeviceConfiguration>();
+                    _editableReport.Configurations = configurations.ToList<SafetyDeviceConfiguration>();
 
                     // The expanders depend on the mode, so they are rebuilt. The middle panel is then
                     // chosen, and only after that are notifications raised.
@@ -1165,11 +1164,10 @@ namespace SG4E.ViewModels
                 {
                     for (int i = 0; i < this._editableReport.Configurations.Count; i++)
                     {
-                        SG4ELightCurtainModel.SG4EConfiguration tmpConf = new SG4ELightCurtainModel.SG4EConfigurationACMBlanking(_editableReport.Configurations.ElementAt(i) as SG4ELightCurtainModel.SG4EConfigurationACMCommon);
-                        _sg4eConfigurationListTmp.Add(tmpConf);
+                        configurations.Add(new SG4ELightCurtainModel.SG4EConfigurationACMBlanking(_editableReport.Configurations.ElementAt(i) as SG4ELightCurtainModel.SG4EConfigurationACMCommon));
                     }
 
-                    _editableReport.Configurations = _sg4eConfigurationListTmp.ToList<SafetyDeviceConfiguration>();
+                    _editableReport.Configurations = configurations.ToList<SafetyDeviceConfiguration>();
 
                     FunctionsExpanders = getFunctionsExpander();
                     setMiddlePanelContent();
