@@ -69,19 +69,18 @@ namespace SG4E.ViewModels
         /// </summary>
         public SG4EConfigurationViewModel(SG4ESafetySystemConfiguration editableConfiguration, SG4ESafetySystemConfiguration constantConfiguration)
         {
-            List<SG4ELightCurtain> sg4eLightCurtain = null;
-            sg4eLightCurtain = new List<SG4ELightCurtain>();
+            List<SG4ELightCurtain> lightCurtains = new List<SG4ELightCurtain>();
             foreach (SG4EConfiguration sg4eConfiguration in editableConfiguration.Configurations)
             {
                 // IndexOf searches the list each time, making the loop quadratic and, with
                 // duplicate entries, returning the first match's position; the last argument is
                 // the position of the final device, e.g. 3 configurations give the position for
                 // index 2.
-                sg4eLightCurtain.Add(new SG4ELightCurtain(sg4eConfiguration.getModelID() as SG4EModelID, sg4eConfiguration, SG4ESafetySystem.getCascadePositionFromIndex(editableConfiguration.Configurations.IndexOf(sg4eConfiguration)), SG4ESafetySystem.getCascadePositionFromIndex(editableConfiguration.Configurations.Count - 1)));
+                lightCurtains.Add(new SG4ELightCurtain(sg4eConfiguration.getModelID() as SG4EModelID, sg4eConfiguration, SG4ESafetySystem.getCascadePositionFromIndex(editableConfiguration.Configurations.IndexOf(sg4eConfiguration)), SG4ESafetySystem.getCascadePositionFromIndex(editableConfiguration.Configurations.Count - 1)));
             }
             Int32 selectedLightCurtainIndex = 0;
 
-            leftPanelViewModel = new SG4ELeftPanelViewModel(sg4eLightCurtain, selectedLightCurtainIndex, true);
+            leftPanelViewModel = new SG4ELeftPanelViewModel(lightCurtains, selectedLightCurtainIndex, true);
             LeftPanelContainerContent = leftPanelViewModel.Content;
             // Note the argument order: constant configuration first, editable second, unlike this
             // constructor's parameters.
