@@ -59,8 +59,7 @@ namespace SG4E.ViewModels
                     devices.Add(_safetySystem.CascadeDevices.ElementAt(i) as SG4ELightCurtain);
                 }
                 // Drawing is built at 1 mm per pixel, larger than the selection drawing.
-                List<LightCurtain> sg4es = SG4EViewsConverters.getConverted(devices,false,false,true,false,pixel_MM,Brushes.Transparent);
-                this._lightCurtains = sg4es;
+                this._lightCurtains = SG4EViewsConverters.getConverted(devices,false,false,true,false,pixel_MM,Brushes.Transparent);
             }
             _content.DataContext = this;
         }

@@ -22,7 +22,6 @@ namespace SG4E.Views
                 SG4ELightCurtain device = devicesList[i];
                 LightCurtain lightCurtain = new LightCurtain();
 
-                lightCurtain = new LightCurtain();
                 // Millimetre sizes times Pixel_MM, rounded to whole pixels; e.g. 7.5 mm at 2 px/mm
                 // gives 15.
                 lightCurtain.BeamHeightPixel = Convert.ToInt32(device.getMechanicalDiaphragmAperture_MM() * Pixel_MM);
