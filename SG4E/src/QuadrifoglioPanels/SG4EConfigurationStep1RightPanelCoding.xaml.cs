@@ -20,13 +20,13 @@ namespace SG4E.QuadrifoglioPanels
 
          // With no Source set, both paths resolve against the inherited DataContext, the
          // configuration model.
-         Binding DataBindingService = new Binding("IsCodingSelectionChanged");
-         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, DataBindingService);
+         Binding selectionMenuIsChangedImageBinding = new Binding("IsCodingSelectionChanged");
+         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, selectionMenuIsChangedImageBinding);
 
          // SelectedIndex binds two-way by default, so picking an entry writes its index back to
          // CodingSelection.
-         Binding DataBindingService2 = new Binding("CodingSelection");
-         this.selectionMenuBox.SetBinding(ComboBox.SelectedIndexProperty, DataBindingService2);
+         Binding selectionMenuBoxBinding = new Binding("CodingSelection");
+         this.selectionMenuBox.SetBinding(ComboBox.SelectedIndexProperty, selectionMenuBoxBinding);
       }
    }
 }

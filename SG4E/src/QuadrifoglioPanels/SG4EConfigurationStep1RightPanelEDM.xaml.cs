@@ -19,12 +19,12 @@ namespace SG4E.QuadrifoglioPanels
          selectionMenuBox.ItemsSource = Views.SG4EViewsConverters.getLocalizedItems(typeof(SG4ELightCurtainModel.SG4EConfigurationACMCommon.EDMEnable));
 
          // With no Source set, paths resolve against the inherited DataContext.
-         Binding DataBindingService = new Binding("IsEDMSelectionChanged");
-         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, DataBindingService);
+         Binding selectionMenuIsChangedImageBinding = new Binding("IsEDMSelectionChanged");
+         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, selectionMenuIsChangedImageBinding);
 
          // SelectedIndex binds two-way by default, so the chosen index flows back to EDMSelection.
-         Binding DataBindingService2 = new Binding("EDMSelection");
-         this.selectionMenuBox.SetBinding(ComboBox.SelectedIndexProperty, DataBindingService2);
+         Binding selectionMenuBoxBinding = new Binding("EDMSelection");
+         this.selectionMenuBox.SetBinding(ComboBox.SelectedIndexProperty, selectionMenuBoxBinding);
       }
    }
 }

@@ -25,13 +25,13 @@ namespace SG4E.QuadrifoglioPanels
          MutingButton.Unchecked += (s, e) => BlankingButton.IsChecked = true;
          BlankingButton.Click += (s, e) => MutingButton.IsChecked = !BlankingButton.IsChecked;
 
-         Binding DataBindingService = new Binding("IsMutingBlankingSelectionChanged");
-         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, DataBindingService);
+         Binding selectionMenuIsChangedImageBinding = new Binding("IsMutingBlankingSelectionChanged");
+         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, selectionMenuIsChangedImageBinding);
 
          // IsChecked binds two-way by default. Only MutingButton is bound; BlankingButton reaches
          // the model through it (the handlers above).
-         Binding DataBindingService2 = new Binding("MutingBlankingSelection");
-         this.MutingButton.SetBinding(ToggleButton.IsCheckedProperty, DataBindingService2);
+         Binding mutingButtonBinding = new Binding("MutingBlankingSelection");
+         this.MutingButton.SetBinding(ToggleButton.IsCheckedProperty, mutingButtonBinding);
       }
    }
 }

@@ -23,17 +23,17 @@ namespace SG4E.QuadrifoglioPanels
          Utilities.LocalizationUtilities.getLocalized("SG4E.Configuration.MutingDirection.Alert", labelAlert, "Content", ContentProperty);
          
          // All three bindings resolve against the inherited DataContext, since none sets a Source.
-         Binding DataBindingService = new Binding("IsMutingDirectionSelectionChanged");
-         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, DataBindingService);
+         Binding selectionMenuIsChangedImageBinding = new Binding("IsMutingDirectionSelectionChanged");
+         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, selectionMenuIsChangedImageBinding);
 
          // SelectedIndex binds two-way by default, so a new selection is written to
          // MutingDirectionSelection.
-         Binding DataBindingService2 = new Binding("MutingDirectionSelection");
-         this.selectionMenuBox.SetBinding(ComboBox.SelectedIndexProperty, DataBindingService2);
+         Binding selectionMenuBoxBinding = new Binding("MutingDirectionSelection");
+         this.selectionMenuBox.SetBinding(ComboBox.SelectedIndexProperty, selectionMenuBoxBinding);
 
          // The model decides when the alert label shows.
-         Binding DataBindingService3 = new Binding("MutingDirectionAlertLabelVisibility");
-         this.labelAlert.SetBinding(UserControl.VisibilityProperty, DataBindingService3);
+         Binding labelAlertBinding = new Binding("MutingDirectionAlertLabelVisibility");
+         this.labelAlert.SetBinding(UserControl.VisibilityProperty, labelAlertBinding);
       }
    }
 }

@@ -19,8 +19,8 @@ namespace SG4E.QuadrifoglioPanels
          selectionMenuBox.ItemsSource = Views.SG4EViewsConverters.getLocalizedItems(typeof(SG4ELightCurtainModel.SG4EConfigurationACMMuting.MutingFilterOffOn));
 
          // The change marker is bound here; the combo box is bound in the XAML.
-         Binding DataBindingService = new Binding("IsMutingFilterSelectionChanged");
-         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, DataBindingService);
+         Binding selectionMenuIsChangedImageBinding = new Binding("IsMutingFilterSelectionChanged");
+         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, selectionMenuIsChangedImageBinding);
       }
    }
 }

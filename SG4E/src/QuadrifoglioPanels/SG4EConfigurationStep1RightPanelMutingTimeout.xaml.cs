@@ -32,17 +32,17 @@ namespace SG4E.QuadrifoglioPanels
          ((VelraRaLibrary.WPFControls.NumericUpDown)this.numericUpDownDLAMutingTimeout).SetBinding(VelraRaLibrary.WPFControls.NumericUpDown.IncrementProperty, DataBindingIncrementValue);
 
          // The marker's visibility follows the model's change flag for the timeout.
-         Binding DataBindingService = new Binding("IsMutingTimeoutSelectionChanged");
-         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, DataBindingService);
+         Binding selectionMenuIsChangedImageBinding = new Binding("IsMutingTimeoutSelectionChanged");
+         this.selectionMenuIsChangedImage.SetBinding(UserControl.VisibilityProperty, selectionMenuIsChangedImageBinding);
 
          // CheckBox.IsChecked binds two-way by default, so ticking it writes
          // IsMutingTimeoutInfinite back to the model.
-         Binding DataBindingService2 = new Binding("IsMutingTimeoutInfinite");
-         this.checkInfiniteMutingTimeout.SetBinding(CheckBox.IsCheckedProperty, DataBindingService2);
+         Binding checkInfiniteMutingTimeoutBinding = new Binding("IsMutingTimeoutInfinite");
+         this.checkInfiniteMutingTimeout.SetBinding(CheckBox.IsCheckedProperty, checkInfiniteMutingTimeoutBinding);
 
          // The model controls when the directive label is shown.
-         Binding DataBindingService3 = new Binding("MutingTimeoutDirectiveLabelVisibility");
-         this.labelDirective.SetBinding(UserControl.VisibilityProperty, DataBindingService3);
+         Binding labelDirectiveBinding = new Binding("MutingTimeoutDirectiveLabelVisibility");
+         this.labelDirective.SetBinding(UserControl.VisibilityProperty, labelDirectiveBinding);
       }
    }
 }
