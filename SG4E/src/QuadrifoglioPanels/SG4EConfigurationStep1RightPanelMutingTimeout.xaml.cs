@@ -26,10 +26,10 @@ namespace SG4E.QuadrifoglioPanels
          Binding DataBindingMaxValue = new Binding("MutingTimeoutValueMaxBinding");
          Binding DataBindingMinValue = new Binding("MutingTimeoutValueMinBinding");
          Binding DataBindingIncrementValue = new Binding("MutingTimeoutValueIncrementBinding");
-         ((VelraRaLibrary.WPFControls.NumericUpDown)this.numericUpDownDLAMutingTimeout).SetBinding(VelraRaLibrary.WPFControls.NumericUpDown.ValueProperty, DataBindingValue);
-         ((VelraRaLibrary.WPFControls.NumericUpDown)this.numericUpDownDLAMutingTimeout).SetBinding(VelraRaLibrary.WPFControls.NumericUpDown.MaximumProperty, DataBindingMaxValue);
-         ((VelraRaLibrary.WPFControls.NumericUpDown)this.numericUpDownDLAMutingTimeout).SetBinding(VelraRaLibrary.WPFControls.NumericUpDown.MinimumProperty, DataBindingMinValue);
-         ((VelraRaLibrary.WPFControls.NumericUpDown)this.numericUpDownDLAMutingTimeout).SetBinding(VelraRaLibrary.WPFControls.NumericUpDown.IncrementProperty, DataBindingIncrementValue);
+         this.numericUpDownDLAMutingTimeout.SetBinding(VelraRaLibrary.WPFControls.NumericUpDown.ValueProperty, DataBindingValue);
+         this.numericUpDownDLAMutingTimeout.SetBinding(VelraRaLibrary.WPFControls.NumericUpDown.MaximumProperty, DataBindingMaxValue);
+         this.numericUpDownDLAMutingTimeout.SetBinding(VelraRaLibrary.WPFControls.NumericUpDown.MinimumProperty, DataBindingMinValue);
+         this.numericUpDownDLAMutingTimeout.SetBinding(VelraRaLibrary.WPFControls.NumericUpDown.IncrementProperty, DataBindingIncrementValue);
 
          // The marker's visibility follows the model's change flag for the timeout.
          Binding selectionMenuIsChangedImageBinding = new Binding("IsMutingTimeoutSelectionChanged");

@@ -23,7 +23,7 @@ namespace SG4E.QuadrifoglioPanels
 
             // Set the binding of the main graphic elements of the panel
             Binding selectionMenuIsChangedImageBinding = new System.Windows.Data.Binding("IsOverrideTimeoutSelectionChanged");
-            // The change marker is bound here; numericUpDownDLAMutingTimeout is bound in the XAML.
+            // The change marker is bound here; numericUpDownOverrideTimeout is bound in the XAML.
             selectionMenuIsChangedImage.SetBinding(System.Windows.Controls.Image.VisibilityProperty,
                                                     selectionMenuIsChangedImageBinding);
         }
