@@ -1283,35 +1283,35 @@ namespace SG4E.ViewModels
         {
             get
             {
-                SG4ELightCurtainModel.SG4EConfigurationACMCommon confMut = _editableReport.Configurations.First() as SG4ELightCurtainModel.SG4EConfigurationACMCommon;
-                if (confMut == null)
+                SG4ELightCurtainModel.SG4EConfigurationACMCommon confCom = _editableReport.Configurations.First() as SG4ELightCurtainModel.SG4EConfigurationACMCommon;
+                if (confCom == null)
                 {
                     throw new NotImplementedException();
                 }
 
-                return (int)confMut.getPnpNpnSelection();
+                return (int)confCom.getPnpNpnSelection();
             }
             // Changing the output type also resets EDM: NPN forces it off and PNP (value 0) forces
             // it on. A user's earlier EDM choice is therefore not kept across a PNP/NPN change.
             set
             {
-                SG4ELightCurtainModel.SG4EConfigurationACMCommon confMut = _editableReport.Configurations.First() as SG4ELightCurtainModel.SG4EConfigurationACMCommon;
-                if (confMut == null)
+                SG4ELightCurtainModel.SG4EConfigurationACMCommon confCom = _editableReport.Configurations.First() as SG4ELightCurtainModel.SG4EConfigurationACMCommon;
+                if (confCom == null)
                 {
                     throw new NotImplementedException();
                 }
 
                 // The int from the view is cast straight to the enum with no range check.
-                confMut.setPnpNpnSelection((SG4ELightCurtainModel.SG4EConfigurationACMCommon.PNPNPNSelection)value);
+                confCom.setPnpNpnSelection((SG4ELightCurtainModel.SG4EConfigurationACMCommon.PNPNPNSelection)value);
 
-                if (confMut.getPnpNpnSelection() == SG4ELightCurtainModel.SG4EConfigurationACMCommon.PNPNPNSelection.NPN)
+                if (confCom.getPnpNpnSelection() == SG4ELightCurtainModel.SG4EConfigurationACMCommon.PNPNPNSelection.NPN)
                 {
-                    confMut.setEDMEnable(SG4ELightCurtainModel.SG4EConfigurationACMCommon.EDMEnable.DISABLED);
+                    confCom.setEDMEnable(SG4ELightCurtainModel.SG4EConfigurationACMCommon.EDMEnable.DISABLED);
                 }
 
-                if (confMut.getPnpNpnSelection() == SG4ELightCurtainModel.SG4EConfigurationACMCommon.PNPNPNSelection.PNP)
+                if (confCom.getPnpNpnSelection() == SG4ELightCurtainModel.SG4EConfigurationACMCommon.PNPNPNSelection.PNP)
                 {
-                    confMut.setEDMEnable(SG4ELightCurtainModel.SG4EConfigurationACMCommon.EDMEnable.ENABLED);
+                    confCom.setEDMEnable(SG4ELightCurtainModel.SG4EConfigurationACMCommon.EDMEnable.ENABLED);
                 }
 
                 // Every selection setter ends the same way. The middle panel is picked first from
@@ -1330,23 +1330,23 @@ namespace SG4E.ViewModels
             // 0 is Disabled and 1 is Enabled, cast directly from and to the enum.
             get
             {
-                SG4ELightCurtainModel.SG4EConfigurationACMCommon confMut = _editableReport.Configurations.First() as SG4ELightCurtainModel.SG4EConfigurationACMCommon;
-                if (confMut == null)
+                SG4ELightCurtainModel.SG4EConfigurationACMCommon confCom = _editableReport.Configurations.First() as SG4ELightCurtainModel.SG4EConfigurationACMCommon;
+                if (confCom == null)
                 {
                     throw new NotImplementedException();
                 }
 
-                return (int)confMut.getEDMEnable();
+                return (int)confCom.getEDMEnable();
             }
             set
             {
-                SG4ELightCurtainModel.SG4EConfigurationACMCommon confMut = _editableReport.Configurations.First() as SG4ELightCurtainModel.SG4EConfigurationACMCommon;
-                if (confMut == null)
+                SG4ELightCurtainModel.SG4EConfigurationACMCommon confCom = _editableReport.Configurations.First() as SG4ELightCurtainModel.SG4EConfigurationACMCommon;
+                if (confCom == null)
                 {
                     throw new NotImplementedException();
                 }
 
-                confMut.setEDMEnable((SG4ELightCurtainModel.SG4EConfigurationACMCommon.EDMEnable)value);
+                confCom.setEDMEnable((SG4ELightCurtainModel.SG4EConfigurationACMCommon.EDMEnable)value);
 
                 setMiddlePanelContent();
                 updateCommonFunctions();
@@ -1430,35 +1430,35 @@ namespace SG4E.ViewModels
         {
             get
             {
-                SG4ELightCurtainModel.SG4EConfigurationACMCommon confMut = _editableReport.Configurations.First() as SG4ELightCurtainModel.SG4EConfigurationACMCommon;
-                if (confMut == null)
+                SG4ELightCurtainModel.SG4EConfigurationACMCommon confCom = _editableReport.Configurations.First() as SG4ELightCurtainModel.SG4EConfigurationACMCommon;
+                if (confCom == null)
                 {
                     throw new NotImplementedException();
                 }
 
-                return (int)confMut.getRestartMode();
+                return (int)confCom.getRestartMode();
             }
             set
             {
-                SG4ELightCurtainModel.SG4EConfigurationACMCommon confMut = _editableReport.Configurations.First() as SG4ELightCurtainModel.SG4EConfigurationACMCommon;
-                if (confMut == null)
+                SG4ELightCurtainModel.SG4EConfigurationACMCommon confCom = _editableReport.Configurations.First() as SG4ELightCurtainModel.SG4EConfigurationACMCommon;
+                if (confCom == null)
                 {
                     throw new NotImplementedException();
                 }
 
                 // Restart is set on the first device only.
-                confMut.setRestartMode((SG4ELightCurtainModel.SG4EConfigurationACMCommon.RestartMode)value);
+                confCom.setRestartMode((SG4ELightCurtainModel.SG4EConfigurationACMCommon.RestartMode)value);
 
                 setMiddlePanelContent();
                 updateCommonFunctions();
 
                 // The type-specific flag is refreshed for the current mode. The muting or blanking
                 // getters would throw on the other type.
-                if (confMut is SG4ELightCurtainModel.SG4EConfigurationACMMuting)
+                if (confCom is SG4ELightCurtainModel.SG4EConfigurationACMMuting)
                 {
                     updateMutingFunctions();
                 }
-                else if (confMut is SG4ELightCurtainModel.SG4EConfigurationACMBlanking)
+                else if (confCom is SG4ELightCurtainModel.SG4EConfigurationACMBlanking)
                 {
                     updateBlankingFunctions();
                 }
