@@ -34,9 +34,9 @@ namespace SG4E.SG4EDriver
                 buffer_send = new Message(message_format_send).toArray(additional_projection_parameters_send);
 
                 Utils.packMessage(buffer_send,
-                                  new TypeID((byte)208),
+                                  new TypeID(DGL_REPORTS_REPOSITORY_READ_REQUEST),
                                   ts_send,
-                                  0,
+                                  SEED_SEND,
                                   out buffer_send);
 
                 try
@@ -79,7 +79,7 @@ namespace SG4E.SG4EDriver
             try
             {
                 Utils.unpackMessage(buffer_receive,
-                                    new TypeID((byte)209),
+                                    new TypeID(DGL_REPORTS_REPOSITORY_READ_ANSWER),
                                     out ts_receive,
                                     SEED_RECEIVE,
                                     out buffer_reports,
@@ -157,7 +157,7 @@ namespace SG4E.SG4EDriver
                         // answer already matched to the request, so ts_receive is simply
                         // overwritten.
                         Utils.unpackMessage(buffer_receive,
-                                            new TypeID((byte)4),
+                                            new TypeID(LC_CONFIGURATION_WRITE_ANSWER_TYPE_ID),
                                             out ts_receive,
                                             SEED_RECEIVE,
                                             out buffer_reports_loop,
@@ -325,9 +325,9 @@ namespace SG4E.SG4EDriver
 				};
                 buffer_send = new Message(message_format_send).toArray(additional_projection_parameters_send);
                 Utils.packMessage(buffer_send,
-                                  new TypeID((byte)212),
+                                  new TypeID(DGL_LC_CONFIGURATION_READ_REQUEST),
                                   ts_send,
-                                  0,
+                                  SEED_SEND,
                                   out buffer_send);
 
                 try
@@ -382,7 +382,7 @@ namespace SG4E.SG4EDriver
                 try
                 {
                     Utils.unpackMessage(buffer_receive,
-                                        new TypeID((byte)213),
+                                        new TypeID(DGL_LC_CONFIGURATION_READ_ANSWER),
                                         out ts_receive,
                                         SEED_RECEIVE,
                                         out buffer_reports,
@@ -453,7 +453,7 @@ namespace SG4E.SG4EDriver
                     // The inner packet is unpacked with seed 0 and its timestamp is not checked;
                     // only the outer packet's timestamp is compared.
                     Utils.unpackMessage(buffer_reports,
-                                        new TypeID((byte)3),
+                                        new TypeID(LC_CONFIGURATION_WRITE_REQUEST_TYPE_ID),
                                         out ts_receive,
                                         0,
                                         out buffer_reports,
@@ -624,9 +624,9 @@ namespace SG4E.SG4EDriver
                     message_format_send = new MessageItem[] {new MessageItemComplemented(new SG4EDGLIDMessageSubBlock())};
                     buffer_send = new Message(message_format_send).toArray(additional_projection_parameters_send);
                     Utils.packMessage(buffer_send,
-                                      new TypeID((byte)218),
+                                      new TypeID(DGL_LC_CONFIGURATION_ERASE_REQUEST),
                                       ts_send,
-                                      0,
+                                      SEED_SEND,
                                       out buffer_send);
 
                     try
@@ -656,7 +656,7 @@ namespace SG4E.SG4EDriver
                     try
                     {
                         Utils.unpackMessage(buffer_receive,
-                                            new TypeID((byte)219),
+                                            new TypeID(DGL_LC_CONFIGURATION_ERASE_ANSWER),
                                             out ts_received,
                                             SEED_RECEIVE,
                                             out buffer_report,

@@ -70,8 +70,8 @@ namespace SG4E.SG4EDriver
                     // retrieve complete message array
                     messageToSend = new Message(messageToPack).toArray(itemsToPack);
                     // encapsulate message in sg4e ethernet frame
-                    Utils.packMessage(messageToSend, new TypeID((byte)16),
-                        timestamp, 0, out messageToSend);
+                    Utils.packMessage(messageToSend, new TypeID(LC_CONFIGURATION_CONFIRMATION_REJECT_REQUEST_TYPE_ID),
+                        timestamp, SEED_SEND, out messageToSend);
 
                     try {
                         sendOnStream(lcDongleCommandsClient.GetStream(), messageToSend);
@@ -92,7 +92,7 @@ namespace SG4E.SG4EDriver
 		        // The request is framed as type 16, and the reply must unpack as type 17 using
 		        // SEED_RECEIVE. A mismatch or a bad frame throws and is reported like a transport
 		        // error.
-		        Utils.unpackMessage(messageReceived, new TypeID((byte)17),
+		        Utils.unpackMessage(messageReceived, new TypeID(LC_CONFIGURATION_CONFIRMATION_REJECT_ANSWER_TYPE_ID),
                             out returnedTimestamp, SEED_RECEIVE, out messagePayload, out messageReceived);
 		        if(!returnedTimestamp.Equals(timestamp))
 	                    throw new SafetyProtocolTimestampException();
@@ -196,8 +196,8 @@ namespace SG4E.SG4EDriver
                     // retrieve complete message array
                     messageToSend = new Message (messageToPack).toArray (itemsToPack);
                     // encapsulate message in sg4e ethernet frame
-                    Utils.packMessage (messageToSend, new TypeID ((byte)16),
-                        timestamp, 0, out messageToSend);
+                    Utils.packMessage (messageToSend, new TypeID (LC_CONFIGURATION_CONFIRMATION_REJECT_REQUEST_TYPE_ID),
+                        timestamp, SEED_SEND, out messageToSend);
 
                     try {
                         sendOnStream (lcDongleCommandsClient.GetStream (), messageToSend);
@@ -215,7 +215,7 @@ namespace SG4E.SG4EDriver
 
                     // decapsulate message from sg4e ethernet frame
                     try {
-                        Utils.unpackMessage (messageReceived, new TypeID ((byte)17),
+                        Utils.unpackMessage (messageReceived, new TypeID (LC_CONFIGURATION_CONFIRMATION_REJECT_ANSWER_TYPE_ID),
                             out returnedTimestamp, SEED_RECEIVE, out messagePayload, out messageReceived);
                         if (!returnedTimestamp.Equals (timestamp))
                             throw new SafetyProtocolTimestampException ();
@@ -322,8 +322,8 @@ namespace SG4E.SG4EDriver
                     // retrieve complete message array
                     messageToSend = new Message(messageToPack).toArray(itemsToPack);
                     // encapsulate message in sg4e ethernet frame
-                    Utils.packMessage(messageToSend, new TypeID((byte)216),
-                        timestamp, 0, out messageToSend);
+                    Utils.packMessage(messageToSend, new TypeID(DGL_LC_CONFIGURATION_CONFIRMATION_REJECT_REQUEST),
+                        timestamp, SEED_SEND, out messageToSend);
 
                     try {
                         sendOnStream(lcDongleCommandsClient.GetStream(), messageToSend);
@@ -341,7 +341,7 @@ namespace SG4E.SG4EDriver
 
                     // decapsulate message from sg4e ethernet frame
 		    try {
-		        Utils.unpackMessage(messageReceived, new TypeID((byte)217),
+		        Utils.unpackMessage(messageReceived, new TypeID(DGL_LC_CONFIGURATION_CONFIRMATION_REJECT_ANSWER),
                             out returnedTimestamp, SEED_RECEIVE, out messagePayload, out messageReceived);
 		        // The echoed timestamp must equal the one sent, otherwise the reply is treated as
 		        // belonging to another exchange.
@@ -440,8 +440,8 @@ namespace SG4E.SG4EDriver
                     // retrieve complete message array
                     messageToSend = new Message(messageToPack).toArray(itemsToPack);
                     // encapsulate message in sg4e ethernet frame
-                    Utils.packMessage(messageToSend, new TypeID((byte)216),
-                        timestamp, 0, out messageToSend);
+                    Utils.packMessage(messageToSend, new TypeID(DGL_LC_CONFIGURATION_CONFIRMATION_REJECT_REQUEST),
+                        timestamp, SEED_SEND, out messageToSend);
 
                     try {
                         sendOnStream(lcDongleCommandsClient.GetStream(), messageToSend);
@@ -459,7 +459,7 @@ namespace SG4E.SG4EDriver
 
                     // decapsulate message from sg4e ethernet frame
 		    try {
-		        Utils.unpackMessage(messageReceived, new TypeID((byte)217),
+		        Utils.unpackMessage(messageReceived, new TypeID(DGL_LC_CONFIGURATION_CONFIRMATION_REJECT_ANSWER),
                             out returnedTimestamp, SEED_RECEIVE, out messagePayload, out messageReceived);
 		        if(!returnedTimestamp.Equals(timestamp))
 	                    throw new SafetyProtocolTimestampException();

@@ -41,7 +41,7 @@ namespace SG4E.SG4EDriver
                 //Clean temporaryReportCloner
                 dongleTemporaryReport = null;
 
-                IPEndPoint dongleStateEndPoint = new IPEndPoint(safetyConfigurationToConnect.getDongle().IPAddress, 36911);
+                IPEndPoint dongleCommandsEndPoint = new IPEndPoint(safetyConfigurationToConnect.getDongle().IPAddress, COMMANDS_PORT);
 
                 lcDongleCommandsClient = null;
 
@@ -69,22 +69,22 @@ namespace SG4E.SG4EDriver
                                 // configured NetworkBoard. Interfaces that share the subnet but
                                 // are not NetworkBoard are skipped.
                                 if ((infoAddress.Address.AddressFamily == AddressFamily.InterNetwork) && 
-                                        (NetworkingUtilities.SameNetwork(infoAddress.Address, dongleStateEndPoint.Address, infoAddress.IPv4Mask))
+                                        (NetworkingUtilities.SameNetwork(infoAddress.Address, dongleCommandsEndPoint.Address, infoAddress.IPv4Mask))
                                         && (infoAddress.Address.Equals(safetySystem.NetworkBoard)))
                                 {
                                     // Port 0 lets the OS pick an ephemeral local port while
                                     // binding the socket to this one local address, so the command
                                     // traffic leaves through the chosen adapter.
-                                    IPEndPoint udpSenderEndPoint = new IPEndPoint(infoAddress.Address, 0);
-                                    lcDongleCommandsClient = new TcpClient(udpSenderEndPoint);
+                                    IPEndPoint localCommandsEndPoint = new IPEndPoint(infoAddress.Address, 0);
+                                    lcDongleCommandsClient = new TcpClient(localCommandsEndPoint);
                                     // Replies may take up to 15 s to arrive, while a send that
                                     // cannot complete within 1 s is treated as a failure.
-                                    lcDongleCommandsClient.ReceiveTimeout = 15000;
-                                    lcDongleCommandsClient.SendTimeout = 1000;
+                                    lcDongleCommandsClient.ReceiveTimeout = COMMANDS_SOCKET_RECEIVE_TIMEOUT_MS;
+                                    lcDongleCommandsClient.SendTimeout = COMMANDS_SOCKET_SEND_TIMEOUT_MS;
 
                                     try
                                     {
-                                        lcDongleCommandsClient.Connect(dongleStateEndPoint);
+                                        lcDongleCommandsClient.Connect(dongleCommandsEndPoint);
                                         break;
                                     }
                                     catch (Exception)
@@ -143,7 +143,7 @@ namespace SG4E.SG4EDriver
                 // Commands and replies are paired by TypeID: 0xB2 goes out here and 0xB3 is
                 // expected back. The send timestamp is packed in so the reply can be matched to
                 // this request.
-                Utils.packMessage(buffer, new TypeID((byte)0xB2), sentTimestamp, 0, out buffer);
+                Utils.packMessage(buffer, new TypeID(DGL_CONNECTION_OPEN_REQUEST_TYPE_ID), sentTimestamp, SEED_SEND, out buffer);
 
 
                 try
@@ -172,7 +172,7 @@ namespace SG4E.SG4EDriver
 
                 try
                 {
-                    Utils.unpackMessage(buffer, new TypeID((byte)0xB3), out receivedTimestamp, SEED_RECEIVE, out extractedMessage, out buffer);
+                    Utils.unpackMessage(buffer, new TypeID(DGL_CONNECTION_OPEN_ANSWER_TYPE_ID), out receivedTimestamp, SEED_RECEIVE, out extractedMessage, out buffer);
 
                     // A reply carrying any other timestamp belongs to a different request and is
                     // rejected.
@@ -381,18 +381,18 @@ namespace SG4E.SG4EDriver
                 #region START VARIOUS THREADS
 
                 //dongleStateClient
-                IPEndPoint lcStateEndPoint = new IPEndPoint(safetySystem.NetworkBoard, 0);
-                dongleStateClient = new TcpClient(lcStateEndPoint);
+                IPEndPoint localDongleStateEndPoint = new IPEndPoint(safetySystem.NetworkBoard, 0);
+                dongleStateClient = new TcpClient(localDongleStateEndPoint);
                 // The dongle state channel, port 36912, times out after 3 s. The light-curtain
                 // state channel, port 36910, uses 0, which means wait forever for data.
-                dongleStateClient.ReceiveTimeout = 3000;
+                dongleStateClient.ReceiveTimeout = DONGLE_STATE_SOCKET_RECEIVE_TIMEOUT_MS;
 
-                IPEndPoint lcStateEndPointSG4E = new IPEndPoint(SG4ESystemConnected.getDongle().IPAddress, 36912);
+                IPEndPoint dongleStateEndPoint = new IPEndPoint(SG4ESystemConnected.getDongle().IPAddress, DONGLE_STATE_PORT);
 
 
                 try
                 {
-                    dongleStateClient.Connect(lcStateEndPointSG4E);
+                    dongleStateClient.Connect(dongleStateEndPoint);
                 }
                 catch (Exception e)
                 {
@@ -409,15 +409,15 @@ namespace SG4E.SG4EDriver
                 }
 
                 //lcStateClient
-                IPEndPoint slStateEndPoint = new IPEndPoint(safetySystem.NetworkBoard, 0);
-                lcStateClient = new TcpClient(slStateEndPoint);
-                lcStateClient.ReceiveTimeout = 0;
+                IPEndPoint localLcStateEndPoint = new IPEndPoint(safetySystem.NetworkBoard, 0);
+                lcStateClient = new TcpClient(localLcStateEndPoint);
+                lcStateClient.ReceiveTimeout = LIGHT_CURTAINS_STATE_SOCKET_RECEIVE_TIMEOUT_MS;
 
-                IPEndPoint slStateEndPointSG4E = new IPEndPoint(SG4ESystemConnected.getDongle().IPAddress, 36910);
+                IPEndPoint lcStateEndPoint = new IPEndPoint(SG4ESystemConnected.getDongle().IPAddress, LIGHT_CURTAINS_STATE_PORT);
 
                 try
                 {
-                    lcStateClient.Connect(slStateEndPointSG4E);
+                    lcStateClient.Connect(lcStateEndPoint);
                 }
                 catch (Exception e)
                 {
@@ -480,7 +480,7 @@ namespace SG4E.SG4EDriver
 
                 buffer = new Message(DGLFrame).toArray(inputValues);
                 // The disconnect request is 0xB4 and its reply is expected as 0xB5.
-                Utils.packMessage(buffer, new TypeID((byte)0xB4), sentTimestamp, 0, out buffer);
+                Utils.packMessage(buffer, new TypeID(DGL_CONNECTION_CLOSE_REQUEST_TYPE_ID), sentTimestamp, SEED_SEND, out buffer);
 
 
                 try
@@ -507,7 +507,7 @@ namespace SG4E.SG4EDriver
 
                 try
                 {
-                    Utils.unpackMessage(buffer, new TypeID((byte)0xB5), out receivedTimestamp, SEED_RECEIVE, out extractedMessage, out buffer);
+                    Utils.unpackMessage(buffer, new TypeID(DGL_CONNECTION_CLOSE_ANSWER_TYPE_ID), out receivedTimestamp, SEED_RECEIVE, out extractedMessage, out buffer);
 
                     // Unlike connect and reset, this timestamp mismatch and the serial mismatch
                     // further down return FAIL without calling disconnectionEndCommon, so the
@@ -641,7 +641,7 @@ namespace SG4E.SG4EDriver
 
             buffer = new Message(DGLFrame).toArray(inputValues);
             // Reset is sent as 0xFF and its reply is expected as 0xEE.
-            Utils.packMessage(buffer, new TypeID((byte)0xFF), sentTimestamp, 0, out buffer);
+            Utils.packMessage(buffer, new TypeID(RESET_AFTER_CONFIGURATION_REQUEST), sentTimestamp, SEED_SEND, out buffer);
 
 
             try
@@ -666,7 +666,7 @@ namespace SG4E.SG4EDriver
 
             try
             {
-                Utils.unpackMessage(buffer, new TypeID((byte)0xEE), out receivedTimestamp, SEED_RECEIVE, out extractedMessage, out buffer);
+                Utils.unpackMessage(buffer, new TypeID(RESET_AFTER_CONFIGURATION_ANSWER), out receivedTimestamp, SEED_RECEIVE, out extractedMessage, out buffer);
 
                 if (!receivedTimestamp.Equals(sentTimestamp))
                     throw new SafetyProtocolTimestampException();

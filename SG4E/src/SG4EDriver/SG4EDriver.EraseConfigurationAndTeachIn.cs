@@ -113,7 +113,7 @@ namespace SG4E.SG4EDriver {
                         requestBytes = new Message(requestTemplate).toArray(requestItems);
                         // Pack the message
 #pragma warning disable 168, 219
-                        Utils.packMessage(requestBytes, new TypeID((Byte)0x05), requestTimestamp, 0x00000000, out requestBytes);
+                        Utils.packMessage(requestBytes, new TypeID(LC_CONFIGURATION_PASSWORD_WRITE_REQUEST), requestTimestamp, SEED_SEND, out requestBytes);
 #pragma warning restore 168, 219
                         //Send command
                         try {
@@ -155,7 +155,7 @@ namespace SG4E.SG4EDriver {
                         try {
                             // The following will throw exceptions
 #pragma warning disable 168, 219
-                            Utils.unpackMessage(reply, new TypeID((Byte)0x06), out answerTimestamp,
+                            Utils.unpackMessage(reply, new TypeID(LC_CONFIGURATION_PASSWORD_WRITE_ANSWER), out answerTimestamp,
                                                 SEED_RECEIVE, out remainingReply, out reply);
 #pragma warning restore 168, 219
                             //Check timestamp
@@ -234,7 +234,7 @@ namespace SG4E.SG4EDriver {
                     requestBytes = new Message(requestTemplate).toArray(requestItems);
                     // Pack the message
 #pragma warning disable 168, 219
-                    Utils.packMessage(requestBytes, new TypeID((Byte)0x03), requestTimestamp, 0x00000000, out requestBytes);
+                    Utils.packMessage(requestBytes, new TypeID(LC_CONFIGURATION_WRITE_REQUEST_TYPE_ID), requestTimestamp, SEED_SEND, out requestBytes);
 #pragma warning restore 168, 219
                     //Send command
                     try {
@@ -272,7 +272,7 @@ namespace SG4E.SG4EDriver {
                     try {
                         // The following will throw exceptions
 #pragma warning disable 168, 219
-                        Utils.unpackMessage(reply, new TypeID((Byte)0x04), out answerTimestamp,
+                        Utils.unpackMessage(reply, new TypeID(LC_CONFIGURATION_WRITE_ANSWER_TYPE_ID), out answerTimestamp,
                                             SEED_RECEIVE, out remainingReply, out reply);
 #pragma warning restore 168, 219
                         //Check timestamp
@@ -475,7 +475,7 @@ namespace SG4E.SG4EDriver {
 
                 // Pack the message
 #pragma warning disable 168, 219
-                Utils.packMessage(requestBytes, new TypeID((Byte)0x30), requestTimestamp, 0x00000000, out requestBytes);
+                Utils.packMessage(requestBytes, new TypeID(LC_TEACH_IN_REQUEST_TYPE_ID), requestTimestamp, SEED_SEND, out requestBytes);
 #pragma warning restore 168, 219
 
                 try {
@@ -500,7 +500,7 @@ namespace SG4E.SG4EDriver {
                 try {
                     // The following will throw exceptions
 #pragma warning disable 168, 219
-                    Utils.unpackMessage(reply, new TypeID((Byte)0x31), out answerTimestamp,
+                    Utils.unpackMessage(reply, new TypeID(LC_TEACH_IN_RESULT_TYPE_ID), out answerTimestamp,
                                         SEED_RECEIVE, out remainingReply, out reply);
 #pragma warning restore 168, 219
                     //Check timestamp

@@ -59,9 +59,9 @@ namespace SG4E.SG4EDriver
 
                 // Requests are packed with seed 0, and replies are unpacked with SEED_RECEIVE.
                 // Both values must match what the dongle uses for each direction.
-                Utils.packMessage(messageRaw, new TypeID(0x90), timestampSent,
+                Utils.packMessage(messageRaw, new TypeID(DGL_CONFIGURATION_READ_REQUEST_TYPE_ID), timestampSent,
 
-                             0x00000000, out messageRaw);
+                             SEED_SEND, out messageRaw);
 
                 try
                 {
@@ -88,7 +88,7 @@ namespace SG4E.SG4EDriver
                     // The reply type must be 0x91, the answer to request 0x90. Once unpacked,
                     // messageRaw holds any bytes left after this message, and they are ignored
                     // here.
-                    Utils.unpackMessage(messageRaw, new TypeID(0x91),
+                    Utils.unpackMessage(messageRaw, new TypeID(DGL_CONFIGURATION_READ_ANSWER_TYPE_ID),
                                                                 out timestampReceived,
                                                                 SEED_RECEIVE,
                                                                 out payload,
@@ -190,8 +190,8 @@ namespace SG4E.SG4EDriver
 
                 // Request type 0x92 is answered by 0x93. The framing, seed and timestamp rules are
                 // the same as for the read command.
-                Utils.packMessage(messageRaw, new TypeID(0x92), timestampSent,
-                                             0x00000000, out messageRaw);
+                Utils.packMessage(messageRaw, new TypeID(DGL_CONFIGURATION_WRITE_REQUEST_TYPE_ID), timestampSent,
+                                             SEED_SEND, out messageRaw);
                 try
                 {
                     sendOnStream(lcDongleCommandsClient.GetStream(), messageRaw);
@@ -214,7 +214,7 @@ namespace SG4E.SG4EDriver
 
                 try
                 {
-                    Utils.unpackMessage(messageRaw, new TypeID(0x93),
+                    Utils.unpackMessage(messageRaw, new TypeID(DGL_CONFIGURATION_WRITE_ANSWER_TYPE_ID),
                                                                 out timestampReceived,
                                                                 SEED_RECEIVE,
                                                                 out payload,
@@ -330,8 +330,8 @@ namespace SG4E.SG4EDriver
 
             messageRaw = new SafetyProtocol.Message(messageItems).toArray(dataItems);
 
-            Utils.packMessage(messageRaw, new TypeID(0xC0), timestampSent,
-                         0x00000000, out messageRaw);
+            Utils.packMessage(messageRaw, new TypeID(DGL_LOG_READ_REQUEST), timestampSent,
+                         SEED_SEND, out messageRaw);
 
             try
             {
@@ -355,7 +355,7 @@ namespace SG4E.SG4EDriver
 
             try
             {
-                Utils.unpackMessage(messageRaw, new TypeID(0xC1),
+                Utils.unpackMessage(messageRaw, new TypeID(DGL_LOG_READ_ANSWER),
                                                             out timestampReceived,
                                                             SEED_RECEIVE,
                                                             out payload,
@@ -436,7 +436,7 @@ namespace SG4E.SG4EDriver
                 {
                     // These 0x62 messages are not checked against timestampSent. Only the outer
                     // 0xC1 reply is.
-                    Utils.unpackMessage(messageRaw, new TypeID(0x62),
+                    Utils.unpackMessage(messageRaw, new TypeID(LC_CONFIGURATION_READ_ANSWER_TYPE_ID_DONGLE_RESERVED),
                                                                 out timestampReceived,
                                                                 SEED_RECEIVE,
                                                                 out payload,
@@ -590,7 +590,7 @@ namespace SG4E.SG4EDriver
                     {
                         // As with 0x62, the state messages carry no timestamp check against the
                         // request.
-                        Utils.unpackMessage(messageRaw, new TypeID(0x22),
+                        Utils.unpackMessage(messageRaw, new TypeID(LC_STATE_READ_ANSWER_TYPE_ID),
                                                                     out timestampReceived,
                                                                     SEED_RECEIVE,
                                                                     out payload,

@@ -54,7 +54,7 @@ namespace SG4E.SG4EDriver
                 //Build frame to send
                 writeContent = new Message(ItemsRequest).toArray(read);
                 // TypeID 1 marks a request frame. The answer is expected with TypeID 2.
-                Utils.packMessage(writeContent, new TypeID(1), writeTimestamp, 0, out writeContent);
+                Utils.packMessage(writeContent, new TypeID(LC_CONFIGURATION_READ_REQUEST_TYPE_ID), writeTimestamp, SEED_SEND, out writeContent);
 
                 // Any send failure is reported through sendReceiveFailed and aborts the whole
                 // read. Later curtains are not queried.
@@ -97,7 +97,7 @@ namespace SG4E.SG4EDriver
                 {
                     // readFrameCopy receives the payload that is parsed below. readFrame is
                     // overwritten by the call.
-                    Utils.unpackMessage(readFrame, new TypeID(2), out readTimestamp, SEED_RECEIVE, out readFrameCopy, out readFrame);
+                    Utils.unpackMessage(readFrame, new TypeID(LC_CONFIGURATION_READ_ANSWER_TYPE_ID), out readTimestamp, SEED_RECEIVE, out readFrameCopy, out readFrame);
                     // The answer must carry the exact timestamp sent in this iteration's request.
                     // A mismatch means the frame answers some other request, so it goes down the
                     // same error path as a transport failure.

@@ -78,7 +78,7 @@ namespace SG4E.SG4EDriver {
 						
 				// Request type 210 is the erase command. The fourth argument is 0u here, where the
 				// reply is unpacked with SEED_RECEIVE.
-				Utils.packMessage(messageToPack, new TypeID ((byte) 210), timestampSent, 0u, out messageToPack);
+				Utils.packMessage(messageToPack, new TypeID (DGL_REPORTS_REPOSITORY_ERASE_REQUEST), timestampSent, SEED_SEND, out messageToPack);
 			
 			//Device Sending
 		
@@ -107,7 +107,7 @@ namespace SG4E.SG4EDriver {
 					// The reply must have type 211, answering request type 210, and must echo the
 					// exact timestamp sent. A late or mismatched reply is treated as a failed
 					// exchange.
-					Utils.unpackMessage(messageToPack, new TypeID ((byte) 211), out timestampReceived, SEED_RECEIVE, out messagePacked, out messageToPack);
+					Utils.unpackMessage(messageToPack, new TypeID (DGL_REPORTS_REPOSITORY_ERASE_ANSWER), out timestampReceived, SEED_RECEIVE, out messagePacked, out messageToPack);
 
 					if (!timestampReceived.Equals (timestampSent))
 						throw new SafetyProtocolTimestampException ();
@@ -222,7 +222,7 @@ namespace SG4E.SG4EDriver {
 							
 					// Every curtain's request reuses the single timestampSent taken before the
 					// loop, so each reply must echo that same timestamp.
-					Utils.packMessage(messageToPack, new TypeID ((byte) 64), timestampSent, 0u, out messageToPack);
+					Utils.packMessage(messageToPack, new TypeID (LC_PROGRAMMING_LOG_REQUEST_TYPE_ID), timestampSent, SEED_SEND, out messageToPack);
 				
 				//Device Sending
 			
@@ -246,7 +246,7 @@ namespace SG4E.SG4EDriver {
 							
 				// Check Message received
 					try {
-						Utils.unpackMessage(messageToPack, new TypeID ((byte) 65), out timestampReceived, SEED_RECEIVE, out messagePacked, out messageToPack);
+						Utils.unpackMessage(messageToPack, new TypeID (LC_PROGRAMMING_LOG_ANSWER_TYPE_ID), out timestampReceived, SEED_RECEIVE, out messagePacked, out messageToPack);
 
 						if (!timestampReceived.Equals (timestampSent))
 							throw new SafetyProtocolTimestampException ();

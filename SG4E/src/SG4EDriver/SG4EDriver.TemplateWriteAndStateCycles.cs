@@ -100,7 +100,7 @@ namespace SG4E.SG4EDriver
           msgSnd     = new Message(msgItemSnd).toArray(argsSnd);
           
           // Complete serial write request
-          Utils.packMessage(msgSnd, new TypeID(0xDC), tStart, 0, out msgSnd);            
+          Utils.packMessage(msgSnd, new TypeID(DGL_LC_CONFIGURATION_PASSWORD_WRITE_REQUEST), tStart, SEED_SEND, out msgSnd);            
           
           // Send message for serial write request
           try
@@ -149,7 +149,7 @@ namespace SG4E.SG4EDriver
           {
             // Type 0xDD answers request 0xDC. The echoed timestamp must equal tStart, or a stale
             // or foreign answer is rejected.
-            Utils.unpackMessage(msgRet, new TypeID(0xDD), out tRet, SEED_RECEIVE, out words, out msgRet);
+            Utils.unpackMessage(msgRet, new TypeID(DGL_LC_CONFIGURATION_PASSWORD_WRITE_ANSWER), out tRet, SEED_RECEIVE, out words, out msgRet);
             if (!tRet.Equals(tStart))
               throw new SafetyProtocolTimestampException();
           }
@@ -255,7 +255,7 @@ namespace SG4E.SG4EDriver
           msgSnd     = new Message(msgItemSnd).toArray(argsSnd);
           
           // Complete serial write request
-          Utils.packMessage(msgSnd, new TypeID(0xD6), tStart, 0, out msgSnd);            
+          Utils.packMessage(msgSnd, new TypeID(DGL_LC_CONFIGURATION_WRITE_REQUEST), tStart, SEED_SEND, out msgSnd);            
           
           // Send message for serial write request
           try
@@ -304,7 +304,7 @@ namespace SG4E.SG4EDriver
           try
           {
             // Type 0xD7 answers request 0xD6. The timestamp check ties the answer to this command.
-            Utils.unpackMessage(msgRet, new TypeID(0xD7), out tRet, SEED_RECEIVE, out words, out msgRet);
+            Utils.unpackMessage(msgRet, new TypeID(DGL_LC_CONFIGURATION_WRITE_ANSWER), out tRet, SEED_RECEIVE, out words, out msgRet);
             if (!tRet.Equals(tStart))
               throw new SafetyProtocolTimestampException();
           }
@@ -620,7 +620,7 @@ namespace SG4E.SG4EDriver
         {
           // The frame is checked against a default timestamp, not one returned by a request. An
           // unsolicited status frame must carry that value to pass.
-          Utils.unpackMessage(msgSnd, new TypeID(0x22), out tRet, SEED_RECEIVE, out msgRet, out msgSnd);
+          Utils.unpackMessage(msgSnd, new TypeID(LC_STATE_READ_ANSWER_TYPE_ID), out tRet, SEED_RECEIVE, out msgRet, out msgSnd);
           if (!tRet.Equals(tSend))
             throw new SafetyProtocolTimestampException();
         }
@@ -715,7 +715,7 @@ namespace SG4E.SG4EDriver
         {
           // Type 0xA1 frames carry the dongle state. As with the curtain stream, the frame is
           // checked against a default timestamp.
-          Utils.unpackMessage(msgSnd, new TypeID(0xA1), out tRet, SEED_RECEIVE, out msgRet, out msgSnd);
+          Utils.unpackMessage(msgSnd, new TypeID(DGL_STATE_READ_ANSWER_TYPE_ID), out tRet, SEED_RECEIVE, out msgRet, out msgSnd);
           if (!tRet.Equals(tSend))
             throw new SafetyProtocolTimestampException();
         }

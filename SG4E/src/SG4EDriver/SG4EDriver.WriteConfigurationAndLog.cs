@@ -167,7 +167,7 @@ namespace SG4E.SG4EDriver
                         txFrame = new Message(messageItems).toArray(toSend);
                         // TypeID 5 is the password write request, and its answer is expected as
                         // TypeID 6.
-                        Utils.packMessage(txFrame, new TypeID(5), txTimestamp, 0, out txFrame);
+                        Utils.packMessage(txFrame, new TypeID(LC_CONFIGURATION_PASSWORD_WRITE_REQUEST), txTimestamp, SEED_SEND, out txFrame);
 
                         try
                         {
@@ -196,7 +196,7 @@ namespace SG4E.SG4EDriver
                             // unpackMessage reuses txFrame as the output for the unpacked payload.
                             // From here on txFrame holds received data and no longer the sent
                             // frame.
-                            Utils.unpackMessage(rxFrame, new TypeID(6), out rxTimestamp, SEED_RECEIVE, out txFrame, out rxFrame);
+                            Utils.unpackMessage(rxFrame, new TypeID(LC_CONFIGURATION_PASSWORD_WRITE_ANSWER), out rxTimestamp, SEED_RECEIVE, out txFrame, out rxFrame);
                             if (!rxTimestamp.Equals(txTimestamp))
                             {
                                 throw new SafetyProtocolTimestampException();
@@ -293,7 +293,7 @@ namespace SG4E.SG4EDriver
                     txFrame = new Message(messageItems).toArray(toSend);
                     // TypeID 3 is the configuration write request, and its answer is expected as
                     // TypeID 4.
-                    Utils.packMessage(txFrame, new TypeID(3), txTimestamp, 0, out txFrame);
+                    Utils.packMessage(txFrame, new TypeID(LC_CONFIGURATION_WRITE_REQUEST_TYPE_ID), txTimestamp, SEED_SEND, out txFrame);
 
                     try
                     {
@@ -336,7 +336,7 @@ namespace SG4E.SG4EDriver
                     try
                     {
                         // Unpacking again overwrites txFrame with the received payload.
-                        Utils.unpackMessage(rxFrame, new TypeID(4), out rxTimestamp, SEED_RECEIVE, out txFrame, out rxFrame);
+                        Utils.unpackMessage(rxFrame, new TypeID(LC_CONFIGURATION_WRITE_ANSWER_TYPE_ID), out rxTimestamp, SEED_RECEIVE, out txFrame, out rxFrame);
                         if (!rxTimestamp.Equals(txTimestamp))
                         {
                             throw new SafetyProtocolTimestampException();
@@ -569,7 +569,7 @@ namespace SG4E.SG4EDriver
 
                 txFrame = new Message(messageItems).toArray(toSend);
                 // TypeID 194 is the erase request, and its answer is expected as TypeID 195.
-                Utils.packMessage(txFrame, new TypeID(194), txTimestamp, 0, out txFrame);
+                Utils.packMessage(txFrame, new TypeID(DGL_LOG_ERASE_REQUEST), txTimestamp, SEED_SEND, out txFrame);
 
                 try
                 {
@@ -593,7 +593,7 @@ namespace SG4E.SG4EDriver
 
                 try
                 {
-                    Utils.unpackMessage(rxFrame, new TypeID(195), out rxTimestamp, SEED_RECEIVE, out txFrame, out rxFrame);
+                    Utils.unpackMessage(rxFrame, new TypeID(DGL_LOG_ERASE_ANSWER), out rxTimestamp, SEED_RECEIVE, out txFrame, out rxFrame);
                     if (!rxTimestamp.Equals(txTimestamp))
                     {
                         throw new SafetyProtocolTimestampException();
