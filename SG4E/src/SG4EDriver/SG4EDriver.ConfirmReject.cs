@@ -120,19 +120,19 @@ namespace SG4E.SG4EDriver
                     // The cursor is reset for every reply because each parse produces a fresh
                     // array indexed from zero.
                     cursor = 0;
-                    SerialNumber serialNumberReceived_1 = (SerialNumber)parsedMessageReceived [cursor++];
-                    SerialNumber serialNumberReceived_2 = (SerialNumber)parsedMessageReceived [cursor++];
+                    SerialNumber dongleSerialNumberReceived = (SerialNumber)parsedMessageReceived [cursor++];
+                    SerialNumber lcSerialNumberReceived = (SerialNumber)parsedMessageReceived [cursor++];
 		    SG4ECascadePosition cascadePositionReceived = (SG4ECascadePosition)parsedMessageReceived [cursor++];
                     SG4ELCConfigurationAcceptReject acceptingReceived = (SG4ELCConfigurationAcceptReject)parsedMessageReceived [cursor++];
 
                     // Every field of the reply is checked against what was sent. Any difference is
                     // reported as a consistency failure, and the remaining curtains are not
                     // contacted.
-                    if(!serialNumberReceived_1.Equals (SG4ESystemConnected.getDongle().SerialNumber)) {
+                    if(!dongleSerialNumberReceived.Equals (SG4ESystemConnected.getDongle().SerialNumber)) {
                         sendReceiveFailed (new SafetyProtocolNoConsistencyException ());
                         return CommandResult.COMMAND_FAILED;
                     }
-                    if (!serialNumberReceived_2.Equals (SG4ESystemConnected.getLightCurtains () [i].SerialNumber)) {
+                    if (!lcSerialNumberReceived.Equals (SG4ESystemConnected.getLightCurtains () [i].SerialNumber)) {
                         sendReceiveFailed (new SafetyProtocolNoConsistencyException ());
                         return CommandResult.COMMAND_FAILED;
                     }
@@ -241,16 +241,16 @@ namespace SG4E.SG4EDriver
                     }
 
                     cursor = 0;
-                    SerialNumber serialNumberReceived_1 = (SerialNumber)parsedMessageReceived [cursor++];
-                    SerialNumber serialNumberReceived_2 = (SerialNumber)parsedMessageReceived [cursor++];
+                    SerialNumber dongleSerialNumberReceived = (SerialNumber)parsedMessageReceived [cursor++];
+                    SerialNumber lcSerialNumberReceived = (SerialNumber)parsedMessageReceived [cursor++];
 					SG4ECascadePosition cascadePositionReceived = (SG4ECascadePosition)parsedMessageReceived [cursor++];
                     SG4ELCConfigurationAcceptReject rejectReceived = (SG4ELCConfigurationAcceptReject)parsedMessageReceived [cursor++];
 
-                    if (!serialNumberReceived_1.Equals (SG4ESystemConnected.getDongle ().SerialNumber)) {
+                    if (!dongleSerialNumberReceived.Equals (SG4ESystemConnected.getDongle ().SerialNumber)) {
                         sendReceiveFailed (new SafetyProtocolNoConsistencyException ());
                         return CommandResult.COMMAND_FAILED;
                     }
-                    if (!serialNumberReceived_2.Equals (SG4ESystemConnected.getLightCurtains () [i].SerialNumber)) {
+                    if (!lcSerialNumberReceived.Equals (SG4ESystemConnected.getLightCurtains () [i].SerialNumber)) {
                         sendReceiveFailed (new SafetyProtocolNoConsistencyException ());
                         return CommandResult.COMMAND_FAILED;
                     }
@@ -366,11 +366,11 @@ namespace SG4E.SG4EDriver
                     }
 
                     cursor = 0;
-                    SerialNumber serialNumberReceived_1 = (SerialNumber)parsedMessageReceived [cursor++];
+                    SerialNumber dongleSerialNumberReceived = (SerialNumber)parsedMessageReceived [cursor++];
                     SG4ELCConfigurationAcceptReject acceptingReceived = (SG4ELCConfigurationAcceptReject)parsedMessageReceived [cursor++];
 		    SG4ESystemCascadeTotalNumber lcPresentReceived = (SG4ESystemCascadeTotalNumber)parsedMessageReceived [cursor++];
 
-                    if(!serialNumberReceived_1.Equals (SG4ESystemConnected.getDongle().SerialNumber)) {
+                    if(!dongleSerialNumberReceived.Equals (SG4ESystemConnected.getDongle().SerialNumber)) {
                         sendReceiveFailed (new SafetyProtocolNoConsistencyException ());
                         return CommandResult.COMMAND_FAILED;
                     }

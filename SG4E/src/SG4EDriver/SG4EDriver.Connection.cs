@@ -210,12 +210,12 @@ namespace SG4E.SG4EDriver
                 }
 
                 pos = 0;
-                SerialNumber someSerialNumber = (SerialNumber)outputValues[pos++];
-                SG4EConnection condition = (SG4EConnection)outputValues[pos++];
+                SerialNumber dongleSerialNumberReceived = (SerialNumber)outputValues[pos++];
+                SG4EConnection connection = (SG4EConnection)outputValues[pos++];
 
                 // The availability check runs before the dongle identity is cast, so a refused
                 // connection ends here without reading the remaining fields.
-                if (!condition.Availability.Equals(SG4EConnection.CONNECTION_AVAILABILITY.AVAILABLE))
+                if (!connection.Availability.Equals(SG4EConnection.CONNECTION_AVAILABILITY.AVAILABLE))
                 {
                     sendReceiveFailed(new ConnectionResultConnectionNotAvailableException());
                     lcDongleCommandsClient.Close();
@@ -228,7 +228,7 @@ namespace SG4E.SG4EDriver
 
                 // The serial number echoed in the reply header must equal the one inside the
                 // dongle identity block; otherwise the reply is treated as inconsistent.
-                if (!someSerialNumber.Equals(dgl.SerialNumber))
+                if (!dongleSerialNumberReceived.Equals(dgl.SerialNumber))
                 {
                     sendReceiveFailed(new SafetyProtocolNoConsistencyException());
                     lcDongleCommandsClient.Close();
@@ -541,9 +541,9 @@ namespace SG4E.SG4EDriver
                 }
 
                 pos = 0;
-                SerialNumber someSerialNumber = (SerialNumber)outputValues[pos++];
+                SerialNumber dongleSerialNumberReceived = (SerialNumber)outputValues[pos++];
 
-                if (!someSerialNumber.Equals(SG4ESystemConnected.getDongle().SerialNumber))
+                if (!dongleSerialNumberReceived.Equals(SG4ESystemConnected.getDongle().SerialNumber))
                 {
                     sendReceiveFailed(new SafetyProtocolNoConsistencyException());
                     return CommandResult.FAIL;
@@ -694,7 +694,7 @@ namespace SG4E.SG4EDriver
             pos = 0;
             // The returned serial number is read but never compared with the dongle's, unlike in
             // disconnect.
-            SerialNumber someSerialNumber = (SerialNumber)outputValues[pos++];
+            SerialNumber dongleSerialNumberReceived = (SerialNumber)outputValues[pos++];
 
             // Success clears the recorded error and raises CONNECTED again. A failure leaves the
             // connection up and only reports the error.

@@ -70,14 +70,14 @@ namespace SG4E.SG4EDriver {
                 SafetySystemProgrammingID declaredSSPID = null;
                 ConfigurationGUIInformation declaredCGUII = null;
                 Location declaredLocation = null;
-                Boolean useOldProtocol = true;
+                Boolean passwordProtectionEnabled = true;
 
                 for (int i = 0; i < SG4ESystemConnected.getLightCurtains().Count; i++) {
-                    // useOldProtocol stays true only when no curtain in the cascade is older than
+                    // passwordProtectionEnabled stays true only when no curtain in the cascade is older than
                     // configurationProtectionEnabledLCFWVersion. A single curtain that is older
                     // turns the password step off for every curtain, not just that one.
                     if (SG4ESystemConnected.getLightCurtains()[i].FirmwareVersion.OlderThan(configurationProtectionEnabledLCFWVersion)) {
-                        useOldProtocol = false;
+                        passwordProtectionEnabled = false;
                         break;
                     }
                 }
@@ -85,7 +85,7 @@ namespace SG4E.SG4EDriver {
                 // curtains before it have already been erased and their model objects updated,
                 // while later ones are left as they were.
                 for (index = 0; index < SG4ESystemConnected.getLightCurtains().Count; index++) {
-                    if (useOldProtocol == true) {
+                    if (passwordProtectionEnabled == true) {
                         // The password to set is always empty, so the password step clears the
                         // curtain's password before the erase request is sent.
                         SG4ESafetyProtocol.SG4ELCConfigurationPassword SG4EPlainPasswordToSet = new SG4ESafetyProtocol.SG4ELCConfigurationPassword(String.Empty);
@@ -129,10 +129,10 @@ namespace SG4E.SG4EDriver {
 
                             sendOnStream(lcDongleCommandsClient.GetStream(), requestBytes);
                         }
-                        catch (Exception ex43) {
+                        catch (Exception e) {
                             // Any send failure is passed to sendReceiveFailed and the command
                             // reports FAILED instead of throwing.
-                            sendReceiveFailed(ex43);
+                            sendReceiveFailed(e);
                             return CommandResult.FAILED;
                         }
                         // Receive answer
@@ -146,8 +146,8 @@ namespace SG4E.SG4EDriver {
                             }
                             SafetyManagers.LogManager.Instance.persistentAndVolatileLog("RECEIVED " + index.ToString() + ":     " + receivedBytes);
                         }
-                        catch (Exception ex44) {
-                            sendReceiveFailed(ex44);
+                        catch (Exception e) {
+                            sendReceiveFailed(e);
                             return CommandResult.FAILED;
                         }
 
@@ -163,8 +163,8 @@ namespace SG4E.SG4EDriver {
                                 throw new SafetyProtocolTimestampException();
                             }
                         }
-                        catch (Exception ex45) {
-                            sendReceiveFailed(ex45);
+                        catch (Exception e) {
+                            sendReceiveFailed(e);
                             return CommandResult.FAILED;
                         }
 
@@ -177,8 +177,8 @@ namespace SG4E.SG4EDriver {
                         try {
                             remainingReply = new Message(answerTemplate).parse(remainingReply, out answerItems);
                         }
-                        catch (Exception ex46) {
-                            sendReceiveFailed(ex46);
+                        catch (Exception e) {
+                            sendReceiveFailed(e);
                             return CommandResult.FAILED;
                         }
                         // The answer items are read in the same order as answerTemplate. Changing
@@ -248,8 +248,8 @@ namespace SG4E.SG4EDriver {
 
                         sendOnStream(lcDongleCommandsClient.GetStream(), requestBytes);
                     }
-                    catch (Exception ex47) {
-                        sendReceiveFailed(ex47);
+                    catch (Exception e) {
+                        sendReceiveFailed(e);
                         return CommandResult.FAILED;
                     }
                     // Receive answer
@@ -263,8 +263,8 @@ namespace SG4E.SG4EDriver {
                         }
                         SafetyManagers.LogManager.Instance.persistentAndVolatileLog("RECEIVED:     " + receivedBytes);
                     }
-                    catch (Exception ex48) {
-                        sendReceiveFailed(ex48);
+                    catch (Exception e) {
+                        sendReceiveFailed(e);
                         return CommandResult.FAILED;
                     }
 
@@ -280,8 +280,8 @@ namespace SG4E.SG4EDriver {
                             throw new SafetyProtocolTimestampException();
                         }
                     }
-                    catch (Exception ex49) {
-                        sendReceiveFailed(ex49);
+                    catch (Exception e) {
+                        sendReceiveFailed(e);
                         return CommandResult.FAILED;
                     }
 
@@ -298,8 +298,8 @@ namespace SG4E.SG4EDriver {
                     try {
                         remainingReply = new Message(answerTemplate).parse(remainingReply, out answerItems);
                     }
-                    catch (Exception ex50) {
-                        sendReceiveFailed(ex50);
+                    catch (Exception e) {
+                        sendReceiveFailed(e);
                         return CommandResult.FAILED;
                     }
 
@@ -482,8 +482,8 @@ namespace SG4E.SG4EDriver {
                     // The following will throw exceptions
                     sendOnStream(lcDongleCommandsClient.GetStream(), requestBytes);
                 }
-                catch (Exception ex51) {
-                    sendReceiveFailed(ex51);
+                catch (Exception e) {
+                    sendReceiveFailed(e);
                     return CommandResult.FAILED;
                 }
 
@@ -492,8 +492,8 @@ namespace SG4E.SG4EDriver {
                     // The following will throw exceptions
                     receiveOnStream(lcDongleCommandsClient.GetStream(), out reply);
                 }
-                catch (Exception ex52) {
-                    sendReceiveFailed(ex52);
+                catch (Exception e) {
+                    sendReceiveFailed(e);
                     return CommandResult.FAILED;
                 }
 
@@ -508,8 +508,8 @@ namespace SG4E.SG4EDriver {
                         throw new SafetyProtocolTimestampException();
                     }
                 }
-                catch (Exception ex53) {
-                    sendReceiveFailed(ex53);
+                catch (Exception e) {
+                    sendReceiveFailed(e);
                     return CommandResult.FAILED;
                 }
 
@@ -521,8 +521,8 @@ namespace SG4E.SG4EDriver {
                 try {
                     remainingReply = new Message(answerTemplate).parse(remainingReply, out answerItems);
                 }
-                catch (Exception ex54) {
-                    sendReceiveFailed(ex54);
+                catch (Exception e) {
+                    sendReceiveFailed(e);
                     return CommandResult.FAILED;
                 }
 

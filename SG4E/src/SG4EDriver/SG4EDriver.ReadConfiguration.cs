@@ -28,7 +28,7 @@ namespace SG4E.SG4EDriver
             Byte[] writeFrame, readFrame, readFrameCopy, writeContent, readContent;
             Int32 i, k;
             Int32 index;
-            String frameML102String;
+            String frameHexString;
             List<ConfigurationDeviceInformation> newDevicesInformation = new List<ConfigurationDeviceInformation>();
             List<SG4EConfiguration> newSafetyDevicesConfiguration = new List<SG4EConfiguration>();
 
@@ -61,12 +61,12 @@ namespace SG4E.SG4EDriver
                 try
                 {
                     LogManager.Instance.persistentAndVolatileLog("SENDING: LC configuration read request, sending following bytes:");
-                    frameML102String = "";
+                    frameHexString = "";
                     for (k = 0; k < writeContent.Length; k++)
                     {
-                        frameML102String += writeContent[k].ToString("X2") + " ";
+                        frameHexString += writeContent[k].ToString("X2") + " ";
                     }
-                    LogManager.Instance.persistentAndVolatileLog("SENDING:      " + frameML102String);
+                    LogManager.Instance.persistentAndVolatileLog("SENDING:      " + frameHexString);
                     sendOnStream(lcDongleCommandsClient.GetStream(), writeContent);
                 }
                 catch (Exception e)
@@ -79,12 +79,12 @@ namespace SG4E.SG4EDriver
                 {
                     receiveOnStream(lcDongleCommandsClient.GetStream(), out readFrame);
                     LogManager.Instance.persistentAndVolatileLog("RECEIVED: LC configuration read answer, received following bytes:");
-                    frameML102String = "";
+                    frameHexString = "";
                     for (k = 0; k < readFrame.Length; k++)
                     {
-                        frameML102String += readFrame[k].ToString("X2") + " ";
+                        frameHexString += readFrame[k].ToString("X2") + " ";
                     }
-                    LogManager.Instance.persistentAndVolatileLog("RECEIVED:     " + frameML102String);
+                    LogManager.Instance.persistentAndVolatileLog("RECEIVED:     " + frameHexString);
                 }
                 catch (Exception e)
                 {

@@ -61,7 +61,7 @@ namespace SG4E.SG4EDriver
         MessageItem[]        msgItemSnd  = null;
         byte[]               msgSnd      = null;
         byte[]               msgRet      = null;
-        byte[]               words       = null;
+        byte[]               payload       = null;
         Object[]             argsRet     = null;
         MessageItem[]        msgItemRet  = null;
         int                  i           = 0;
@@ -70,8 +70,8 @@ namespace SG4E.SG4EDriver
         // same values, and the values end up in the stored template.
         SafetySystemProgrammingID ProgrammingId = null;
         ConfigurationGUIInformation ConfigGUIInformation = null;
-        Location htmlLocation = null;
-        List<SG4EConfiguration> arrayList_sg4eConfiguration = new List<SG4EConfiguration>();
+        Location templateLocation = null;
+        List<SG4EConfiguration> templateConfigurations = new List<SG4EConfiguration>();
         // Verify if protection enabled is present
         if (!SG4ESystemConnected.getDongle().FirmwareVersion.OlderThan(configurationProtectionEnabledDongleFWVersion))
         {
@@ -149,7 +149,7 @@ namespace SG4E.SG4EDriver
           {
             // Type 0xDD answers request 0xDC. The echoed timestamp must equal tStart, or a stale
             // or foreign answer is rejected.
-            Utils.unpackMessage(msgRet, new TypeID(DGL_LC_CONFIGURATION_PASSWORD_WRITE_ANSWER), out tRet, SEED_RECEIVE, out words, out msgRet);
+            Utils.unpackMessage(msgRet, new TypeID(DGL_LC_CONFIGURATION_PASSWORD_WRITE_ANSWER), out tRet, SEED_RECEIVE, out payload, out msgRet);
             if (!tRet.Equals(tStart))
               throw new SafetyProtocolTimestampException();
           }
@@ -170,7 +170,7 @@ namespace SG4E.SG4EDriver
           {            
             // The answer must parse into exactly the three blocks that were sent, in the same
             // order. The casts below index argsRet by position.
-            words = new Message(msgItemRet).parse(words, out argsRet);
+            payload = new Message(msgItemRet).parse(payload, out argsRet);
           }
           catch (Exception e)
           {
@@ -304,7 +304,7 @@ namespace SG4E.SG4EDriver
           try
           {
             // Type 0xD7 answers request 0xD6. The timestamp check ties the answer to this command.
-            Utils.unpackMessage(msgRet, new TypeID(DGL_LC_CONFIGURATION_WRITE_ANSWER), out tRet, SEED_RECEIVE, out words, out msgRet);
+            Utils.unpackMessage(msgRet, new TypeID(DGL_LC_CONFIGURATION_WRITE_ANSWER), out tRet, SEED_RECEIVE, out payload, out msgRet);
             if (!tRet.Equals(tStart))
               throw new SafetyProtocolTimestampException();
           }
@@ -331,7 +331,7 @@ namespace SG4E.SG4EDriver
           {            
             // Unlike the other failures here, a parse error goes through dongleStateCycleFail. It
             // still sets lastException and the error state.
-            words = new Message(msgItemRet).parse(words, out argsRet);
+            payload = new Message(msgItemRet).parse(payload, out argsRet);
           }
           catch (Exception e)
           {
@@ -381,16 +381,16 @@ namespace SG4E.SG4EDriver
 
           // Same rule for location: the first echo is the reference, and every later echo must
           // match it.
-          if (!(htmlLocation == null))
+          if (!(templateLocation == null))
           {
-            if (!lcLocation.Equals(htmlLocation))
+            if (!lcLocation.Equals(templateLocation))
             {
               sendReceiveFailed(new SafetyProtocolNoConsistencyException());
               return CommandResult.KO;
             }
-            else htmlLocation = lcLocation;
+            else templateLocation = lcLocation;
           }
-          else htmlLocation = lcLocation;
+          else templateLocation = lcLocation;
           // Same rule for the programming ID. It is also checked below against the empty ID that
           // was sent.
           SafetySystemProgrammingID lcProgrammingId = (SafetySystemProgrammingID)argsRet[i++]; 
@@ -474,12 +474,12 @@ namespace SG4E.SG4EDriver
           
           // The echoed configuration is stored, not the requested one. So the template reflects
           // what each curtain actually returned.
-          arrayList_sg4eConfiguration.Add(lcConfig);
+          templateConfigurations.Add(lcConfig);
         }
         // The template is built only after every curtain passes its checks. An empty
         // Configurations list still produces an empty template and OK. A non-null
         // dongleTemporaryReport makes later calls fail at the reload check above.
-        dongleTemporaryReport = new SG4ECascadeReportCloner(new SG4ESafetySystemConfiguration(arrayList_sg4eConfiguration), ConfigGUIInformation, htmlLocation);
+        dongleTemporaryReport = new SG4ECascadeReportCloner(new SG4ESafetySystemConfiguration(templateConfigurations), ConfigGUIInformation, templateLocation);
         // Set virtual cloning memory upon answer reception
         SG4ESystemConnected.getDongle().CloningConfigurationReportsRepository.TemplateSafetySystemConfigurationReport = dongleTemporaryReport;
         
@@ -593,7 +593,7 @@ namespace SG4E.SG4EDriver
         // Send/Receive buffers
         Timestamp tSend = new Timestamp();
         Timestamp tRet  = null;
-        byte[] msgSnd    = null;
+        byte[] msgReceived    = null;
         byte[] msgRet    = null;
         Object[] args    = null;
         MessageItem[] msgItems = null;
@@ -607,7 +607,7 @@ namespace SG4E.SG4EDriver
         {
           // Here the adapter pushes frames and the driver only reads them. No request is sent on
           // this stream.
-          receiveOnStream(lcStateClient.GetStream(), out msgSnd);
+          receiveOnStream(lcStateClient.GetStream(), out msgReceived);
         }
         catch (Exception e)
         {
@@ -620,7 +620,7 @@ namespace SG4E.SG4EDriver
         {
           // The frame is checked against a default timestamp, not one returned by a request. An
           // unsolicited status frame must carry that value to pass.
-          Utils.unpackMessage(msgSnd, new TypeID(LC_STATE_READ_ANSWER_TYPE_ID), out tRet, SEED_RECEIVE, out msgRet, out msgSnd);
+          Utils.unpackMessage(msgReceived, new TypeID(LC_STATE_READ_ANSWER_TYPE_ID), out tRet, SEED_RECEIVE, out msgRet, out msgReceived);
           if (!tRet.Equals(tSend))
             throw new SafetyProtocolTimestampException();
         }
@@ -696,7 +696,7 @@ namespace SG4E.SG4EDriver
         // Send/Receive buffers
         Timestamp tSend = new Timestamp();
         Timestamp tRet  = null;
-        byte[] msgSnd = null;
+        byte[] msgReceived = null;
         byte[] msgRet = null;
         Object[] args = null;
         MessageItem[] msgItems = null;
@@ -704,7 +704,7 @@ namespace SG4E.SG4EDriver
         int i = 0;
         try
         {
-          receiveOnStream(dongleStateClient.GetStream(), out msgSnd);
+          receiveOnStream(dongleStateClient.GetStream(), out msgReceived);
         }
         catch (Exception e)
         {
@@ -715,7 +715,7 @@ namespace SG4E.SG4EDriver
         {
           // Type 0xA1 frames carry the dongle state. As with the curtain stream, the frame is
           // checked against a default timestamp.
-          Utils.unpackMessage(msgSnd, new TypeID(DGL_STATE_READ_ANSWER_TYPE_ID), out tRet, SEED_RECEIVE, out msgRet, out msgSnd);
+          Utils.unpackMessage(msgReceived, new TypeID(DGL_STATE_READ_ANSWER_TYPE_ID), out tRet, SEED_RECEIVE, out msgRet, out msgReceived);
           if (!tRet.Equals(tSend))
             throw new SafetyProtocolTimestampException();
         }
