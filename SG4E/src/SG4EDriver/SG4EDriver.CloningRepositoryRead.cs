@@ -16,7 +16,7 @@ namespace SG4E.SG4EDriver
         protected CommandResult readSafetySystemCloningConfigurationReportsRepository()
         {
             Timestamp ts_send = new Timestamp(DateTime.Now), ts_receive = null;
-            object[] additional_projection_parameters_send = null, additional_projection_parameters_receive = null;
+            object[] values_send = null, values_receive = null;
             MessageItem[] message_format_send = null, message_format_receive = null;
             byte[] buffer_send = null, buffer_receive = null, buffer_reports = null, buffer_reports_loop;
             int i;
@@ -25,13 +25,13 @@ namespace SG4E.SG4EDriver
             // send
             {
                 // prepare command         
-                additional_projection_parameters_send = new object[] {
+                values_send = new object[] {
 					SG4ESystemConnected.getDongle().SerialNumber
 				};
                 message_format_send = new MessageItem[] {
                     new MessageItemComplemented(new SG4EDGLIDMessageSubBlock())
 				};
-                buffer_send = new Message(message_format_send).toArray(additional_projection_parameters_send);
+                buffer_send = new Message(message_format_send).toArray(values_send);
 
                 Utils.packMessage(buffer_send,
                                   new TypeID(DGL_REPORTS_REPOSITORY_READ_REQUEST),
@@ -108,7 +108,7 @@ namespace SG4E.SG4EDriver
                 // The header carries the dongle serial number and the reports summary, in that
                 // order; the remaining bytes, which hold the per-light-curtain packets, are kept
                 // in buffer_reports.
-                buffer_reports = new Message(message_format_receive).parse(buffer_reports, out additional_projection_parameters_receive);
+                buffer_reports = new Message(message_format_receive).parse(buffer_reports, out values_receive);
             }
             catch (Exception e)
             {
@@ -119,8 +119,8 @@ namespace SG4E.SG4EDriver
             // The parsed values come back in the same order as the items in
             // message_format_receive, so q must advance in step with that list.
             int q = 0;
-            SerialNumber serialNumber = (SerialNumber)additional_projection_parameters_receive[q++];
-            SG4ELCReports reportsInformation = (SG4ELCReports)additional_projection_parameters_receive[q++];
+            SerialNumber serialNumber = (SerialNumber)values_receive[q++];
+            SG4ELCReports reportsInformation = (SG4ELCReports)values_receive[q++];
 
             if (!serialNumber.Equals(SG4ESystemConnected.getDongle().SerialNumber))
             {
@@ -182,7 +182,7 @@ namespace SG4E.SG4EDriver
                     };
                     try
                     {
-                        buffer_reports_loop = new Message(message_format_receive).parse(buffer_reports_loop, out additional_projection_parameters_receive);
+                        buffer_reports_loop = new Message(message_format_receive).parse(buffer_reports_loop, out values_receive);
                     }
                     catch (Exception e)
                     {
@@ -192,13 +192,13 @@ namespace SG4E.SG4EDriver
 
                     q = 0;
                     // Each packet carries the dongle serial number, checked further down.
-                    SerialNumber packetSerialNumber = (SerialNumber)additional_projection_parameters_receive[q++];
-                    SerialNumber cascadeSerialNumber = (SerialNumber)additional_projection_parameters_receive[q++];
-                    SG4ECascadePosition candidateCascadePosition = (SG4ECascadePosition)additional_projection_parameters_receive[q++];
-                    SG4EConfiguration candidateConfiguration = (SG4EConfiguration)additional_projection_parameters_receive[q++];
-                    ConfigurationID cascadeConfigurationID = (ConfigurationID)additional_projection_parameters_receive[q++];
-                    ConfigurationDeviceInformation deviceInformation = (ConfigurationDeviceInformation)additional_projection_parameters_receive[q++];
-                    ConfigurationGUIInformation candidateGUIInformation = (ConfigurationGUIInformation)additional_projection_parameters_receive[q++];
+                    SerialNumber packetSerialNumber = (SerialNumber)values_receive[q++];
+                    SerialNumber cascadeSerialNumber = (SerialNumber)values_receive[q++];
+                    SG4ECascadePosition candidateCascadePosition = (SG4ECascadePosition)values_receive[q++];
+                    SG4EConfiguration candidateConfiguration = (SG4EConfiguration)values_receive[q++];
+                    ConfigurationID cascadeConfigurationID = (ConfigurationID)values_receive[q++];
+                    ConfigurationDeviceInformation deviceInformation = (ConfigurationDeviceInformation)values_receive[q++];
+                    ConfigurationGUIInformation candidateGUIInformation = (ConfigurationGUIInformation)values_receive[q++];
 
                     // GUI information, location and programming ID describe the whole cascade, so
                     // every packet of one report must repeat the values taken from its first
@@ -216,7 +216,7 @@ namespace SG4E.SG4EDriver
                     {
                         cascadeGUIInformation = candidateGUIInformation;
                     }
-                    Location candidateLocation = (Location)additional_projection_parameters_receive[q++];
+                    Location candidateLocation = (Location)values_receive[q++];
                     if (cascadeLocation != null)
                     {
                         if (!candidateLocation.Equals(cascadeLocation))
@@ -232,7 +232,7 @@ namespace SG4E.SG4EDriver
                     }
 					// The programming ID is a cascade-level value and must be the same in every
 					// packet of this report.
-					SafetySystemProgrammingID candidateProgrammingID = (SafetySystemProgrammingID)additional_projection_parameters_receive[q++];
+					SafetySystemProgrammingID candidateProgrammingID = (SafetySystemProgrammingID)values_receive[q++];
 					if (programmingID != null)
 					{
 						if (!candidateProgrammingID.Equals(programmingID))
@@ -308,7 +308,7 @@ namespace SG4E.SG4EDriver
         protected CommandResult readSafetySystemCloningConfigurationTemplateReportRepository()
         {
             Timestamp ts_send = new Timestamp(DateTime.Now), ts_receive = null;
-            object[] additional_projection_parameters_send = null, additional_projection_parameters_receive = null;
+            object[] values_send = null, values_receive = null;
             MessageItem[] message_format_send = null, message_format_receive = null;
             byte[] buffer_send = null, buffer_receive = null, buffer_reports;
             int i;
@@ -317,13 +317,13 @@ namespace SG4E.SG4EDriver
             // send read template configuration command
             {
                 // prepare command
-                additional_projection_parameters_send = new object[] {
+                values_send = new object[] {
 					SG4ESystemConnected.getDongle().SerialNumber
 				};
                 message_format_send = new MessageItem[] {
                     new MessageItemComplemented(new SG4EDGLIDMessageSubBlock())
 				};
-                buffer_send = new Message(message_format_send).toArray(additional_projection_parameters_send);
+                buffer_send = new Message(message_format_send).toArray(values_send);
                 Utils.packMessage(buffer_send,
                                   new TypeID(DGL_LC_CONFIGURATION_READ_REQUEST),
                                   ts_send,
@@ -407,7 +407,7 @@ namespace SG4E.SG4EDriver
 					};
                 try
                 {
-                    buffer_reports = new Message(message_format_receive).parse(buffer_reports, out additional_projection_parameters_receive);
+                    buffer_reports = new Message(message_format_receive).parse(buffer_reports, out values_receive);
                 }
                 catch (Exception e)
                 {
@@ -418,11 +418,11 @@ namespace SG4E.SG4EDriver
                 }
 
                 int q = 0;
-                SerialNumber serialNumber_new = (SerialNumber)additional_projection_parameters_receive[q++];
-                SG4ESystemCascadeCurrentNumber currentNumberPackets_new = (SG4ESystemCascadeCurrentNumber)additional_projection_parameters_receive[q++];
-                SG4ESystemCascadeTotalNumber totalNumberPackets_new = (SG4ESystemCascadeTotalNumber)additional_projection_parameters_receive[q++];
+                SerialNumber serialNumber_new = (SerialNumber)values_receive[q++];
+                SG4ESystemCascadeCurrentNumber currentNumberPackets_new = (SG4ESystemCascadeCurrentNumber)values_receive[q++];
+                SG4ESystemCascadeTotalNumber totalNumberPackets_new = (SG4ESystemCascadeTotalNumber)values_receive[q++];
 
-                if (!serialNumber_new.Equals(((SG4ESafetySystem)SG4ESystemConnected).getDongle().SerialNumber))
+                if (!serialNumber_new.Equals(SG4ESystemConnected.getDongle().SerialNumber))
                 {
                     sendReceiveFailed(new SafetyProtocolNoConsistencyException());
                     return CommandResult.IO_COMM_ERROR;
@@ -478,7 +478,7 @@ namespace SG4E.SG4EDriver
 				};
 				try
 				{
-					buffer_reports = new Message(message_format_receive).parse(buffer_reports, out additional_projection_parameters_receive);
+					buffer_reports = new Message(message_format_receive).parse(buffer_reports, out values_receive);
 				}
 				catch (Exception e)
 				{
@@ -486,15 +486,15 @@ namespace SG4E.SG4EDriver
 					return CommandResult.IO_COMM_ERROR;
 				}
 				int q_new = 0;
-				SerialNumber serialNumber_new_new = (SerialNumber)additional_projection_parameters_receive[q_new++];
+				SerialNumber packetSerialNumber_new = (SerialNumber)values_receive[q_new++];
                 // The light curtain serial number and device information are read only to keep
                 // q_new aligned; the template keeps neither of them.
-                _ = (SerialNumber)additional_projection_parameters_receive[q_new++];
-                SG4ECascadePosition cascadePosition_new = (SG4ECascadePosition)additional_projection_parameters_receive[q_new++];
-                SG4EConfiguration configuration_new = (SG4EConfiguration)additional_projection_parameters_receive[q_new++];
-                ConfigurationID configurationID_new = (ConfigurationID)additional_projection_parameters_receive[q_new++];
-				_ = (ConfigurationDeviceInformation)additional_projection_parameters_receive[q_new++];
-				ConfigurationGUIInformation cascadeGUIInformation_new = (ConfigurationGUIInformation)additional_projection_parameters_receive[q_new++];
+                _ = (SerialNumber)values_receive[q_new++];
+                SG4ECascadePosition cascadePosition_new = (SG4ECascadePosition)values_receive[q_new++];
+                SG4EConfiguration configuration_new = (SG4EConfiguration)values_receive[q_new++];
+                ConfigurationID configurationID_new = (ConfigurationID)values_receive[q_new++];
+				_ = (ConfigurationDeviceInformation)values_receive[q_new++];
+				ConfigurationGUIInformation cascadeGUIInformation_new = (ConfigurationGUIInformation)values_receive[q_new++];
 				if (cascadeGUIInformation != null)
 				{
 					if (!cascadeGUIInformation_new.Equals(cascadeGUIInformation))
@@ -508,7 +508,7 @@ namespace SG4E.SG4EDriver
 				{
 					cascadeGUIInformation = cascadeGUIInformation_new;
 				}
-				Location candidateLocation = (Location)additional_projection_parameters_receive[q_new++];
+				Location candidateLocation = (Location)values_receive[q_new++];
 				if (cascadeLocation != null)
 				{
 					if (!candidateLocation.Equals(cascadeLocation))
@@ -522,7 +522,7 @@ namespace SG4E.SG4EDriver
 				{
 					cascadeLocation = candidateLocation;
 				}
-                SafetySystemProgrammingID programmingID_new = (SafetySystemProgrammingID)additional_projection_parameters_receive[q_new++];
+                SafetySystemProgrammingID programmingID_new = (SafetySystemProgrammingID)values_receive[q_new++];
                 if (programmingID != null)
                 {
                     if (!programmingID_new.Equals(programmingID))
@@ -537,7 +537,7 @@ namespace SG4E.SG4EDriver
                     programmingID = programmingID_new;
                 }
 
-                if (!serialNumber_new_new.Equals(((SG4ESafetySystem)SG4ESystemConnected).getDongle().SerialNumber))
+                if (!packetSerialNumber_new.Equals(SG4ESystemConnected.getDongle().SerialNumber))
                 {
                     sendReceiveFailed(new SafetyProtocolNoConsistencyException());
                     return CommandResult.IO_COMM_ERROR;
@@ -564,8 +564,8 @@ namespace SG4E.SG4EDriver
             // empty result clears it.
             if (configurations.Count > 0)
             {
-                SG4ECascadeReportCloner _dongleTemplateTemporaryReport = new SG4ECascadeReportCloner(new SG4ESafetySystemConfiguration(configurations), cascadeGUIInformation, cascadeLocation);
-                SG4ESystemConnected.getDongle().CloningConfigurationReportsRepository.TemplateSafetySystemConfigurationReport = _dongleTemplateTemporaryReport;
+                SG4ECascadeReportCloner templateReport = new SG4ECascadeReportCloner(new SG4ESafetySystemConfiguration(configurations), cascadeGUIInformation, cascadeLocation);
+                SG4ESystemConnected.getDongle().CloningConfigurationReportsRepository.TemplateSafetySystemConfigurationReport = templateReport;
             }
             else
             {
@@ -610,7 +610,7 @@ namespace SG4E.SG4EDriver
                 }
 
                 Timestamp ts_send = new Timestamp(DateTime.Now), ts_received = null;
-                object[] additional_projection_parameters_send = null, additional_projection_parameters_receive = null;
+                object[] values_send = null, values_receive = null;
                 MessageItem[] message_format_send = null, message_format_receive = null;
                 byte[] buffer_send = null, buffer_receive = null, buffer_report = null;
                 int q;
@@ -618,11 +618,11 @@ namespace SG4E.SG4EDriver
                 // send erasing template configuration command
                 {
                     // prepare template configuration erasing command
-                    additional_projection_parameters_send = new object[] {
+                    values_send = new object[] {
 						SG4ESystemConnected.getDongle().SerialNumber
 					};
                     message_format_send = new MessageItem[] {new MessageItemComplemented(new SG4EDGLIDMessageSubBlock())};
-                    buffer_send = new Message(message_format_send).toArray(additional_projection_parameters_send);
+                    buffer_send = new Message(message_format_send).toArray(values_send);
                     Utils.packMessage(buffer_send,
                                       new TypeID(DGL_LC_CONFIGURATION_ERASE_REQUEST),
                                       ts_send,
@@ -674,7 +674,7 @@ namespace SG4E.SG4EDriver
                     message_format_receive = new MessageItem[] {new MessageItemComplemented(new SG4EDGLIDMessageSubBlock())};
                     try
                     {
-                        buffer_report = new Message(message_format_receive).parse(buffer_report, out additional_projection_parameters_receive);
+                        buffer_report = new Message(message_format_receive).parse(buffer_report, out values_receive);
                     }
                     catch (Exception e)
                     {
@@ -683,8 +683,8 @@ namespace SG4E.SG4EDriver
                     }
 
                     q = 0;
-                    SerialNumber serialNumber_new = (SerialNumber)additional_projection_parameters_receive[q++];
-                    if (!serialNumber_new.Equals(((SG4ESafetySystem)SG4ESystemConnected).getDongle().SerialNumber))
+                    SerialNumber serialNumber_new = (SerialNumber)values_receive[q++];
+                    if (!serialNumber_new.Equals(SG4ESystemConnected.getDongle().SerialNumber))
                     {
                         sendReceiveFailed(new SafetyProtocolNoConsistencyException());
                         return CommandResult.IO_COMM_ERROR;
