@@ -87,7 +87,7 @@ namespace LANBEVO
             // NullReferenceException.
             foreach (SG4ELightCurtain device in (system as SG4ESafetySystem).getLightCurtains())
             {
-                devices.Add(((SafetyDevice)device).getModelID());
+                devices.Add(device.getModelID());
             }
             return devices;
         }
@@ -101,8 +101,7 @@ namespace LANBEVO
                 // and existSafetySystem receives them as they are.
                 models.Add(device as SG4EModelID);
             }
-            bool existys = SG4ESafetySystem.existSafetySystem(models);
-            return existys;
+            return SG4ESafetySystem.existSafetySystem(models);
 
         }
 
@@ -120,9 +119,7 @@ namespace LANBEVO
             }
             // Every system built here gets a fresh default dongle, and the third argument is
             // always false.
-            SafetySystem system = new SG4ESafetySystem(new SGDongle(new SGDongleModelID()), light_curtains, false);
-           
-            return system;
+            return new SG4ESafetySystem(new SGDongle(new SGDongleModelID()), light_curtains, false);
         }
 
         /// <summary>
@@ -153,8 +150,7 @@ namespace LANBEVO
                 // twice in the list, both copies get the first one's cascade position.
                 devices.Add(new SG4ELightCurtain(config.getModelID() as SG4EModelID, sg4econfig, SG4ESafetySystem.getCascadePositionFromIndex(configurations.IndexOf(config)), SG4ESafetySystem.getCascadePositionFromIndex(configurations.Count - 1)));
             }
-            SafetySystem system = new SG4ESafetySystem(new SGDongle(new SGDongleModelID()), devices, false);
-            return system;
+            return new SG4ESafetySystem(new SGDongle(new SGDongleModelID()), devices, false);
         }
 
         List<ModelID> IDevice.getAvailableModels()
@@ -202,7 +198,7 @@ namespace LANBEVO
             SG4ESystemCascadeTotalNumber totalNumber = new SG4ESystemCascadeTotalNumber(((byte)configuration.Configurations.Count));
             MessageItem totalNumberMessageItem = new MessageItem(new SG4ESystemCascadeTotalNumberMessageSubBlock());
             
-            List<Object> totalNumberOfSafetyDevices = configuration.Configurations.ToList<Object>();
+            List<Object> configurationValues = configuration.Configurations.ToList<Object>();
             List<MessageItem> items = new List<MessageItem>();
             foreach (SafetyDeviceConfiguration config in configuration.Configurations)
             {
@@ -214,8 +210,7 @@ namespace LANBEVO
             Message message = new Message((new MessageItem[] { totalNumberMessageItem }).Concat(items).ToArray());
             // The value list is aligned index by index with the items, so the total comes first,
             // followed by the device configurations.
-            byte[] streamToWrite = message.toArray((new Object[] { totalNumber }).Concat(totalNumberOfSafetyDevices).ToArray());
-            return streamToWrite;
+            return message.toArray((new Object[] { totalNumber }).Concat(configurationValues).ToArray());
         }
 
         public string getFamilyName()
