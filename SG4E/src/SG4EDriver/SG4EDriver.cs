@@ -180,7 +180,7 @@ namespace SG4E.SG4EDriver
       }
       SafetySystem ISafetyDriver.parseSafetySystem(byte[] discoveredDeviceStream)
       {
-         // The timestamp is taken when parsing starts and is not used further in the shown code.
+         // The timestamp is taken when parsing starts and is not used further.
          SafetyProtocol.Timestamp timestamp = new Timestamp(System.DateTime.Now);
 
          byte[] data = null;
