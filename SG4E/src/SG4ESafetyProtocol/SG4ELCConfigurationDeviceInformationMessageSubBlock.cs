@@ -10,7 +10,7 @@ namespace SG4E.SG4ESafetyProtocol
         {
             Stream stream = beginParse(sourceArray);
             BinaryReader reader = new BinaryReader(stream);
-            SerialNumber serialNumber = new SerialNumber(Encoding.ASCII.GetString(readBytesWithCheck(reader, 9)));
+            SerialNumber serialNumber = new SerialNumber(Encoding.ASCII.GetString(readBytesWithCheck(reader, SG4EDGLIDMessageSubBlock.SIZE)));
 
             SoftwareVersion deviceVersion = new SoftwareVersion(reader.ReadByte(), reader.ReadByte(), reader.ReadByte(), reader.ReadByte());
             item = new ConfigurationDeviceInformation(serialNumber, deviceVersion);
@@ -22,7 +22,7 @@ namespace SG4E.SG4ESafetyProtocol
         {
             MemoryStream memoryStream = new MemoryStream();
             BinaryWriter binaryWriter = new BinaryWriter(memoryStream);
-            binaryWriter.Write(((ConfigurationDeviceInformation)item).getSerialNumber().getSerialNumber().ToCharArray(), 0, 9);
+            binaryWriter.Write(((ConfigurationDeviceInformation)item).getSerialNumber().getSerialNumber().ToCharArray(), 0, SG4EDGLIDMessageSubBlock.SIZE);
             binaryWriter.Write(((ConfigurationDeviceInformation)item).getDeviceSoftwareVersion().getFirst());
             binaryWriter.Write(((ConfigurationDeviceInformation)item).getDeviceSoftwareVersion().getSecond());
             binaryWriter.Write(((ConfigurationDeviceInformation)item).getDeviceSoftwareVersion().getThird());

@@ -17,7 +17,7 @@ namespace SG4E.SG4ESafetyProtocol
         {
             Stream stream = beginParse(sourceArray);
             BinaryReader reader = new BinaryReader(stream);
-            SerialNumber serialNumber = new SerialNumber(Encoding.ASCII.GetString(readBytesWithCheck(reader, 9)));
+            SerialNumber serialNumber = new SerialNumber(Encoding.ASCII.GetString(readBytesWithCheck(reader, SG4EDGLIDMessageSubBlock.SIZE)));
             SG4ESeriesID id = new SG4ESeriesID();
             if (!(reader.ReadUInt32() == id.getID()))
             {
@@ -29,7 +29,7 @@ namespace SG4E.SG4ESafetyProtocol
             IPAddress ip = new IPAddress(readBytesWithCheck(reader, 4));
             IPAddress networkMask = new IPAddress(readBytesWithCheck(reader, 4));
             MACAddress mac = new MACAddress(readBytesWithCheck(reader, 6));
-            string hostname = Encoding.ASCII.GetString(readBytesWithCheck(reader, 16));
+            string hostname = Encoding.ASCII.GetString(readBytesWithCheck(reader, SG4EDGLConfigurationMessageSubBlock.HOSTNAME_SIZE));
             hostname = hostname.Remove(hostname.Count() - 1).TrimEnd('\0');
             Hostname hostnameField = new Hostname(hostname);
             SGDongleModelID idField = new SGDongleModelID();
@@ -54,7 +54,7 @@ namespace SG4E.SG4ESafetyProtocol
             binaryWriter.Write(dongle.IPAddress.GetAddressBytes());
             binaryWriter.Write(dongle.IPAddressMask.GetAddressBytes());
             binaryWriter.Write(dongle.MACAddress.getBytes());
-            binaryWriter.Write(Encoding.ASCII.GetBytes(dongle.Hostname.getHostname().PadRight(16, '\0').Substring(0, 16)));
+            binaryWriter.Write(Encoding.ASCII.GetBytes(dongle.Hostname.getHostname().PadRight(SG4EDGLConfigurationMessageSubBlock.HOSTNAME_SIZE, '\0').Substring(0, SG4EDGLConfigurationMessageSubBlock.HOSTNAME_SIZE)));
             binaryWriter = null;
             memoryStream.Close();
             return memoryStream.ToArray();
