@@ -16,17 +16,17 @@ namespace SG4E.SG4ESafetyProtocol
             byte user = reader.ReadByte();
             switch (user)
             {
-                case 10:
+                case (byte)UserType.MANUFACTURER:
                     {
                         programmingUser = new User(UserType.MANUFACTURER);
                         break;
                     }
-                case 20:
+                case (byte)UserType.INTEGRATOR:
                     {
                         programmingUser = new User(UserType.INTEGRATOR);
                         break;
                     }
-                case 30:
+                case (byte)UserType.MAINTAINER:
                     {
                         programmingUser = new User(UserType.MAINTAINER);
                         break;
@@ -52,19 +52,19 @@ namespace SG4E.SG4ESafetyProtocol
             {
                 case UserType.MANUFACTURER:
                     {
-                        binaryWriter.Write((byte)10);
+                        binaryWriter.Write((byte)UserType.MANUFACTURER);
                         break;
                     }
 
                 case UserType.INTEGRATOR:
                     {
-                        binaryWriter.Write((byte)20);
+                        binaryWriter.Write((byte)UserType.INTEGRATOR);
                         break;
                     }
 
                 case UserType.MAINTAINER:
                     {
-                        binaryWriter.Write((byte)30);
+                        binaryWriter.Write((byte)UserType.MAINTAINER);
                         break;
                     }
 
