@@ -67,8 +67,8 @@ namespace SG4E.SG4EDriver {
                                                                                                             new DateTime(),
                                                                                                             new SoftwareVersion()),
                                                                             new Location());
-                SafetySystemProgrammingID declaredSSPID = null;
-                ConfigurationGUIInformation declaredCGUII = null;
+                SafetySystemProgrammingID declaredProgrammingID = null;
+                ConfigurationGUIInformation declaredGUIInformation = null;
                 Location declaredLocation = null;
                 Boolean passwordProtectionEnabled = true;
 
@@ -318,15 +318,15 @@ namespace SG4E.SG4EDriver {
                     // The GUI information, location and programming ID must be identical across
                     // all curtains. The first curtain's values are taken as the reference, and
                     // each later curtain must match them.
-                    if (declaredCGUII != null) {
-                        if (!receivedConfigurationGUIInformation.Equals(declaredCGUII)) {
+                    if (declaredGUIInformation != null) {
+                        if (!receivedConfigurationGUIInformation.Equals(declaredGUIInformation)) {
                             sendReceiveFailed(new SafetyProtocolNoConsistencyException());
                             return CommandResult.FAILED;
                         }
-                        declaredCGUII = receivedConfigurationGUIInformation;
+                        declaredGUIInformation = receivedConfigurationGUIInformation;
                     }
                     else
-                        declaredCGUII = receivedConfigurationGUIInformation;
+                        declaredGUIInformation = receivedConfigurationGUIInformation;
 
                     Location receivedLocation = (Location)answerItems[indexAnswerItem++];
                     // Compare received and sended Location
@@ -342,15 +342,15 @@ namespace SG4E.SG4EDriver {
 
                     SafetySystemProgrammingID receivedSafetySystemProgrammingID = (SafetySystemProgrammingID)answerItems[indexAnswerItem++];
                     // Compare received and sended SSPID
-                    if (declaredSSPID != null) {
-                        if (!receivedSafetySystemProgrammingID.Equals(declaredSSPID)) {
+                    if (declaredProgrammingID != null) {
+                        if (!receivedSafetySystemProgrammingID.Equals(declaredProgrammingID)) {
                             sendReceiveFailed(new SafetyProtocolNoConsistencyException());
                             return CommandResult.FAILED;
                         }
-                        declaredSSPID = receivedSafetySystemProgrammingID;
+                        declaredProgrammingID = receivedSafetySystemProgrammingID;
                     }
                     else
-                        declaredSSPID = receivedSafetySystemProgrammingID;
+                        declaredProgrammingID = receivedSafetySystemProgrammingID;
 
                     // The dongle serial, curtain serial and cascade position must all echo the
                     // request, so that a reply from a different device or position is rejected.
@@ -387,7 +387,7 @@ namespace SG4E.SG4EDriver {
 
                     // After the cross-curtain check, the common values must also equal what the
                     // report sent.
-                    if (!declaredCGUII.Equals(SG4ECascadeReport.ProgrammingGUIInformation)) {
+                    if (!declaredGUIInformation.Equals(SG4ECascadeReport.ProgrammingGUIInformation)) {
                         sendReceiveFailed(new SafetyProtocolNoConsistencyException());
                         return CommandResult.FAILED;
                     }
@@ -397,7 +397,7 @@ namespace SG4E.SG4EDriver {
                         return CommandResult.FAILED;
                     }
 
-                    if (!declaredSSPID.Equals(SG4ECascadeReport.SafetySystemProgrammingID)) {
+                    if (!declaredProgrammingID.Equals(SG4ECascadeReport.SafetySystemProgrammingID)) {
                         sendReceiveFailed(new SafetyProtocolNoConsistencyException());
                         return CommandResult.FAILED;
                     }
@@ -415,12 +415,12 @@ namespace SG4E.SG4EDriver {
                 }
                 // The system-wide GUI information and location are stored only after all curtains
                 // have succeeded.
-                SG4ESystemConnected.ProgrammingGUIInformation = declaredCGUII;
+                SG4ESystemConnected.ProgrammingGUIInformation = declaredGUIInformation;
                 SG4ESystemConnected.Location = declaredLocation;
                 // The final check compares the common programming ID with the one in the system's
                 // current configuration report. If they differ, the call returns FAILED even
                 // though every curtain has already been erased.
-                if (!declaredSSPID.Equals(SG4ESystemConnected.ConfigurationReport.SafetySystemProgrammingID)) {
+                if (!declaredProgrammingID.Equals(SG4ESystemConnected.ConfigurationReport.SafetySystemProgrammingID)) {
                     sendReceiveFailed(new SafetyProtocolNoConsistencyException());
                     return CommandResult.FAILED;
                 }
