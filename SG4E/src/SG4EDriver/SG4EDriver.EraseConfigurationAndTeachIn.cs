@@ -112,9 +112,7 @@ namespace SG4E.SG4EDriver {
                                                         new MessageItemComplemented(new SG4ESafetyProtocol.SG4ENewPasswordMessageSubBlock())};
                         requestBytes = new Message(requestTemplate).toArray(requestItems);
                         // Pack the message
-#pragma warning disable 168, 219
                         Utils.packMessage(requestBytes, new TypeID(LC_CONFIGURATION_PASSWORD_WRITE_REQUEST), requestTimestamp, SEED_SEND, out requestBytes);
-#pragma warning restore 168, 219
                         //Send command
                         try {
                             // The following will throw exceptions
@@ -154,10 +152,8 @@ namespace SG4E.SG4EDriver {
 
                         try {
                             // The following will throw exceptions
-#pragma warning disable 168, 219
                             Utils.unpackMessage(reply, new TypeID(LC_CONFIGURATION_PASSWORD_WRITE_ANSWER), out answerTimestamp,
                                                 SEED_RECEIVE, out remainingReply, out reply);
-#pragma warning restore 168, 219
                             //Check timestamp
                             if (!answerTimestamp.Equals(requestTimestamp)) {
                                 throw new SafetyProtocolTimestampException();
@@ -233,9 +229,7 @@ namespace SG4E.SG4EDriver {
                                                   new MessageItemComplemented(new SG4ESafetyProtocol.SG4ELCSafetySystemProgrammingIDMessageSubBlock())};
                     requestBytes = new Message(requestTemplate).toArray(requestItems);
                     // Pack the message
-#pragma warning disable 168, 219
                     Utils.packMessage(requestBytes, new TypeID(LC_CONFIGURATION_WRITE_REQUEST_TYPE_ID), requestTimestamp, SEED_SEND, out requestBytes);
-#pragma warning restore 168, 219
                     //Send command
                     try {
                         // The following will throw exceptions
@@ -271,10 +265,8 @@ namespace SG4E.SG4EDriver {
 
                     try {
                         // The following will throw exceptions
-#pragma warning disable 168, 219
                         Utils.unpackMessage(reply, new TypeID(LC_CONFIGURATION_WRITE_ANSWER_TYPE_ID), out answerTimestamp,
                                             SEED_RECEIVE, out remainingReply, out reply);
-#pragma warning restore 168, 219
                         //Check timestamp
                         if (!answerTimestamp.Equals(requestTimestamp)) {
                             throw new SafetyProtocolTimestampException();
@@ -474,9 +466,7 @@ namespace SG4E.SG4EDriver {
                 requestBytes = new Message(requestTemplate).toArray(requestItems);
 
                 // Pack the message
-#pragma warning disable 168, 219
                 Utils.packMessage(requestBytes, new TypeID(LC_TEACH_IN_REQUEST_TYPE_ID), requestTimestamp, SEED_SEND, out requestBytes);
-#pragma warning restore 168, 219
 
                 try {
                     // The following will throw exceptions
@@ -499,10 +489,8 @@ namespace SG4E.SG4EDriver {
 
                 try {
                     // The following will throw exceptions
-#pragma warning disable 168, 219
                     Utils.unpackMessage(reply, new TypeID(LC_TEACH_IN_RESULT_TYPE_ID), out answerTimestamp,
                                         SEED_RECEIVE, out remainingReply, out reply);
-#pragma warning restore 168, 219
                     //Check timestamp
                     if (!answerTimestamp.Equals(requestTimestamp)) {
                         throw new SafetyProtocolTimestampException();
