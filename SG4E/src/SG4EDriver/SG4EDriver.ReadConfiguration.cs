@@ -25,7 +25,7 @@ namespace SG4E.SG4EDriver
             object[] read;
             object[] items;
             MessageItem[] ItemsRequest, ItemsAnswer;
-            Byte[] writeFrame, readFrame, readFrameCopy, writeContent, readContent;
+            Byte[] writeFrame, readFrame, readPayload, writeContent, readContent;
             Int32 i, k;
             Int32 index;
             String frameHexString;
@@ -95,9 +95,9 @@ namespace SG4E.SG4EDriver
                 //Read frame
                 try
                 {
-                    // readFrameCopy receives the payload that is parsed below. readFrame is
+                    // readPayload receives the payload that is parsed below. readFrame is
                     // overwritten by the call.
-                    Utils.unpackMessage(readFrame, new TypeID(LC_CONFIGURATION_READ_ANSWER_TYPE_ID), out readTimestamp, SEED_RECEIVE, out readFrameCopy, out readFrame);
+                    Utils.unpackMessage(readFrame, new TypeID(LC_CONFIGURATION_READ_ANSWER_TYPE_ID), out readTimestamp, SEED_RECEIVE, out readPayload, out readFrame);
                     // The answer must carry the exact timestamp sent in this iteration's request.
                     // A mismatch means the frame answers some other request, so it goes down the
                     // same error path as a transport failure.
@@ -127,7 +127,7 @@ namespace SG4E.SG4EDriver
 
                 try
                 {
-                    readContent = new Message(ItemsAnswer).parse(readFrameCopy, out items);
+                    readContent = new Message(ItemsAnswer).parse(readPayload, out items);
                 }
                 catch (Exception e)
                 {

@@ -63,7 +63,7 @@ namespace SG4E.SG4EDriver {
 				Timestamp timestampSent = new Timestamp(DateTime.Now), timestampReceived = null;
 				object[] objectsToPack = null;
 				MessageItem[] itemsToPack = null;
-				byte[] messageToPack = null, messagePacked = null;
+				byte[] frame = null, payload = null;
 				object[] objectsParsed = null;
 				MessageItem[] itemsToParse = null;
 				int indexParsed = 0;
@@ -74,18 +74,18 @@ namespace SG4E.SG4EDriver {
 					new MessageItemComplemented (new SG4EDGLIDMessageSubBlock ())
 				};
 				
-				messageToPack = new Message (itemsToPack).toArray (objectsToPack);
+				frame = new Message (itemsToPack).toArray (objectsToPack);
 						
 				// Request type 210 is the erase command. The fourth argument is 0u here, where the
 				// reply is unpacked with SEED_RECEIVE.
-				Utils.packMessage(messageToPack, new TypeID (DGL_REPORTS_REPOSITORY_ERASE_REQUEST), timestampSent, SEED_SEND, out messageToPack);
+				Utils.packMessage(frame, new TypeID (DGL_REPORTS_REPOSITORY_ERASE_REQUEST), timestampSent, SEED_SEND, out frame);
 			
 			//Device Sending
 		
 				try {
 					// Send, receive and check failures are all reported through sendReceiveFailed
 					// and return GRISU rather than throwing. Only the precondition checks throw.
-					sendOnStream (lcDongleCommandsClient.GetStream(), messageToPack);
+					sendOnStream (lcDongleCommandsClient.GetStream(), frame);
 				
 				} catch (Exception ex) {
 					sendReceiveFailed (ex);
@@ -94,7 +94,7 @@ namespace SG4E.SG4EDriver {
 
 			// Device Receiving
 				try {
-					receiveOnStream (lcDongleCommandsClient.GetStream(), out messageToPack);
+					receiveOnStream (lcDongleCommandsClient.GetStream(), out frame);
 				
 				} catch (Exception ex) {
 					sendReceiveFailed (ex);
@@ -107,7 +107,7 @@ namespace SG4E.SG4EDriver {
 					// The reply must have type 211, answering request type 210, and must echo the
 					// exact timestamp sent. A late or mismatched reply is treated as a failed
 					// exchange.
-					Utils.unpackMessage(messageToPack, new TypeID (DGL_REPORTS_REPOSITORY_ERASE_ANSWER), out timestampReceived, SEED_RECEIVE, out messagePacked, out messageToPack);
+					Utils.unpackMessage(frame, new TypeID (DGL_REPORTS_REPOSITORY_ERASE_ANSWER), out timestampReceived, SEED_RECEIVE, out payload, out frame);
 
 					if (!timestampReceived.Equals (timestampSent))
 						throw new SafetyProtocolTimestampException ();
@@ -123,7 +123,7 @@ namespace SG4E.SG4EDriver {
 				};
 				
 				try {
-					messagePacked = new Message (itemsToParse).parse (messagePacked, out objectsParsed);
+					payload = new Message (itemsToParse).parse (payload, out objectsParsed);
 				
 				} catch (Exception ex) {
 					sendReceiveFailed (ex);
@@ -196,7 +196,7 @@ namespace SG4E.SG4EDriver {
 	    		Timestamp timestampSent = new Timestamp(DateTime.Now), timestampReceived = null;
 				object[] objectsToPack = null;
 				MessageItem[] itemsToPack = null;
-				byte[] messageToPack = null, messagePacked = null;
+				byte[] frame = null, payload = null;
 				object[] objectsParsed = null;
 				MessageItem[] itemsToParse = null;
 				int indexParsed = 0, indexCascadePosition;
@@ -218,16 +218,16 @@ namespace SG4E.SG4EDriver {
 						new MessageItemComplemented (new SG4ECascadePositionMessageSubBlock ())
 					};
 					
-					messageToPack = new Message (itemsToPack).toArray (objectsToPack);
+					frame = new Message (itemsToPack).toArray (objectsToPack);
 							
 					// Every curtain's request reuses the single timestampSent taken before the
 					// loop, so each reply must echo that same timestamp.
-					Utils.packMessage(messageToPack, new TypeID (LC_PROGRAMMING_LOG_REQUEST_TYPE_ID), timestampSent, SEED_SEND, out messageToPack);
+					Utils.packMessage(frame, new TypeID (LC_PROGRAMMING_LOG_REQUEST_TYPE_ID), timestampSent, SEED_SEND, out frame);
 				
 				//Device Sending
 			
 					try {
-						sendOnStream (lcDongleCommandsClient.GetStream(), messageToPack);
+						sendOnStream (lcDongleCommandsClient.GetStream(), frame);
 					
 					} catch (Exception ex) {
 						sendReceiveFailed (ex);
@@ -236,7 +236,7 @@ namespace SG4E.SG4EDriver {
 	
 				// Device Receiving
 					try {
-						receiveOnStream (lcDongleCommandsClient.GetStream(), out messageToPack);
+						receiveOnStream (lcDongleCommandsClient.GetStream(), out frame);
 					
 					} catch (Exception ex) {
 						sendReceiveFailed (ex);
@@ -246,7 +246,7 @@ namespace SG4E.SG4EDriver {
 							
 				// Check Message received
 					try {
-						Utils.unpackMessage(messageToPack, new TypeID (LC_PROGRAMMING_LOG_ANSWER_TYPE_ID), out timestampReceived, SEED_RECEIVE, out messagePacked, out messageToPack);
+						Utils.unpackMessage(frame, new TypeID (LC_PROGRAMMING_LOG_ANSWER_TYPE_ID), out timestampReceived, SEED_RECEIVE, out payload, out frame);
 
 						if (!timestampReceived.Equals (timestampSent))
 							throw new SafetyProtocolTimestampException ();
@@ -272,7 +272,7 @@ namespace SG4E.SG4EDriver {
 					itemsToParse = messageItemListToParse.ToArray();
 
 					try {
-						messagePacked = new Message (itemsToParse).parse (messagePacked, out objectsParsed);
+						payload = new Message (itemsToParse).parse (payload, out objectsParsed);
 					
 					} catch (Exception ex) {
 						// A parse failure here goes through dongleStateCycleFail, while every

@@ -591,7 +591,7 @@ namespace SG4E.SG4EDriver
       while (!onLineMonitoringStop)
       {
         // Send/Receive buffers
-        Timestamp tSend = new Timestamp();
+        Timestamp tExpected = new Timestamp();
         Timestamp tRet  = null;
         byte[] msgReceived    = null;
         byte[] msgRet    = null;
@@ -621,7 +621,7 @@ namespace SG4E.SG4EDriver
           // The frame is checked against a default timestamp, not one returned by a request. An
           // unsolicited status frame must carry that value to pass.
           Utils.unpackMessage(msgReceived, new TypeID(LC_STATE_READ_ANSWER_TYPE_ID), out tRet, SEED_RECEIVE, out msgRet, out msgReceived);
-          if (!tRet.Equals(tSend))
+          if (!tRet.Equals(tExpected))
             throw new SafetyProtocolTimestampException();
         }
         catch (Exception e)
@@ -694,7 +694,7 @@ namespace SG4E.SG4EDriver
       while (!dongleStateCycleStop)
       {        
         // Send/Receive buffers
-        Timestamp tSend = new Timestamp();
+        Timestamp tExpected = new Timestamp();
         Timestamp tRet  = null;
         byte[] msgReceived = null;
         byte[] msgRet = null;
@@ -716,7 +716,7 @@ namespace SG4E.SG4EDriver
           // Type 0xA1 frames carry the dongle state. As with the curtain stream, the frame is
           // checked against a default timestamp.
           Utils.unpackMessage(msgReceived, new TypeID(DGL_STATE_READ_ANSWER_TYPE_ID), out tRet, SEED_RECEIVE, out msgRet, out msgReceived);
-          if (!tRet.Equals(tSend))
+          if (!tRet.Equals(tExpected))
             throw new SafetyProtocolTimestampException();
         }
         catch (Exception e)
