@@ -1121,9 +1121,9 @@ namespace UIController.ViewModels.DeviceJobSelection
             if (CSafetyCommunicationManager.Instance.DriverCommands.ConnectedSafetySystem.isCloner())
             {
                 DeviceJobSelectionViewModel.RejectSafetySystemCloningConfigurationTemplateReportRepositoryDelegate rejectSafetySystemCloningConfigurationDelegate = (DeviceJobSelectionViewModel.RejectSafetySystemCloningConfigurationTemplateReportRepositoryDelegate)ar.AsyncState;
-                SafetyManagers.DeviceManager.Driver.CommandResult confirmed = rejectSafetySystemCloningConfigurationDelegate.EndInvoke(ar);
+                SafetyManagers.DeviceManager.Driver.CommandResult rejected = rejectSafetySystemCloningConfigurationDelegate.EndInvoke(ar);
 
-                if (confirmed != CommandResult.Succeded)
+                if (rejected != CommandResult.Succeded)
                 {
                     _panelDispatcher.Invoke(new OperationErrorDelegate(operationError));
                     return;
@@ -1134,9 +1134,9 @@ namespace UIController.ViewModels.DeviceJobSelection
             else 
             {
                 DeviceJobSelectionViewModel.RejectSafetySystemConfigurationDelegate rejectSafetySystemConfigurationDelegate = (DeviceJobSelectionViewModel.RejectSafetySystemConfigurationDelegate)ar.AsyncState;
-                SafetyManagers.DeviceManager.Driver.CommandResult confirmed = rejectSafetySystemConfigurationDelegate.EndInvoke(ar);
+                SafetyManagers.DeviceManager.Driver.CommandResult rejected = rejectSafetySystemConfigurationDelegate.EndInvoke(ar);
 
-                if (confirmed != CommandResult.Succeded)
+                if (rejected != CommandResult.Succeded)
                 {
                     _panelDispatcher.Invoke(new OperationErrorDelegate(operationError));
                     return;
