@@ -32,7 +32,7 @@ namespace UIController.ViewModels.DeviceJobSelection
 {
     public partial class DeviceJobSelectionViewModel : ViewModelBase
     {
-        #region Constructors and Destructors
+        #region Delegates, Constants and Fields
 
         protected delegate SafetyManagers.DeviceManager.Driver.CommandResult ConfirmSafetySystemCloningConfigurationTemplateReportRepositoryDelegate();
 
