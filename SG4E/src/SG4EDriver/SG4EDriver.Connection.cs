@@ -123,11 +123,11 @@ namespace SG4E.SG4EDriver
                 Timestamp sentTimestamp = new Timestamp(DateTime.Now);
                 Timestamp receivedTimestamp = null;
                 object[] inputValues = null;
-                MessageItem[] DGLFrame = null;
+                MessageItem[] requestItems = null;
                 byte[] buffer = null;
                 byte[] extractedMessage = null;
                 object[] outputValues = null;
-                MessageItem[] CascadeFrame = null;
+                MessageItem[] answerItems = null;
                 int pos = 0;
 
 
@@ -135,11 +135,11 @@ namespace SG4E.SG4EDriver
                     safetyConfigurationToConnect.getDongle().SerialNumber
                 };
 
-                DGLFrame = new MessageItem[] {
+                requestItems = new MessageItem[] {
                        new MessageItemComplemented(new SG4EDGLIDMessageSubBlock())
                     };
 
-                buffer = new Message(DGLFrame).toArray(inputValues);
+                buffer = new Message(requestItems).toArray(inputValues);
                 // Commands and replies are paired by TypeID: 0xB2 goes out here and 0xB3 is
                 // expected back. The send timestamp is packed in so the reply can be matched to
                 // this request.
@@ -190,7 +190,7 @@ namespace SG4E.SG4EDriver
                 // Item order here must match the order of the dongle's reply, because outputValues
                 // is read back by position: serial, connection status, dongle identity, cascade
                 // count.
-                CascadeFrame = new MessageItem[] {
+                answerItems = new MessageItem[] {
                        new MessageItemComplemented(new SG4EDGLIDMessageSubBlock()),
                        new MessageItem(new SG4EConnectionMessageSubBlock()),
                        new MessageItemComplemented(new SG4ESystemDGLIdentificationMessageSubBlock()),
@@ -199,7 +199,7 @@ namespace SG4E.SG4EDriver
 
                 try
                 {
-                    extractedMessage = new Message(CascadeFrame).parse(extractedMessage, out outputValues);
+                    extractedMessage = new Message(answerItems).parse(extractedMessage, out outputValues);
                 }
                 catch (Exception e)
                 {
@@ -237,7 +237,6 @@ namespace SG4E.SG4EDriver
                 }
 
                 List<SG4ELightCurtain> lightCurtainsDiscovered = new List<SG4ELightCurtain>();
-                Location someLocation = new Location();
 
 
                 // Each light curtain is parsed from what is left of the same reply, consuming
@@ -246,7 +245,7 @@ namespace SG4E.SG4EDriver
                 // run and the discovered list stays empty.
                 for (int i = 0; i < totalNumber.getValue(); i++)
                 {
-                    DGLFrame = new MessageItem[] {
+                    answerItems = new MessageItem[] {
                         new MessageItemComplemented(new SG4ESystemLCIdentificationMessageSubBlock(SG4ESafetySystem.getCascadePositionFromIndex(i),
                             SG4ESafetySystem.getCascadePositionFromIndex(totalNumber.getValue() - 1))),
                         new MessageItem(new SG4ELocationMessageSubBlock())
@@ -254,7 +253,7 @@ namespace SG4E.SG4EDriver
 
                     try
                     {
-                        extractedMessage = new Message(DGLFrame).parse(extractedMessage, out inputValues);
+                        extractedMessage = new Message(answerItems).parse(extractedMessage, out outputValues);
                     }
                     catch (Exception e)
                     {
@@ -265,10 +264,10 @@ namespace SG4E.SG4EDriver
                     }
 
                     pos = 0;
-                    SG4ELightCurtain lc = (SG4ELightCurtain)inputValues[pos++];
+                    SG4ELightCurtain lc = (SG4ELightCurtain)outputValues[pos++];
                     // The location is parsed only so the following light curtain starts at the
                     // right offset; its value is not kept.
-                    Location loc = (Location)inputValues[pos++];
+                    Location loc = (Location)outputValues[pos++];
 
                     lightCurtainsDiscovered.Add(lc);
                 }
@@ -463,22 +462,22 @@ namespace SG4E.SG4EDriver
                 Timestamp sentTimestamp = new Timestamp(DateTime.Now);
                 Timestamp receivedTimestamp = null;
                 object[] inputValues = null;
-                MessageItem[] DGLFrame = null;
+                MessageItem[] requestItems = null;
                 byte[] buffer = null;
                 byte[] extractedMessage = null;
                 object[] outputValues = null;
-                MessageItem[] CascadeFrame = null;
+                MessageItem[] answerItems = null;
                 int pos = 0;
 
                 inputValues = new object[] {
                     SG4ESystemConnected.getDongle().SerialNumber
                 };
 
-                DGLFrame = new MessageItem[] {
+                requestItems = new MessageItem[] {
                        new MessageItemComplemented(new SG4EDGLIDMessageSubBlock()),
                     };
 
-                buffer = new Message(DGLFrame).toArray(inputValues);
+                buffer = new Message(requestItems).toArray(inputValues);
                 // The disconnect request is 0xB4 and its reply is expected as 0xB5.
                 Utils.packMessage(buffer, new TypeID(DGL_CONNECTION_CLOSE_REQUEST_TYPE_ID), sentTimestamp, SEED_SEND, out buffer);
 
@@ -525,13 +524,13 @@ namespace SG4E.SG4EDriver
                     return CommandResult.FAIL;
                 }
 
-                CascadeFrame = new MessageItem[] {
+                answerItems = new MessageItem[] {
                        new MessageItemComplemented(new SG4EDGLIDMessageSubBlock()),
                     };
 
                 try
                 {
-                    extractedMessage = new Message(CascadeFrame).parse(extractedMessage, out outputValues);
+                    extractedMessage = new Message(answerItems).parse(extractedMessage, out outputValues);
                 }
                 catch (Exception e)
                 {
@@ -624,22 +623,22 @@ namespace SG4E.SG4EDriver
             Timestamp sentTimestamp = new Timestamp(DateTime.Now);
             Timestamp receivedTimestamp = null;
             object[] inputValues = null;
-            MessageItem[] DGLFrame = null;
+            MessageItem[] requestItems = null;
             byte[] buffer = null;
             byte[] extractedMessage = null;
             object[] outputValues = null;
-            MessageItem[] CascadeFrame = null;
+            MessageItem[] answerItems = null;
             int pos = 0;
 
             inputValues = new object[] {
                 SG4ESystemConnected.getDongle().SerialNumber
             };
 
-            DGLFrame = new MessageItem[] {
+            requestItems = new MessageItem[] {
                    new MessageItemComplemented(new SG4EDGLIDMessageSubBlock()),
                 };
 
-            buffer = new Message(DGLFrame).toArray(inputValues);
+            buffer = new Message(requestItems).toArray(inputValues);
             // Reset is sent as 0xFF and its reply is expected as 0xEE.
             Utils.packMessage(buffer, new TypeID(RESET_AFTER_CONFIGURATION_REQUEST), sentTimestamp, SEED_SEND, out buffer);
 
@@ -677,13 +676,13 @@ namespace SG4E.SG4EDriver
                 return CommandResult.FAIL;
             }
 
-            CascadeFrame = new MessageItem[] {
+            answerItems = new MessageItem[] {
                    new MessageItemComplemented(new SG4EDGLIDMessageSubBlock()),
                 };
 
             try
             {
-                extractedMessage = new Message(CascadeFrame).parse(extractedMessage, out outputValues);
+                extractedMessage = new Message(answerItems).parse(extractedMessage, out outputValues);
             }
             catch (Exception e)
             {
