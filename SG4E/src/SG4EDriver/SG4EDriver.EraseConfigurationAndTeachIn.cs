@@ -182,7 +182,7 @@ namespace SG4E.SG4EDriver {
                         indexAnswerItem = 0;
                         SerialNumber receivedSDongle = (SerialNumber)answerItems[indexAnswerItem++];
                         SerialNumber receivedSLightCurtain = (SerialNumber)answerItems[indexAnswerItem++];
-                        SG4ESafetyProtocol.SG4ECascadePosition receivedCascadePosition = (SG4ESafetyProtocol.SG4ECascadePosition)answerItems[indexAnswerItem++];
+                        SG4ESafetyProtocol.SG4ECascadePosition receivedPasswordCascadePosition = (SG4ESafetyProtocol.SG4ECascadePosition)answerItems[indexAnswerItem++];
                         SG4ESafetyProtocol.SG4ELCConfigurationAcceptReject answerForPassword = (SG4ESafetyProtocol.SG4ELCConfigurationAcceptReject)answerItems[indexAnswerItem++];
                         SG4ESafetyProtocol.SG4ELCConfigurationPassword SG4EPassword = (SG4ESafetyProtocol.SG4ELCConfigurationPassword)answerItems[indexAnswerItem++];
                         // invalidPassword is cleared for each curtain, so after an
@@ -191,7 +191,7 @@ namespace SG4E.SG4EDriver {
                         invalidPassword = null;
                         // An accept/reject value of 0 means the password was rejected. The call
                         // then returns without erasing this curtain or any later one.
-                        if (answerForPassword.getAcceptReject() == 0) {
+                        if (answerForPassword.getAcceptReject() == SG4ESafetyProtocol.AcceptReject.REJECT) {
                             //password not accepted
                             invalidPassword = new SafetyProtocolInvalidPassword(receivedSDongle, receivedSLightCurtain, SG4ESystemConnected.getLightCurtains()[index].OldPassword);
 
@@ -300,7 +300,7 @@ namespace SG4E.SG4EDriver {
                     indexAnswerItem = 0;
                     SerialNumber receivedDongle = (SerialNumber)answerItems[indexAnswerItem++];
                     SerialNumber receivedLightCurtain = (SerialNumber)answerItems[indexAnswerItem++];
-                    SG4ESafetyProtocol.SG4ECascadePosition receivedCascadePosition1 = (SG4ESafetyProtocol.SG4ECascadePosition)answerItems[indexAnswerItem++];
+                    SG4ESafetyProtocol.SG4ECascadePosition receivedCascadePosition = (SG4ESafetyProtocol.SG4ECascadePosition)answerItems[indexAnswerItem++];
                     SG4ELightCurtainModel.SG4EConfiguration receivedLightCurtainConfiguration = (SG4ELightCurtainModel.SG4EConfiguration)answerItems[indexAnswerItem++];
                     SafetySystemModel.ConfigurationID receivedConfigurationID = (ConfigurationID)answerItems[indexAnswerItem++];
                     ConfigurationDeviceInformation receivedConfigurationDeviceInformation = (ConfigurationDeviceInformation)answerItems[indexAnswerItem++];
@@ -356,7 +356,7 @@ namespace SG4E.SG4EDriver {
                     }
 
 
-                    if (!receivedCascadePosition1.getCascadePosition().Equals(SG4ESafetySystem.getCascadePositionFromIndex(index))) {
+                    if (!receivedCascadePosition.getCascadePosition().Equals(SG4ESafetySystem.getCascadePositionFromIndex(index))) {
                         sendReceiveFailed(new SafetyProtocolNoConsistencyException());
                         return CommandResult.FAILED;
                     }

@@ -244,7 +244,7 @@ namespace SG4E.SG4EDriver
                         // stays unchanged and later commands are not blocked.
                         invalidPassword = null;
                         // An accept/reject value of 0 means the curtain refused the old password.
-                        if (rxAcceptReject.getAcceptReject() == 0)
+                        if (rxAcceptReject.getAcceptReject() == AcceptReject.REJECT)
                         {
                             invalidPassword = new SafetyProtocolInvalidPassword(rxSerialNumberDongle, rxSerialNumberLC, SG4ESystemConnected.getLightCurtains()[lcIndex].OldPassword);
                             return CommandResult.INVALID_PASSWORD;
