@@ -76,8 +76,7 @@ namespace SG4E.SG4EDriver {
 				
 				frame = new Message (itemsToPack).toArray (objectsToPack);
 						
-				// Request type 210 is the erase command. The fourth argument is 0u here, where the
-				// reply is unpacked with SEED_RECEIVE.
+				// Request type 210 is the erase command.
 				Utils.packMessage(frame, new TypeID (DGL_REPORTS_REPOSITORY_ERASE_REQUEST), timestampSent, SEED_SEND, out frame);
 			
 			//Device Sending
@@ -143,7 +142,7 @@ namespace SG4E.SG4EDriver {
 				// The local archive is emptied only after the reply has passed the timestamp and
 				// serial checks. Any earlier failure returns GRISU and leaves the local copy as it
 				// was.
-				SG4ESystemConnected.getDongle().CloningConfigurationReportsRepository.Archive = new List<SG4ECascadeReport>().ToList<SafetySystemConfigurationReport>();
+				SG4ESystemConnected.getDongle().CloningConfigurationReportsRepository.Archive = new List<SafetySystemConfigurationReport>();
 				
 				return CommandResult.OK;
 			}
