@@ -455,7 +455,7 @@ namespace SG4E.SG4EDriver
                     Utils.unpackMessage(buffer_reports,
                                         new TypeID(LC_CONFIGURATION_WRITE_REQUEST_TYPE_ID),
                                         out ts_receive,
-                                        0,
+                                        SEED_SEND,
                                         out buffer_reports,
                                         out buffer_receive);
                 }

@@ -94,7 +94,7 @@ namespace SG4E.SG4EDriver
             // If an exception is thrown above, this is never reached and the state stays busy.
             if (lastException == null)
             {
-                OnDriverStateUpdated(new DriverStateEventArgs(100, DRIVER_STATE.READY));
+                OnDriverStateUpdated(new DriverStateEventArgs(INFO_MODEL_COMMAND_RESULT.PASS, DRIVER_STATE.READY));
             }
         }
 

@@ -770,7 +770,7 @@ namespace SG4E.SG4EDriver
       
       if (lastException == null)
       {
-      	this.OnDriverStateUpdated(new DriverStateEventArgs(100, DRIVER_STATE.ON));
+      	this.OnDriverStateUpdated(new DriverStateEventArgs(INFO_MODEL_COMMAND_RESULT.PASS, DRIVER_STATE.ON));
       }
     }
 
