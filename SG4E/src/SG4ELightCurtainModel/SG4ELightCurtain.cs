@@ -408,8 +408,7 @@ namespace SG4E.SG4ELightCurtainModel
             // A zone at position 0 starts at 0. Otherwise it starts just past the diaphragm of the
             // previous beam: start offset + (p-1)*interaxis + aperture. For RES_14 with p=2 that
             // is 5.9+9.36+4 = 19.26.
-            double offset_ProtectedAreaStart_DiaphragmStart_MM = (zone.LogicalPosition - zone.LOGICAL_POSITION_OFFSET == 0) ? 0 : getMechanicalInteraxis_MM()* (zone.LogicalPosition - zone.LOGICAL_POSITION_OFFSET - 1) + getMechanicalDiaphragmAperture_MM() + getMechanicalOffset_ProtectedAreaStart_DiaphragmStart_MM();
-            return offset_ProtectedAreaStart_DiaphragmStart_MM;
+            return (zone.LogicalPosition - zone.LOGICAL_POSITION_OFFSET == 0) ? 0 : getMechanicalInteraxis_MM()* (zone.LogicalPosition - zone.LOGICAL_POSITION_OFFSET - 1) + getMechanicalDiaphragmAperture_MM() + getMechanicalOffset_ProtectedAreaStart_DiaphragmStart_MM();
         }
 
         /// <summary>
@@ -420,8 +419,7 @@ namespace SG4E.SG4ELightCurtainModel
         /// <exception cref="NotImplementedException"> if the light curtain resolution is not defined </exception>
         public double getProtectedAreaZonePosition_MM(BlankingZoneBase zone)
         {
-            double offset_ProtectedAreaStart_DiaphragmStart_MM = (zone.LogicalPosition - zone.LOGICAL_POSITION_OFFSET == 0) ? 0 : getMechanicalInteraxis_MM() * (zone.LogicalPosition - zone.LOGICAL_POSITION_OFFSET - 1) + getMechanicalDiaphragmAperture_MM() + getMechanicalOffset_ProtectedAreaStart_DiaphragmStart_MM();
-            return offset_ProtectedAreaStart_DiaphragmStart_MM;
+            return (zone.LogicalPosition - zone.LOGICAL_POSITION_OFFSET == 0) ? 0 : getMechanicalInteraxis_MM() * (zone.LogicalPosition - zone.LOGICAL_POSITION_OFFSET - 1) + getMechanicalDiaphragmAperture_MM() + getMechanicalOffset_ProtectedAreaStart_DiaphragmStart_MM();
         }
 
         /// <summary>
