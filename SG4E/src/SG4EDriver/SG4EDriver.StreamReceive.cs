@@ -27,7 +27,7 @@ namespace SG4E.SG4EDriver
 
             Message msg = null;
             Object[] dataContent = null;
-            int messageTotalDim = 0;
+            int headerSize = 0;
             int readByteIndex = 0;
             int readByteTot = 0;
             byte[] msgHeader;
@@ -37,14 +37,14 @@ namespace SG4E.SG4EDriver
             dataContent = new Object[] { new TypeID(), new Length() };
             // The header size is not hard-coded; it is measured by serializing an empty type ID
             // and length through the same sub-blocks that parse() uses.
-            messageTotalDim = msg.toArray(dataContent).Length;
-            msgHeader = new byte[messageTotalDim];
+            headerSize = msg.toArray(dataContent).Length;
+            msgHeader = new byte[headerSize];
             
-            while (readByteIndex < messageTotalDim)
+            while (readByteIndex < headerSize)
             {
                 // A single Read may return fewer bytes than asked for, so the loop keeps reading
                 // into the remaining space until the header is complete.
-                readByteTot = stream.Read(msgHeader, readByteIndex, messageTotalDim - readByteIndex);
+                readByteTot = stream.Read(msgHeader, readByteIndex, headerSize - readByteIndex);
                 if (readByteTot <= 0)
                 {
                     // A zero return means the peer closed the connection mid-message.
@@ -57,14 +57,14 @@ namespace SG4E.SG4EDriver
             msg = new Message(new MessageItem[] { new MessageItemComplemented(new TypeIDMessageSubBlock()), new MessageItemComplemented(new LengthMessageSubBlock()) });
             msg.parse(msgHeader, out dataContent);
             // The length field counts the whole message, header included.
-            int payloadDimension = ((Length)dataContent[1]).getLength();
+            int messageLength = ((Length)dataContent[1]).getLength();
             // A length below the header size would make payloadLength negative; it is rejected
             // here.
-            if (payloadDimension < messageTotalDim)
+            if (messageLength < headerSize)
             {
                 throw new InvalidDataException("Message length is smaller than the message header.");
             }
-            int payloadLength = payloadDimension - messageTotalDim;
+            int payloadLength = messageLength - headerSize;
             // The read buffer is capped at 4096 bytes, so a large announced length does not
             // allocate a large buffer before the data arrives. A header-only message gives a
             // zero-length buffer and skips the loop.
