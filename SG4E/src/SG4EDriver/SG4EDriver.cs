@@ -35,8 +35,7 @@ namespace SG4E.SG4EDriver
       protected const byte LC_PROGRAMMING_LOG_REQUEST_TYPE_ID = 0x40;
       protected const byte LC_PROGRAMMING_LOG_ANSWER_TYPE_ID = 0x41;
       /// <summary>
-      /// Type IDs for messages addressed to the network adapter. Requests are even and answers odd,
-      /// except for the lowercase-hex duplicates 0xc3 and 0xd3, which are ordinary values.
+      /// Type IDs for messages addressed to the network adapter. Requests are even and answers odd.
       /// </summary>
       protected const byte DGL_CONFIGURATION_READ_REQUEST_TYPE_ID = 0x90;
       protected const byte DGL_CONFIGURATION_READ_ANSWER_TYPE_ID = 0x91;
