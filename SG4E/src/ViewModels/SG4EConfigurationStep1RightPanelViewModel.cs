@@ -175,7 +175,7 @@ namespace SG4E.ViewModels
             // A fresh ItemsControl is built each time, so every expander, its content and its
             // Expanded handler are recreated. Expanded state and the function panel reference held
             // in functionPanel are not carried over.
-            ItemsControl top = new ItemsControl
+            return new ItemsControl
             {
                 HorizontalAlignment = System.Windows.HorizontalAlignment.Stretch,
                 VerticalAlignment = System.Windows.VerticalAlignment.Top,
@@ -183,8 +183,6 @@ namespace SG4E.ViewModels
                 VerticalContentAlignment = System.Windows.VerticalAlignment.Top,
                 ItemsSource = getCurrentExpandersFunctionsPanels(),
             };
-
-            return top;
         }
 
         /// <summary>
@@ -2354,12 +2352,12 @@ namespace SG4E.ViewModels
                 // 0. For example, combo index 2 picks the second available alternative. Choosing
                 // index 0 would ask for element -1 and throw.
                 BlankingZoneBase selected = currentConf.getAvailableBlankingZoneInAllocatedBlankingZoneList().ElementAt(SelectedZoneIndex).ElementAt(_blankingTypeSelectionBinding - 1);
-                List<BlankingZoneBase> newbList = currentConf.getAllocatedBlankingZoneList();
+                List<BlankingZoneBase> allocatedZones = currentConf.getAllocatedBlankingZoneList();
                 // Remove and insert at the same index so that the zone keeps its place in the
                 // allocated list.
-                newbList.RemoveAt(SelectedZoneIndex);
-                newbList.Insert(SelectedZoneIndex, selected);
-                currentConf.setAllocatedBlankingZoneList(newbList);
+                allocatedZones.RemoveAt(SelectedZoneIndex);
+                allocatedZones.Insert(SelectedZoneIndex, selected);
+                currentConf.setAllocatedBlankingZoneList(allocatedZones);
 
                 OnProtectedAreaChanged(new ProtectedAreaEditZoneEventArgs(SelectedZoneIndex));
             }
@@ -3543,10 +3541,10 @@ namespace SG4E.ViewModels
             {
                 // The returned list is modified in place by the insert below, so it must be a list
                 // the configuration does not reuse.
-                List<BlankingZoneBase> tmpBList = currentConf.getAvailableBlankingZoneInAllocatedBlankingZoneList().ElementAt(SelectedZoneIndex);
-                tmpBList.Insert(0, currentConf.getAllocatedBlankingZoneList().ElementAt(SelectedZoneIndex));
+                List<BlankingZoneBase> zoneTypeChoices = currentConf.getAvailableBlankingZoneInAllocatedBlankingZoneList().ElementAt(SelectedZoneIndex);
+                zoneTypeChoices.Insert(0, currentConf.getAllocatedBlankingZoneList().ElementAt(SelectedZoneIndex));
 
-                BlankingTypeSelectionList = getTextBlockListFromBlankingZonesList(tmpBList);
+                BlankingTypeSelectionList = getTextBlockListFromBlankingZonesList(zoneTypeChoices);
                 // Set while isUpdatingList is true when reached through updateZoneIndex, so the
                 // zone is not rewritten.
                 BlankingTypeSelectionBinding = 0;
