@@ -14,16 +14,16 @@ namespace SG4E.QuadrifoglioPanels
         /// Unlike the configuration panels, this one builds and owns its view model from the given
         /// system and user instead of inheriting the host's data context.
         /// </summary>
-        public SG4EMonitorRightPanel(SG4ESafetySystem ss, SafetySystemModel.User user)
+        public SG4EMonitorRightPanel(SG4ESafetySystem safetySystem, SafetySystemModel.User user)
         {
-            SG4EMonitorRightPanelViewModel model = new SG4EMonitorRightPanelViewModel(ss, user);
+            SG4EMonitorRightPanelViewModel viewModel = new SG4EMonitorRightPanelViewModel(safetySystem, user);
 
             InitializeComponent();
 
             
 
             // Setting it here overrides any data context inherited from the host.
-            this.DataContext = model;
+            this.DataContext = viewModel;
         }
     }
 }
