@@ -132,15 +132,15 @@ namespace NorvaNo.Views.DeviceJobSelection
             {
                 // Star values are relative weights, not exact fractions. The Auto columns take
                 // their space first and these weights share what remains.
-                double expandedWidthPercent = 320 / LayoutRootWidth;
-                double collapsedWidthPercent = (1 - expandedWidthPercent) / 2;
-                double otherCollapsedWidthPercent = collapsedWidthPercent;
+                double centralPanelPercent = 320 / LayoutRootWidth;
+                double rightColumnPercent = (1 - centralPanelPercent) / 2;
+                double onlineDevicesPanelPercent = rightColumnPercent;
 
                 LeftFirstColumn.Width = new GridLength(1, GridUnitType.Auto);
                 LeftFirstColumn.MaxWidth = double.MaxValue;
-                LeftSecondColumn.Width = new GridLength(otherCollapsedWidthPercent, GridUnitType.Star);
-                CentralColumn.Width = new GridLength(expandedWidthPercent, GridUnitType.Star);
-                RightSecondColumn.Width = new GridLength(collapsedWidthPercent, GridUnitType.Star);
+                LeftSecondColumn.Width = new GridLength(onlineDevicesPanelPercent, GridUnitType.Star);
+                CentralColumn.Width = new GridLength(centralPanelPercent, GridUnitType.Star);
+                RightSecondColumn.Width = new GridLength(rightColumnPercent, GridUnitType.Star);
                 LeftSecondColumn.MaxWidth = double.MaxValue;
             }
             else if (CenterColumnWidth <= 530)
@@ -198,15 +198,15 @@ namespace NorvaNo.Views.DeviceJobSelection
 
             if (LayoutRootWidth <= 828)
             {
-                double expandedWidthPercent = 320 / LayoutRootWidth;
-                double collapsedWidthPercent = (1 - expandedWidthPercent) / 2;
-                double otherCollapsedWidthPercent = collapsedWidthPercent;
+                double centralPanelPercent = 320 / LayoutRootWidth;
+                double helpPanelPercent = (1 - centralPanelPercent) / 2;
+                double leftColumnPercent = helpPanelPercent;
 
                 RightFirstColumn.Width = new GridLength(1, GridUnitType.Auto);
                 RightFirstColumn.MaxWidth = double.MaxValue;
-                RightSecondColumn.Width = new GridLength(collapsedWidthPercent, GridUnitType.Star);
-                CentralColumn.Width = new GridLength(expandedWidthPercent, GridUnitType.Star);
-                LeftSecondColumn.Width = new GridLength(otherCollapsedWidthPercent, GridUnitType.Star);
+                RightSecondColumn.Width = new GridLength(helpPanelPercent, GridUnitType.Star);
+                CentralColumn.Width = new GridLength(centralPanelPercent, GridUnitType.Star);
+                LeftSecondColumn.Width = new GridLength(leftColumnPercent, GridUnitType.Star);
                 RightSecondColumn.MaxWidth = double.MaxValue;
             }
             else if (CenterColumnWidth <= 530)
