@@ -79,8 +79,8 @@ namespace SG4E.ViewModels
 
                 // Index -1 opens the panel with no device selected, and false makes it read-only
                 // for viewing a log.
-                SG4ELeftPanelViewModel selectionLeftPanelViewModel = new SG4ELeftPanelViewModel(lightCurtains, -1, false);
-                LeftPanelContainerContent = selectionLeftPanelViewModel.Content;
+                SG4ELeftPanelViewModel leftPanelViewModel = new SG4ELeftPanelViewModel(lightCurtains, -1, false);
+                LeftPanelContainerContent = leftPanelViewModel.Content;
             }
         }
         /// <summary>

@@ -85,8 +85,8 @@ namespace SG4E.ViewModels
                     }
 
                     // -1 means nothing selected; false opens the panel read-only.
-                    SG4ELeftPanelViewModel selectionLeftPanelViewModel = new SG4ELeftPanelViewModel(lightCurtains, -1, false);
-                    LeftPanelContainerContent = selectionLeftPanelViewModel.Content;
+                    SG4ELeftPanelViewModel leftPanelViewModel = new SG4ELeftPanelViewModel(lightCurtains, -1, false);
+                    LeftPanelContainerContent = leftPanelViewModel.Content;
                 }
                 else
                 {
