@@ -41,7 +41,7 @@ namespace SG4E.ViewModels
         #region Constructors
 
         /// <summary>
-        /// Constructor1
+        /// For a safety system: the curtains are its cascade devices.
         /// </summary>
         public SG4EConfigurationViewModel  (SG4ESafetySystem _selectedSafetySystem, SG4ESafetySystemConfiguration _editableReport, SG4ESafetySystemConfiguration _constantReport)
         {
@@ -65,7 +65,7 @@ namespace SG4E.ViewModels
         }
 
         /// <summary>
-        /// Constructor2
+        /// For configurations alone: a curtain is made for each configuration.
         /// </summary>
         public SG4EConfigurationViewModel(SG4ESafetySystemConfiguration editableConfiguration, SG4ESafetySystemConfiguration constantConfiguration)
         {
