@@ -9,7 +9,6 @@ using UIController.ViewModels.JobConfigurationMode.UserControls;
 using VelraRaLibrary.WPFControls.SG4ECascade;
 using SG4E.ViewModels;
 using UIController.ViewModels.MainWindow;
-using GalaSoft.MvvmLight;
 using NorvaNo.Views.JobConfigurationMode.UserControls.ControlToolBarItems;
 using HelpOnLine;
 using SafetySystemModel;
